@@ -1,0 +1,244 @@
+using RentaZa.Comman;
+using RentaZa.DataBase;
+using RentaZa.RalnoniaReceiver;
+using RentaZa.PlayBack;
+using RentaZa.Properties;
+using RentaZa.SQLTransaction;
+using MetroFramework;
+using MetroFramework.Forms;
+using MetroFramework.Native;
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using static RentaZa.SQLTransaction.DataBaseLoger;
+using VideoOS.Platform.UI;
+
+using VideoOS.Platform;
+using VideoOS.Platform.Client;
+using VideoOS.Platform.Live;
+
+namespace RentaZa.Comman
+{
+    /// <summary>
+    /// Always-on-top popup that plays recorded video from a single Nvr.
+    /// </summary>
+    public class FormPopupVideo : Form
+    {
+        Nvr _nvr;
+        private TableLayoutPanel tableLayoutPanel1;
+        private Panel panel1;
+        private Panel panel2;
+        private GroupBox gBTime;
+        private Button bt_SerchPlayBack;
+        private Button bt_forword;
+        private DateTimePicker dateTimePicker1;
+        private Button bt_backward;
+        private Button bt_Stop;
+        private Button bt_PlayPause;
+
+        public FormPopupVideo(Nvr nvr)
+        {
+            InitializeComponent();
+            _nvr = nvr;
+        }
+
+        /// <summary>
+        /// Each call replaces the current player with a new one. Errors are logged, not rethrown.
+        /// </summary>
+        public void PlayVideo(DateTime _startTime, DateTime _endTime)
+        {
+            try
+            {
+                MPlayer uc_Live_CHnl = new MPlayer
+                {
+                    Name = "",
+                    Dock = DockStyle.Fill,
+                };
+                // The Nvr is stored in Tag so that code holding only the control can find it.
+                uc_Live_CHnl.Tag = _nvr;
+                panel1.Controls.Clear();
+                panel1.Controls.Add(uc_Live_CHnl);
+                // Runs after the control is added to the panel, so the player has a parent when
+                // playback starts.
+                uc_Live_CHnl.PlayNvrChannel(_nvr, _startTime, _endTime, true);
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.handleException(ex);
+            }
+        }
+
+        #region Windows Form Designer generated code
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+        #region Windows Form Designer generated code
+        private void InitializeComponent()
+        {
+            this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
+            this.panel1 = new System.Windows.Forms.Panel();
+            this.panel2 = new System.Windows.Forms.Panel();
+            this.gBTime = new System.Windows.Forms.GroupBox();
+            this.bt_SerchPlayBack = new System.Windows.Forms.Button();
+            this.bt_forword = new System.Windows.Forms.Button();
+            this.dateTimePicker1 = new System.Windows.Forms.DateTimePicker();
+            this.bt_backward = new System.Windows.Forms.Button();
+            this.bt_Stop = new System.Windows.Forms.Button();
+            this.bt_PlayPause = new System.Windows.Forms.Button();
+            this.tableLayoutPanel1.SuspendLayout();
+            this.panel2.SuspendLayout();
+            this.gBTime.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // tableLayoutPanel1
+            // 
+            this.tableLayoutPanel1.ColumnCount = 1;
+            this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tableLayoutPanel1.Controls.Add(this.panel1, 0, 0);
+            this.tableLayoutPanel1.Controls.Add(this.panel2, 0, 1);
+            this.tableLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tableLayoutPanel1.Location = new System.Drawing.Point(0, 0);
+            this.tableLayoutPanel1.Name = "tableLayoutPanel1";
+            this.tableLayoutPanel1.RowCount = 2;
+            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 52F));
+            this.tableLayoutPanel1.Size = new System.Drawing.Size(800, 450);
+            this.tableLayoutPanel1.TabIndex = 0;
+            // 
+            // panel1
+            // 
+            this.panel1.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.panel1.Location = new System.Drawing.Point(3, 3);
+            this.panel1.Name = "panel1";
+            this.panel1.Size = new System.Drawing.Size(794, 392);
+            this.panel1.TabIndex = 0;
+            // 
+            // panel2
+            // 
+            this.panel2.Controls.Add(this.gBTime);
+            this.panel2.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.panel2.Location = new System.Drawing.Point(3, 401);
+            this.panel2.Name = "panel2";
+            this.panel2.Size = new System.Drawing.Size(794, 46);
+            this.panel2.TabIndex = 1;
+            // 
+            // gBTime
+            // 
+            this.gBTime.Controls.Add(this.bt_SerchPlayBack);
+            this.gBTime.Controls.Add(this.bt_forword);
+            this.gBTime.Controls.Add(this.dateTimePicker1);
+            this.gBTime.Controls.Add(this.bt_backward);
+            this.gBTime.Controls.Add(this.bt_Stop);
+            this.gBTime.Controls.Add(this.bt_PlayPause);
+            this.gBTime.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.gBTime.ForeColor = System.Drawing.SystemColors.Control;
+            this.gBTime.Location = new System.Drawing.Point(0, 0);
+            this.gBTime.Name = "gBTime";
+            this.gBTime.Size = new System.Drawing.Size(794, 46);
+            this.gBTime.TabIndex = 15;
+            this.gBTime.TabStop = false;
+            this.gBTime.Text = "PlayBack Control";
+            // 
+            // bt_SerchPlayBack
+            // 
+            this.bt_SerchPlayBack.BackgroundImage = global::RentaZa.Properties.Resources.Live;
+            this.bt_SerchPlayBack.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.bt_SerchPlayBack.Location = new System.Drawing.Point(191, 19);
+            this.bt_SerchPlayBack.Name = "bt_SerchPlayBack";
+            this.bt_SerchPlayBack.Size = new System.Drawing.Size(36, 26);
+            this.bt_SerchPlayBack.TabIndex = 1;
+            this.bt_SerchPlayBack.UseVisualStyleBackColor = true;
+            // 
+            // bt_forword
+            // 
+            this.bt_forword.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            this.bt_forword.BackgroundImage = global::RentaZa.Properties.Resources.forward;
+            this.bt_forword.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.bt_forword.Location = new System.Drawing.Point(390, 11);
+            this.bt_forword.Margin = new System.Windows.Forms.Padding(4, 6, 4, 6);
+            this.bt_forword.Name = "bt_forword";
+            this.bt_forword.Size = new System.Drawing.Size(32, 32);
+            this.bt_forword.TabIndex = 4;
+            this.bt_forword.UseVisualStyleBackColor = true;
+            // 
+            // dateTimePicker1
+            // 
+            this.dateTimePicker1.CustomFormat = "dd/MM/yyyy HH:mm:ss";
+            this.dateTimePicker1.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
+            this.dateTimePicker1.Location = new System.Drawing.Point(20, 19);
+            this.dateTimePicker1.Name = "dateTimePicker1";
+            this.dateTimePicker1.Size = new System.Drawing.Size(143, 20);
+            this.dateTimePicker1.TabIndex = 0;
+            this.dateTimePicker1.Value = new System.DateTime(2026, 2, 5, 12, 31, 0, 0);
+            // 
+            // bt_backward
+            // 
+            this.bt_backward.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            this.bt_backward.BackgroundImage = global::RentaZa.Properties.Resources.backward;
+            this.bt_backward.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.bt_backward.Location = new System.Drawing.Point(352, 11);
+            this.bt_backward.Margin = new System.Windows.Forms.Padding(4, 6, 4, 6);
+            this.bt_backward.Name = "bt_backward";
+            this.bt_backward.Size = new System.Drawing.Size(32, 32);
+            this.bt_backward.TabIndex = 3;
+            this.bt_backward.UseVisualStyleBackColor = true;
+            // 
+            // bt_Stop
+            // 
+            this.bt_Stop.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            this.bt_Stop.BackgroundImage = global::RentaZa.Properties.Resources.stop_button;
+            this.bt_Stop.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.bt_Stop.Location = new System.Drawing.Point(313, 11);
+            this.bt_Stop.Margin = new System.Windows.Forms.Padding(4, 6, 4, 6);
+            this.bt_Stop.Name = "bt_Stop";
+            this.bt_Stop.Size = new System.Drawing.Size(32, 32);
+            this.bt_Stop.TabIndex = 2;
+            this.bt_Stop.UseVisualStyleBackColor = true;
+            // 
+            // bt_PlayPause
+            // 
+            this.bt_PlayPause.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            this.bt_PlayPause.BackgroundImage = global::RentaZa.Properties.Resources.play_button;
+            this.bt_PlayPause.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.bt_PlayPause.Location = new System.Drawing.Point(276, 11);
+            this.bt_PlayPause.Margin = new System.Windows.Forms.Padding(4, 6, 4, 6);
+            this.bt_PlayPause.Name = "bt_PlayPause";
+            this.bt_PlayPause.Size = new System.Drawing.Size(32, 32);
+            this.bt_PlayPause.TabIndex = 1;
+            this.bt_PlayPause.UseVisualStyleBackColor = true;
+            // 
+            // FormPopupVideo
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(800, 450);
+            this.Icon = Theams.GetButtonIcon("MainIcon.ico");
+            this.Controls.Add(this.tableLayoutPanel1);
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "FormPopupVideo";
+            this.Text = "Popup Video";
+            this.TopMost = true;
+            this.tableLayoutPanel1.ResumeLayout(false);
+            this.panel2.ResumeLayout(false);
+            this.gBTime.ResumeLayout(false);
+            this.ResumeLayout(false);
+
+        }
+        #endregion
+        #endregion
+    }
+}

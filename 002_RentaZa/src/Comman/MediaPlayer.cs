@@ -1,0 +1,15 @@
+using RentaZa.Wcf;
+using VideoOS.Platform;
+
+namespace RentaZa.Comman
+{
+    /// <summary>
+    /// Raised with the template and the history entry that was added for it.
+    /// </summary>
+    public delegate void OnActionHistoryAddded(EventStateTemplateObject eventStateTemplateObject, EventStateActionHistory eventStateActionHistory);
+
+    /// <summary>
+    /// The flag is the license validity after the change.
+    /// </summary>
+    public delegate void LicenseStatusChanged(bool isValid);
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
+{
+    public delegate void Dlg_NvrConnectionFails(bool IsConnication, string excaption);
+
+    /// <summary>
+    /// Gets the time the player has moved to.
+    /// </summary>
+    public delegate void Dlg_PlayerTimeChanged(DateTime seektime);
+}

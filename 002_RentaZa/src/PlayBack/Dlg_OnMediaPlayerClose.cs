@@ -1,0 +1,9 @@
+using System;
+
+namespace RentaZa.PlayBack
+{
+    /// <summary>
+    /// Follows the standard event signature of a sender and event args.
+    /// </summary>
+    public delegate void Dlg_OnMediaPlayerClose(Object sender, EventArgs e);
+}
