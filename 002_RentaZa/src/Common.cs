@@ -6,8 +6,6 @@ using System.Security.Cryptography;
 using System.ServiceModel;
 using System.Windows.Forms;
 using VideoOS.Platform;
-using VideoOS.Platform.UI;
-using Item = VideoOS.Platform.Item;
 
 namespace RentaZa
 {
@@ -16,14 +14,5 @@ namespace RentaZa
         int ParentId { get; set; }
         int ID { get; set; }
         string Name { get; set; }
-    }
-
-    /// <summary>
-    /// In the timeline, Red paints the recording span red; every other value paints it green.
-    /// </summary>
-    public enum TimelineColor
-    {
-        Red,
-        Green
     }
 }

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using VideoOS.Platform.Data;
-using VideoOS.Platform.Login;
 using System.Windows.Forms;
 using VideoOS.Platform.Messaging;
-using VideoOS.Platform.Live;
 using RentaZa;
 using RentaZa.Comman;
 using RentaZa.ExternalRecorder;
@@ -19,23 +16,22 @@ namespace RentaZa
         /// </summary>
         public static IRecorderAlarmHandler Get_IRecorderAlarmHandler_Object(int deviceType)
         {
-            // The cast goes to Comman.DeviceType, while the form saves FormAddDecices.DeviceType
-            // numbers. Both enums must keep the same numeric values.
-            switch ((Comman.DeviceType)deviceType)
+            // The numbers are those the form saves, FormAddDecices.DeviceType.
+            switch ((FormAddDecices.DeviceType)deviceType)
             {
-                case Comman.DeviceType.RECORDER_HIKVISION_NVR_1_0_0:
+                case FormAddDecices.DeviceType.RECORDER_HIKVISION_NVR_1_0_0:
                     return new ExternalRecorder.HikVision.Models.HikVisionNvr.HikVision_NVR_v1_0_0();
 
-                case Comman.DeviceType.RECORDER_CPPLUS_INDIGO_NVR_1_0_0:
+                case FormAddDecices.DeviceType.RECORDER_CPPLUS_INDIGO_NVR_1_0_0:
                     return new ExternalRecorder.CpPlus.Model.IndigoNvr.CPPLUS_Indigo_NVR_v1_0_0();
 
-                case Comman.DeviceType.RECORDER_CPPLUS_ORANGE_NVR_1_0_0:
-                    return new ExternalRecorder.CpPlus.Model.IndigoNvr.UNV_NVR_v1_0_0();
+                case FormAddDecices.DeviceType.RECORDER_CPPLUS_ORANGE_NVR_1_0_0:
+                    return new ExternalRecorder.CpPlus.Model.IndigoNvr.CPPLUS_Indigo_NVR_v1_0_0();
 
-                case Comman.DeviceType.RECORDER_UNV_NVR_1_0_0:
-                    return new ExternalRecorder.CpPlus.Model.IndigoNvr.UNV_NVR_v1_0_0();
+                case FormAddDecices.DeviceType.RECORDER_UNV_NVR_1_0_0:
+                    return new ExternalRecorder.CpPlus.Model.IndigoNvr.CPPLUS_Indigo_NVR_v1_0_0();
 
-                case Comman.DeviceType.RECORDER_Dahua_NVR_v1_0_0:
+                case FormAddDecices.DeviceType.RECORDER_Dahua_NVR_v1_0_0:
                     return new ExternalRecorder.Dahua.Model.DahuaNvr.Dahua_NVR_v1_0_0();
 
                 default:

@@ -1,13 +1,9 @@
 using MetroFramework;
-using MetroFramework.Forms;
 using System.Collections.Concurrent;
 using System.Drawing.Drawing2D;
 using System.Net.Sockets;
 using System.Windows.Forms;
 using VideoOS.Platform;
-using VideoOS.Platform.Client;
-using VideoOS.Platform.ConfigurationItems;
-using static RentaZa.CustomPropertiesItem;
 using static System.Net.Mime.MediaTypeNames;
 using Timer = System.Windows.Forms.Timer;
 

@@ -1,11 +1,7 @@
 using ADGV;
 using RentaZa.DataBase;
-using RentaZa.RalnoniaReceiver;
 using RentaZa.PlayBack;
 using MetroFramework;
-using MetroFramework.Forms;
-using MetroFramework.Native;
-using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.WinForms;
 using Newtonsoft.Json;
 using System;
@@ -19,7 +15,6 @@ using System.Security.Cryptography;
 using System.Windows.Forms;
 using VideoOS.Platform;
 using VideoOS.Platform.Messaging;
-using static RentaZa.Comman.FormSendSMS;
 namespace RentaZa.Comman
 {
     public class DashboardForm : Form

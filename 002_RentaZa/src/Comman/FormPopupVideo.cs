@@ -1,23 +1,15 @@
 using RentaZa.Comman;
 using RentaZa.DataBase;
-using RentaZa.RalnoniaReceiver;
 using RentaZa.PlayBack;
 using RentaZa.Properties;
-using RentaZa.SQLTransaction;
 using MetroFramework;
-using MetroFramework.Forms;
-using MetroFramework.Native;
 using System;
 using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using static RentaZa.SQLTransaction.DataBaseLoger;
-using VideoOS.Platform.UI;
 
 using VideoOS.Platform;
-using VideoOS.Platform.Client;
-using VideoOS.Platform.Live;
 
 namespace RentaZa.Comman
 {

@@ -1,4 +1,3 @@
-using RentaZa.caseManager;
 using VideoOS.Platform;
 using System;
 using System.Runtime.CompilerServices;

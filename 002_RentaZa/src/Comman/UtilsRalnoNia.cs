@@ -1,4 +1,3 @@
-using ClosedXML.Excel;
 using Microsoft.Web.WebView2.WinForms;
 using System;
 using System.Collections.Generic;
@@ -10,10 +9,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 using VideoOS.Platform;
-using VideoOS.Platform.Client;
-using VideoOS.Platform.ConfigurationItems;
-using VideoOS.Platform.Data;
-using VideoOS.Platform.Login;
 using VideoOS.Platform.Messaging;
 
 

@@ -1,6 +1,5 @@
 using RentaZa.Comman;
 using MetroFramework;
-using MetroFramework.Components;
 using MetroFramework.Controls;
 using System;
 using System.ComponentModel;

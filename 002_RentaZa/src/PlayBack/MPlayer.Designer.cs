@@ -37,7 +37,7 @@ namespace RentaZa.PlayBack
             this.lb_CamName = new System.Windows.Forms.Label();
             this.viewPanel = new System.Windows.Forms.Panel();
             this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
-            this.ctrl_SimpleTimeLine1 = new RentaZa.PlayBack.TimelineUserControl();
+            this.ctrl_SimpleTimeLine1 = new RentaZa.Comman.TimelineUserControl(null);
             this.panel2.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.bt_SwitchVideo)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.bt_Sanpshot)).BeginInit();
@@ -184,7 +184,7 @@ namespace RentaZa.PlayBack
         private System.Windows.Forms.PictureBox bt_SwitchVideo;
         public System.Windows.Forms.Panel viewPanel;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
-        private RentaZa.PlayBack.TimelineUserControl ctrl_SimpleTimeLine1;
+        private RentaZa.Comman.TimelineUserControl ctrl_SimpleTimeLine1;
     }
 
 }

@@ -231,6 +231,14 @@ namespace RentaZa.PlayBack
 
         public void FullScreen()
         {
+            try
+            {
+                this.InvokeIfRequired(() => new Form_FullScreen(this).Show());
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.handleException(ex);
+            }
         }
 
         private void Play(int chId)
@@ -469,7 +477,7 @@ namespace RentaZa.PlayBack
                 PluginPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
                 processInfo.FileName = PluginPath + "\\" + exeName + ".exe";
-                processInfo.Arguments = args;
+                processInfo.Arguments = "\"" + args + "\"";
                 processInfo.UseShellExecute = false;
 
                 processInfo.WindowStyle = ProcessWindowStyle.Hidden;

@@ -267,7 +267,7 @@ namespace RentaZa.Wcf
                     if (port > 0)
                     {
                         m_host = new ServiceHost(typeof(WcfHostProvider),
-                            new Uri[] { new Uri(string.Format("net.tcp://0.0.0.0:{0}", port)) });
+                            new Uri[] { new Uri(string.Format("net.tcp://localhost:{0}", port)) });
 
                         m_host.AddServiceEndpoint(typeof(IWCFServer), new
                             System.ServiceModel.NetTcpBinding(), "IMediaPlayer");

@@ -813,6 +813,65 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         {
         }
 
+        public void PTZ_Get_Preset(string presetName, string channelno)
+        {
+        }
+
+        public void PTZ_Set_Preset(string presetName, string channelno)
+        {
+        }
+
+        /// <summary>
+        /// Moves the camera on the stream's channel until a STOP arrives.
+        /// </summary>
+        public void Do_PTZ(Enum_PTZ_Button ptzDirection, string chno)
+        {
+            try
+            {
+                int chn = Convert.ToInt32(m_channel);
+                if (LoginId == IntPtr.Zero)
+                {
+                    return;
+                }
+
+                switch (ptzDirection)
+                {
+                    case Enum_PTZ_Button.LEFT:
+                        m_ptzCommand = NETDEV_PTZ_E.NETDEV_PTZ_LEFT;
+                        break;
+                    case Enum_PTZ_Button.RIGHT:
+                        m_ptzCommand = NETDEV_PTZ_E.NETDEV_PTZ_RIGHT;
+                        break;
+                    case Enum_PTZ_Button.UP:
+                        m_ptzCommand = NETDEV_PTZ_E.NETDEV_PTZ_UP;
+                        break;
+                    case Enum_PTZ_Button.DOWN:
+                        m_ptzCommand = NETDEV_PTZ_E.NETDEV_PTZ_DOWN;
+                        break;
+                    case Enum_PTZ_Button.ZOOM_IN:
+                        m_ptzCommand = NETDEV_PTZ_E.NETDEV_PTZ_ZOOM_IN;
+                        break;
+                    case Enum_PTZ_Button.ZOOM_OUT:
+                        m_ptzCommand = NETDEV_PTZ_E.NETDEV_PTZ_ZOOM_OUT;
+                        break;
+                    case Enum_PTZ_Button.STOP:
+                        m_ptzCommand = NETDEV_PTZ_E.NETDEV_PTZ_MOVE_STOP;
+                        break;
+                    default:
+                        return;
+                }
+
+                if (NetDevSDK.NETDEV_PTZControl(LoginId, chn, (int)m_ptzCommand, 4) == 0)
+                {
+                    ExceptionHandler.handleException("PTZ failed for NVR ip: " + IPAddress + " because " + NetDevSDK.NETDEV_GetLastError());
+                }
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.handleException(ex);
+            }
+        }
+
         public event EventHandler<RecorderAlarmEventArgs> OnAlarmOccured;
 
         public event EventHandler<bool> OnConnectionStateChanged;

@@ -55,7 +55,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             pFileCond.tEndTime = NetDevSDK.getLongTime(endTime);
             pFileCond.dwFileType = 0;
             pFileCond.dwChannelID = channel;
-            int nResult = NetDevSDK.NETDEV_FindFile(userID, ref pFileCond);
+            IntPtr nResult = NetDevSDK.NETDEV_FindFile(userID, ref pFileCond);
             playCond.tBeginTime = pFileCond.tBeginTime;
             playCond.tEndTime = pFileCond.tEndTime;
             playCond.hPlayWnd = IntPtr.Zero;

@@ -6,8 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Windows.Forms;
-using FileTransferNvrModule;
-using RentaZa.Camera;
 using RentaZa.Comman;
 using RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr;
 using NetSDKCS;
@@ -628,7 +626,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
             return result;
         }
 
-        public void PlaybackShuttleCommand_(EShuttleAction action)
+        public void PlaybackShuttleCommand(EShuttleAction action)
         {
             long seek = 0;
             int rel = 0;
@@ -757,7 +755,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
 
         }
 
-        public void PlaybackShuttleCommand(EShuttleAction action)
+        public void PlaybackShuttleCommand_(EShuttleAction action)
         {
             try
             {

@@ -1,0 +1,168 @@
+using NetSDKCS;
+using Newtonsoft.Json;
+using RentaZa.Comman;
+using RentaZa.ExternalRecorder;
+using RentaZa.PlayBack;
+using RentaZa.Wcf;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace RentaZa.Tests
+{
+    public class LibraryPartsTests
+    {
+        [Fact]
+        public void PrivilegesFollowTheMaskBits()
+        {
+            UserPrivilege both = UserPrivilege.GetPrivilegesFromMask(3);
+            Assert.True(both.LivePlay && both.RemotePlayback && !both.Dismantle);
+            UserPrivilege shutDown = UserPrivilege.GetPrivilegesFromMask(1024);
+            Assert.True(shutDown.ShutDown && !shutDown.LivePlay && !shutDown.RecorderOperation);
+            Assert.False(UserPrivilege.GetPrivilegesFromMask(null).LivePlay);
+        }
+
+        [Fact]
+        public void StrongPasswordsNeedEveryKindOfCharacter()
+        {
+            Assert.True(ExceptionHandler.IsStrongPassword("Camera@2024"));
+            Assert.False(ExceptionHandler.IsStrongPassword("camera@2024"));
+            Assert.False(ExceptionHandler.IsStrongPassword("Camera#2024"));
+            Assert.False(ExceptionHandler.IsStrongPassword("Camera2024"));
+            Assert.False(ExceptionHandler.IsStrongPassword("Ca#24"));
+        }
+
+        [Fact]
+        public void LogLinesGoToTodaysFileBesideTheProgram()
+        {
+            string message = "log line " + Guid.NewGuid();
+            ExceptionHandler.handleException(message);
+            DateTime now = DateTime.Now;
+            string file = Path.Combine(Application.StartupPath, "ExceptionLogs", now.Month + "_" + now.Day + "_" + now.Year + ".log");
+            Assert.Contains(message, File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void TimelineCentresOnThePlaybackTimeOncePerSecond()
+        {
+            var timeline = new TimelineUserControl(null);
+            var time = new DateTime(2026, 12, 14, 10, 30, 15);
+            timeline.UpdateTimelineCenter(time);
+            Assert.Equal(time, timeline.currentPlaybackTime);
+            Assert.Equal(time.AddMinutes(-timeline.viewMinutes / 2), timeline.startTime);
+
+            timeline.UpdateTimelineCenter(time.AddMinutes(1));
+            Assert.Equal(time, timeline.currentPlaybackTime);
+            timeline.UpdateTimelineCenter(time.AddSeconds(1));
+            Assert.Equal(time.AddSeconds(1), timeline.currentPlaybackTime);
+        }
+
+        [Fact]
+        public void SimpleTimelineLabelsThePeriodAndPlacesTheSeekBar()
+        {
+            var timeline = new Ctrl_SimpleTimeLine();
+            var start = new DateTime(2026, 12, 14, 10, 0, 0);
+            timeline.Init(start, start.AddHours(1));
+            Assert.True(Ui.WaitFor(() => timeline.lb_time11.Text == "11:00:00 AM"));
+            Assert.Equal("10:00:00 AM", timeline.lb_time1.Text);
+
+            timeline.SeTNVRTimeLine(start.AddMinutes(30));
+            Assert.Equal(50, timeline.tBar_Seek.Value);
+            timeline.SeTNVRTimeLine(start.AddHours(2));
+            Assert.Equal(98, timeline.tBar_Seek.Value);
+            timeline.SeTNVRTimeLine(start.AddHours(-1));
+            Assert.Equal(0, timeline.tBar_Seek.Value);
+        }
+
+        [Fact]
+        public void PtzButtonsSendTheirCommandAndStopOnRelease()
+        {
+            var ptz = new PTZControls();
+            var commands = new List<string>();
+            ptz.OnCommand += commands.Add;
+            PTZButton up = AllControls(ptz).OfType<PTZButton>().Single(b => b.Command == "UP");
+            Ui.Mouse(up, "OnMouseDown");
+            Ui.Mouse(up, "OnMouseUp");
+            Button zoomIn = AllControls(ptz).OfType<Button>().First(b => !(b is PTZButton));
+            Ui.Mouse(zoomIn, "OnMouseDown");
+            Ui.Mouse(zoomIn, "OnMouseUp");
+            Assert.Equal(new[] { "UP", "STOP", "ZoomIn", "ZoomInStop" }, commands);
+        }
+
+        private class Joystick : PTZControl
+        {
+            public void Drag(int x, int y)
+            {
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, x, y, 0));
+            }
+
+            public void Release()
+            {
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+            }
+        }
+
+        [Fact]
+        public void JoystickGivesPanAndTiltWithinTheCircle()
+        {
+            var joystick = new Joystick();
+            var moves = new List<PointF>();
+            joystick.PTZChanged += (pan, tilt) => moves.Add(new PointF(pan, tilt));
+            joystick.Drag(110 + 50, 110);
+            joystick.Drag(110 + 400, 110);
+            joystick.Release();
+            Assert.Equal(new[] { new PointF(0.5f, 0), new PointF(1, 0), new PointF(0, 0) }, moves);
+        }
+
+        [Fact]
+        public void PreviewFrameStaysInsideItsBounds()
+        {
+            using (var bitmap = new Bitmap(20, 20))
+            using (var graphics = Graphics.FromImage(bitmap))
+            {
+                new FormWithPreview().DrawPreview(new Rectangle(0, 0, 10, 10), graphics);
+                Assert.Equal(Color.DarkGray.ToArgb(), bitmap.GetPixel(9, 9).ToArgb());
+                Assert.Equal(0, bitmap.GetPixel(10, 10).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void DeviceTimePacksItsFieldsAndWrapsOverflow()
+        {
+            var time = new NETDEVTIME { Year = 2024, Month = 3, Day = 5, Hour = 8, Minute = 7, Second = 9 };
+            Assert.Equal("2024-03-05 08:07:09", time.ToString());
+            time.Second = 70;
+            Assert.Equal(6u, time.Second);
+            Assert.Equal(7u, time.Minute);
+        }
+
+        [Fact]
+        public void StreamInfoSurvivesTheSingleQuotedArgument()
+        {
+            var start = new DateTime(2026, 12, 14, 9, 0, 0);
+            StreamInfo info = StreamInfo.GetStreamInfoAllProperty(1, "RECORDER_Dahua_NVR_v1_0_0", "127.0.0.1", "37777", "admin", "secret", "2", "1",
+                PlayerLocation.GetPlayerLocationAllProperty(0, 0, 640, 480), start, start.AddHours(1), 9988, 3);
+
+            string args = JsonConvert.SerializeObject(info).Replace('"', '\'');
+            StreamInfo read = JsonConvert.DeserializeObject<StreamInfo>(args);
+
+            Assert.Equal(JsonConvert.SerializeObject(info), JsonConvert.SerializeObject(read));
+            Assert.Equal(640, read.playerLocation.B);
+        }
+
+        private static IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in AllControls(child))
+                    yield return grandChild;
+            }
+        }
+    }
+}
