@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using System.Windows.Forms;
 using Xunit.Runners;
 
 namespace RentaZa.Tests
@@ -13,6 +14,8 @@ namespace RentaZa.Tests
         [STAThread]
         public static int Main(string[] args)
         {
+            // Windows Forms starts on this thread before any test runs on another.
+            new Control().Dispose();
             int passed = 0, failed = 0;
             var done = new ManualResetEvent(false);
             using (var runner = AssemblyRunner.WithoutAppDomain(typeof(Program).Assembly.Location))

@@ -30,7 +30,10 @@ namespace RentaZa.Tests
             string text = null;
             int fromPort = 0;
             server.DataReceived += (s, e) => { text = Encoding.ASCII.GetString(e.Data); fromPort = e.Port; received.Set(); };
+            var listening = new ManualResetEvent(false);
+            server.ConnectionStatusChanged += isListening => { if (isListening) listening.Set(); };
             server.Start();
+            Assert.True(listening.WaitOne(5000));
             try
             {
                 using (var client = new TcpClient())
