@@ -290,9 +290,9 @@ namespace AlarmListner.Worker
                                         camera.IsConnected = 0;
 
                                     ExceptionHandler.handleException(string.Format(" Send Events Channel Status :" + camera.IPAddress + " Channel NO : " + incident.OWNER + " Status : " + camera.IsConnected.ToString()));
-                                    // The database calls are started and not awaited, so their
-                                    // failures do not reach this catch.
-                                    _ = DataBase.UpdateDeviceConnectionStatus(camera.ID, camera.IsConnected);
+                                    // The status updates log their own failures, so those do
+                                    // not reach this catch.
+                                    DataBase.UpdateDeviceConnectionStatus(camera.ID, camera.IsConnected);
                                 }
                                 else if ((eventInfo.EventType == 125 || eventInfo.EventType == 126))
                                 {
@@ -302,7 +302,7 @@ namespace AlarmListner.Worker
                                         camera.Recording_Status = 0;
 
                                     ExceptionHandler.handleException(string.Format(" Send Events Channel Rec Status:" + camera.IPAddress + " Channel NO : " + incident.OWNER + " Status : " + camera.Recording_Status.ToString()));
-                                    _ = DataBase.UpdateDeviceRecStatus(camera.ID, camera.Recording_Status);
+                                    DataBase.UpdateDeviceRecStatus(camera.ID, camera.Recording_Status);
                                 }
                                 _ = DataBase.InsertIncidentEvent(incident);
 
@@ -334,7 +334,7 @@ namespace AlarmListner.Worker
                                     (nvr as RentaZa.Nvr).IsConnected = 0;
 
                                 ExceptionHandler.handleException(string.Format(" Send Events Nvr Rec Status:" + (nvr as RentaZa.Nvr).IPAddress + " Channel NO : " + incident.OWNER + " Status : " + (nvr as RentaZa.Nvr).IsConnected.ToString()));
-                                _ = DataBase.UpdateDeviceConnectionStatus(nvr.ID, (nvr as RentaZa.Nvr).IsConnected);
+                                DataBase.UpdateDeviceConnectionStatus(nvr.ID, (nvr as RentaZa.Nvr).IsConnected);
                             }
                             else if ((eventInfo.EventType == 125 || eventInfo.EventType == 126))
                             {
@@ -344,7 +344,7 @@ namespace AlarmListner.Worker
                                     (nvr as RentaZa.Nvr).Recording_Status = 0;
 
                                 ExceptionHandler.handleException(string.Format(" Send Events Nvr Rec Status:" + (nvr as RentaZa.Nvr).IPAddress + " Channel NO : " + incident.OWNER + " Status : " + (nvr as RentaZa.Nvr).Recording_Status.ToString()));
-                                _ = DataBase.UpdateDeviceRecStatus((nvr as RentaZa.Nvr).ID, (nvr as RentaZa.Nvr).Recording_Status);
+                                DataBase.UpdateDeviceRecStatus((nvr as RentaZa.Nvr).ID, (nvr as RentaZa.Nvr).Recording_Status);
                             }
                             _ = DataBase.InsertIncidentEvent(incident);
                         }
@@ -461,8 +461,8 @@ namespace AlarmListner.Worker
 
                     // The alarm built here only supplies the ID for the update; it is never raised
                     // or stored as an incident.
-                    var alarm = new RecorderAlarmEventArgs() { RecorderId = recorder.ID, RecorderIp = recorder.IPAddress, ChannelNo = -1, EventType = e ? (int)EventType.CONNECTED : (int)EventType.DISCONNECTED, IsRecorder = true };
-                    _ = DataBase.UpdateDeviceConnectionStatus(alarm.RecorderId, recorder.IsConnected);
+                    var alarm = new RecorderAlarmEventArgs() { RecorderId = recorder.ID, RecorderIp = recorder.IPAddress, ChannelNo = -1, EventType = e ? (int)Enum_EventType.Connected : (int)Enum_EventType.Disconnected, IsRecorder = true };
+                    DataBase.UpdateDeviceConnectionStatus(alarm.RecorderId, recorder.IsConnected);
                     UpdateConnectionStatus(recorder, e);
                 }
             }
