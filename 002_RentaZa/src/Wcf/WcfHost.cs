@@ -330,7 +330,7 @@ namespace RentaZa.Wcf
         }
         public bool Unsubscribe()
         {
-            return true;
+            return WcfHost.Instance.Unsubscribe();
         }
 
         public ThirdPartyDataTransfer AliveMessage(ThirdPartyDataTransfer dataTransfer)
