@@ -41,8 +41,9 @@ namespace SolneVik
             InitializeComponent();
             m_streamInfo = JsonConvert.DeserializeObject<StreamInfo>(arg);
 
+            // A pane plays a channel, and a channel is shown through its recorder's driver.
             FormAddDecices.DeviceType deviceType;
-            if (Enum.TryParse(m_streamInfo.nvtNVRType, out deviceType))
+            if (Enum.TryParse((m_streamInfo.nvtNVRType ?? "").Replace("CHANNEL_", "RECORDER_"), out deviceType))
                 m_viewer = Factory_Devices.Get_IRecorderAlarmHandler_Object((int)deviceType) as ILiveViewer;
 
             // Each driver draws into its own shared picture control and reports through its own
