@@ -43,8 +43,9 @@ namespace System.Data.SqlClient
         {
             if (!IsMaster && !File.Exists(FileOf(Catalog)))
                 throw new Exception(string.Format("Cannot open database \"{0}\" requested by the login. The login failed.", Catalog));
-            Sqlite = new SqliteConnection("Data Source=" + (IsMaster ? ":memory:" : FileOf(Catalog)));
-            Sqlite.Open();
+            var sqlite = new SqliteConnection("Data Source=" + (IsMaster ? ":memory:" : FileOf(Catalog)));
+            sqlite.Open();
+            Sqlite = sqlite;
             // WAL and the busy timeout let another process (the worker) use the file at the same time.
             TSql.Query(Sqlite, IsMaster
                 ? "ATTACH ':memory:' AS sys; CREATE TABLE sys.databases (name NVARCHAR(128) COLLATE NOCASE)"
