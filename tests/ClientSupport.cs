@@ -55,6 +55,19 @@ namespace RentaZa.Tests
             return Ui.Find<MPlayer>(Form, name);
         }
 
+        /// <summary>
+        /// Drops a device from the tree onto a pane, with the payload the tree drags.
+        /// </summary>
+        public MPlayer Drop(string pane, int recorderId, int deviceId)
+        {
+            MPlayer player = Pane(pane);
+            var data = new DataObject(DataFormats.StringFormat, "x," + recorderId + "," + deviceId);
+            typeof(Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(player.viewPanel, new object[] { new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
+            Ui.WaitFor(() => player.nvrDevice != null && player.nvrDevice.ID == deviceId);
+            return player;
+        }
+
         public void Dispose()
         {
             foreach (MPlayer pane in MPlayer.dic_DroppedNvrChannel.Values.ToList())

@@ -158,6 +158,77 @@ namespace RentaZa.Tests
         }
 
         [Fact]
+        public void SaveLayoutNeedsANameAndAFilledPaneThenMapsThePanes()
+        {
+            int recorder = AddRecorder("layout-nvr", 1);
+            int channel = Db.GetChannelDetailsByNvrId(recorder).Single().ID;
+            using (var boxes = new MessageBoxes())
+            using (var client = new MainWindow())
+            {
+                Action<string> save = name => MainWindow.OnDialog<ScreenLayout>(form =>
+                {
+                    Ui.Find<TextBox>(form, "tb_LayoutName").Text = name;
+                    Ui.Find<TextBox>(form, "tb_layoutDescription").Text = "front door";
+                    Ui.Find<Button>(form, "bt_SaveLayout").PerformClick();
+                    if (form.Visible)
+                        form.Close();
+                });
+                save("layout-one");
+                client.Command("bt_SaveLayout");
+                client.Drop("1", recorder, channel);
+                save("");
+                client.Command("bt_SaveLayout");
+                save("layout-one");
+                client.Command("bt_SaveLayout");
+
+                Assert.Equal(new[] { "Befor Save Layout Drop Device in Panels", "Please Enter Layout Details", "Layout Save Successfull !" }, boxes.Texts);
+                ScreenLayoutDetails layout = Db.GetLayouts(1).Single(l => l.ScreenName == "layout-one");
+                Assert.Equal("4", layout.PanelLayout);
+                DeviceLayoutMappingModel mapping = Db.GetDeviceMappings(layout.LayoutId).Single();
+                Assert.Equal("1 " + channel, mapping.PanelId + " " + mapping.DeviceId);
+            }
+        }
+
+        [Fact]
+        public void AlarmsOnTheEventPortFillTheEventGridWhoseColumnsCanBeChosen()
+        {
+            int recorder = AddRecorder("event-nvr", 1);
+            using (var boxes = new MessageBoxes())
+            using (var client = new MainWindow())
+            {
+                string alarm = Newtonsoft.Json.JsonConvert.SerializeObject(new RentaZa.ExternalRecorder.RecorderAlarmEventArgs { RecorderId = recorder, ChannelNo = 1, EventType = (int)Enum_EventType.Connected, AdditionalInfo = "link up" });
+                using (var sender = new System.Net.Sockets.TcpClient("127.0.0.1", 5555))
+                    sender.GetStream().Write(System.Text.Encoding.UTF8.GetBytes(alarm), 0, alarm.Length);
+
+                client.Command("bt_Events");
+                Form_EventScreen screen = Form_EventScreen.GetObject();
+                DataGridView grid;
+                Assert.Equal(Enum_EventScreenSelectedTab.LiveEvent, screen.ctrl_EventScreen1.GridSelectedIndex(out grid));
+                Assert.True(Ui.WaitFor(() => grid.Rows.Cast<DataGridViewRow>().Any(r => (string)r.Cells["Device_Name"].Value == "event-nvr-ch1")));
+                EventInfo row = (EventInfo)grid.Rows[0].DataBoundItem;
+                Assert.Equal("Connected link up 1", row.Incident_Category + " " + row.Message + " " + row.OWNER);
+
+                MainWindow.OnDialog<Form_GridProperties>(form =>
+                {
+                    foreach (DataGridViewRow column in Ui.Find<DataGridView>(form, "dgv_Columns").Rows)
+                    {
+                        column.Cells[0].Value = (string)column.Cells[1].Value == "Time" || (string)column.Cells[1].Value == "Device_Name";
+                        if ((string)column.Cells[1].Value == "Device_Name")
+                            column.Cells[2].Value = "Camera";
+                    }
+                    Ui.Find<Button>(form, "bt_Ok").PerformClick();
+                });
+                Ui.Find<Button>(screen, "btnShowHideColumns").PerformClick();
+
+                Assert.Equal(new[] { "Time", "Camera" }, grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.HeaderText));
+                Assert.Equal("1@Time,4@Camera,", UserConfig.XML_VISIBLE_EVENTS_COLUMNS);
+                screen.Close();
+            }
+            UserConfig.Load();
+            Assert.Equal("1@Time,4@Camera,", UserConfig.XML_VISIBLE_EVENTS_COLUMNS);
+        }
+
+        [Fact]
         public void DashboardShowsTheConfiguredPage()
         {
             using (var client = new MainWindow())

@@ -43,9 +43,7 @@ namespace System.Data.SqlClient
         {
             if (!IsMaster && !File.Exists(FileOf(Catalog)))
                 throw new Exception(string.Format("Cannot open database \"{0}\" requested by the login. The login failed.", Catalog));
-            // Enlist=N: DataBase uses no ambient transactions, and Mono's WCF host leaves a finished
-            // one behind on the thread that opens it.
-            var sqlite = new SqliteConnection("Enlist=N;Data Source=" + (IsMaster ? ":memory:" : FileOf(Catalog)));
+            var sqlite = new SqliteConnection("Data Source=" + (IsMaster ? ":memory:" : FileOf(Catalog)));
             sqlite.Open();
             Sqlite = sqlite;
             // WAL and the busy timeout let another process (the worker) use the file at the same time.

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace RentaZa.PlayBack
@@ -93,7 +94,12 @@ namespace RentaZa.PlayBack
                 if (File.Exists(webUrl))
                     jsonWeb = JsonConvert.DeserializeObject<WebUrlJson>(File.ReadAllText(webUrl));
 
-                WcfHostProvider.Instance.Start(PLAYER_PORT);
+                // Mono's service host leaves an ambient transaction on the thread that opens it,
+                // which every later database connection there would meet; it opens on its own
+                // thread.
+                Thread host = new Thread(() => WcfHostProvider.Instance.Start(PLAYER_PORT));
+                host.Start();
+                host.Join();
 
                 // The event screen collects alarms from the start, before its window is opened.
                 IntPtr eventScreen = ctrl_EventScreen.GetObject().Handle;
