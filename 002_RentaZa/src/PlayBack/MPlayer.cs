@@ -265,6 +265,7 @@ namespace RentaZa.PlayBack
             this.BeginInvoke((MethodInvoker)(() =>
             {
                 nvrDevice = nvr;
+                channelDevice = new Channel { ID = nvr.ID, ParentId = nvr.ParentId, Name = nvr.Name };
                 this.lb_CamName.Text = nvr.Name;
                 // By default the requested window is the last hour up to now.
                 PlayNvrChannel(nvr, DateTime.Now.AddHours(-1), DateTime.Now, IsPlayBack);
