@@ -945,8 +945,12 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
 
         public Task<bool> ConnectForAlarm(Nvr nvr)
         {
+            ID = nvr.ID;
+            IPAddress = nvr.IPAddress;
+            Username = nvr.Username;
+            Password = nvr.Password;
             NETDEV_DEVICE_INFO_S deviceInfo = new NETDEV_DEVICE_INFO_S();
-            return Connect(IPAddress.Split(':')[0], Convert.ToInt16(IPAddress.Split(':')[1]), Username, Password, ref deviceInfo);
+            return Connect(IPAddress.Split(':')[0], (short)Convert.ToInt32(IPAddress.Split(':')[1]), Username, Password, ref deviceInfo);
         }
 
         /// <summary>
@@ -1006,8 +1010,8 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         }
 
         /// <summary>
-        /// SDK exception callback. A connection break only clears IsConnected, and every other type
-        /// goes to RaiseAlarm with channel -1.
+        /// SDK exception callback. A connection break clears IsConnected and the login, so
+        /// ConnectionStatus turns false; every other type goes to RaiseAlarm with channel -1.
         /// </summary>
         public void ExceptionReceivedCallback(IntPtr lpUserID, Int32 dwType, IntPtr lpExpHandle, IntPtr lpUserData)
         {
@@ -1019,6 +1023,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                 if ((int)NETDEV_EXCEPTION_TYPE_E.NETDEV_EXCEPTION_CONNECT_BREAK == dwType)
                 {
                     IsConnected = 0;
+                    LoginId = IntPtr.Zero;
                 }
                 else
                 {
@@ -1092,6 +1097,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
 
         private void RaiseAlarm(int alarmType, int channelNo)
         {
+            OnAlarmOccured?.Invoke(this, new RecorderAlarmEventArgs() { RecorderId = ID, RecorderIp = IPAddress, ChannelNo = channelNo, EventType = alarmType });
         }
 
         public Task<bool> FillChannelsInfoAndRaiseAlarmIfChannged(List<Nvr> channels)

@@ -86,7 +86,6 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
         [NonSerialized]
         public static System.Windows.Forms.UserControl Ctrl_IndigoPlayer = new System.Windows.Forms.UserControl();
         private int m_ID = 1;
-        private int NvrId = 0;
 
         enum EMode
         {
@@ -571,7 +570,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
             NET_OUT_PLAY_BACK_BY_TIME_INFO outPlayBack = new NET_OUT_PLAY_BACK_BY_TIME_INFO();
             inPlayBack.stStartTime = NET_TIME.FromDateTime(startTime);
             inPlayBack.stStopTime = NET_TIME.FromDateTime(endTime);
-            inPlayBack.hWnd = _handle;
+            inPlayBack.hWnd = Ctrl_IndigoPlayer.Handle;
             inPlayBack.cbDownLoadPos = null;
             inPlayBack.dwPosUser = IntPtr.Zero;
             inPlayBack.fDownLoadDataCallBack = null;
@@ -1323,7 +1322,8 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                                     {
                                         RecorderIp= IPAddress,
                                         ChannelUniqueId=alarmInfo.Channel.ToString(),
-                                        RecorderId=NvrId,
+                                        ChannelNo=alarmInfo.Channel,
+                                        RecorderId=DeviceId,
                                         EventType=(int)alarmInfo.AlarmType,
                                         EventTypeName= alarmInfo.AlarmType.ToString()
                                     });
@@ -1355,7 +1355,8 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                                     {
                                         RecorderIp = IPAddress,
                                         ChannelUniqueId = alarmInfoOver.Channel.ToString(),
-                                        RecorderId = NvrId,
+                                        ChannelNo = alarmInfoOver.Channel,
+                                        RecorderId = DeviceId,
                                         EventType = (int)alarmInfoOver.AlarmType,
                                         EventTypeName = alarmInfoOver.AlarmType.ToString()
                                     });
@@ -1395,7 +1396,8 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                                 {
                                     RecorderIp = IPAddress,
                                     ChannelUniqueId = alarmInfo.Channel.ToString(),
-                                    RecorderId = NvrId,
+                                    ChannelNo = alarmInfo.Channel,
+                                    RecorderId = DeviceId,
                                     EventType = (int)alarmInfo.AlarmType,
                                     EventTypeName = alarmInfo.AlarmType.ToString()
                                 });
@@ -1423,7 +1425,8 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                                 {
                                     RecorderIp = IPAddress ,
                                     ChannelUniqueId = alarmInfoOver.Channel.ToString(),
-                                    RecorderId = NvrId,
+                                    ChannelNo = alarmInfoOver.Channel,
+                                    RecorderId = DeviceId,
                                     EventType = (int)alarmInfoOver.AlarmType,
                                     EventTypeName = alarmInfoOver.AlarmType.ToString()
                                 });
@@ -1458,7 +1461,8 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                                 {
                                     RecorderIp = IPAddress,
                                     ChannelUniqueId = alarmInfo.Channel.ToString(),
-                                    RecorderId = NvrId,
+                                    ChannelNo = alarmInfo.Channel,
+                                    RecorderId = DeviceId,
                                     EventType = (int)alarmInfo.AlarmType,
                                     EventTypeName = alarmInfo.AlarmType.ToString()
                                 });
@@ -1486,7 +1490,8 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                                 {
                                     RecorderIp = IPAddress,
                                     ChannelUniqueId = alarmInfoOver.Channel.ToString(),
-                                    RecorderId = NvrId,
+                                    ChannelNo = alarmInfoOver.Channel,
+                                    RecorderId = DeviceId,
                                     EventType = (int)alarmInfoOver.AlarmType,
                                     EventTypeName = alarmInfoOver.AlarmType.ToString()
                                 });
@@ -1511,7 +1516,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
 
         private void DisConnectCallBack(IntPtr lLoginID, IntPtr pchDVRIP, Int32 nDVRPort, IntPtr dwUser)
         {
-            
+            LoginId = IntPtr.Zero;
         }
        
 

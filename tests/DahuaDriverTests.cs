@@ -1,0 +1,117 @@
+using NetSDKCS;
+using RentaZa.ExternalRecorder;
+using RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr;
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace RentaZa.Tests
+{
+    public class DahuaDriverTests : RecorderTest
+    {
+        private readonly Dahua_NVR_v1_0_0 driver = new Dahua_NVR_v1_0_0();
+        private readonly UserControl screen = Dahua_NVR_v1_0_0.Ctrl_IndigoPlayer = Screen();
+
+        public DahuaDriverTests()
+        {
+            // The driver's disconnect callback is static and bound to the instance that first makes it.
+            driver.Cleanup();
+            Dahua_NVR_v1_0_0.m_DisConnectCallBack = null;
+        }
+
+        public override void Dispose()
+        {
+            driver.Logout();
+            NETClient.Cleanup();
+            base.Dispose();
+        }
+
+        [Fact]
+        public void LogsInAndIsRefusedWithAWrongPassword()
+        {
+            Assert.False(Login(driver, "wrong"));
+            Assert.Equal("wrong user name or password", NETClient.GetLastError());
+            Assert.True(Login(driver, "admin123"));
+            Assert.Equal(new[] { "login admin refused", "login admin" }, Recorder.Requests);
+        }
+
+        /// <summary>
+        /// Channel alarms come as every channel's state, event alarms as a structure; a start of an
+        /// active alarm raises nothing.
+        /// </summary>
+        [Fact]
+        public void AlarmsReachOnAlarmOccuredWithTheRecorderChannelAndType()
+        {
+            var alarms = new BlockingCollection<RecorderAlarmEventArgs>();
+            driver.OnAlarmOccured += (sender, alarm) => alarms.Add(alarm);
+            Assert.True(Listen(driver));
+            Recorder.PushAlarm(2, (int)EM_ALARM_TYPE.MOTION_ALARM_EX, true);
+            AssertAlarm(alarms, 2, 897);
+            Recorder.PushAlarm(4, (int)EM_ALARM_TYPE.MOTION_ALARM_EX, true);
+            AssertAlarm(alarms, 4, 897);
+            Recorder.PushAlarm(2, (int)EM_ALARM_TYPE.MOTION_ALARM_EX, false);
+            AssertAlarm(alarms, 2, 897);
+            Recorder.PushAlarm(3, (int)EM_ALARM_TYPE.EVENT_MOTIONDETECT, true);
+            AssertAlarm(alarms, 3, 171);
+        }
+
+        [Fact]
+        public void DroppedLinkEndsTheConnection()
+        {
+            Assert.True(Listen(driver));
+            Recorder.DropAll();
+            Assert.True(Ui.WaitFor(() => !driver.ConnectionStatus));
+        }
+
+        [Fact]
+        public void LiveAndPlaybackDrawTheChannelAndPlaybackTimeAdvances()
+        {
+            driver.blnShowStream(Stream(0, DateTime.Now));
+            Shown(screen, "live");
+            DateTime start = DateTime.Now.AddHours(-1);
+            driver.VideoSwitchToPlayBack(start);
+            DateTime first = Shown(screen, "playback");
+            Assert.InRange(first - start, TimeSpan.FromSeconds(-1), TimeSpan.FromSeconds(3));
+            Assert.True(Shown(screen, "playback", first) > first);
+        }
+
+        [Fact]
+        public void PauseHoldsThePlaybackTimeAndSpeedMultipliesIt()
+        {
+            driver.blnShowStream(Stream(1, DateTime.Now.AddHours(-1)));
+            driver.PlaybackShuttleCommand(EShuttleAction.Pause);
+            Ui.WaitFor(() => false, 1500);
+            DateTime paused = Shown(screen, "playback");
+            Ui.WaitFor(() => false, 2000);
+            Assert.Equal(paused, Shown(screen, "playback"));
+            driver.PlaybackShuttleCommand(EShuttleAction.Resume);
+            for (int i = 0; i < 4; i++)
+                driver.PlaybackShuttleCommand(EShuttleAction.SpeedUp);
+            DateTime fast = Shown(screen, "playback", Shown(screen, "playback", paused));
+            Assert.InRange((Shown(screen, "playback", fast) - fast).TotalSeconds, 8, 24);
+        }
+
+        [Fact]
+        public void SnapshotWritesTheLivePictureAsAJpegFile()
+        {
+            driver.blnShowStream(Stream(0, DateTime.Now));
+            Shown(screen, "live");
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            driver.GetSnapshot(folder);
+            AssertJpegIn(folder);
+        }
+
+        [Fact]
+        public void PtzCommandsReachTheRecorder()
+        {
+            driver.blnShowStream(Stream(0, DateTime.Now));
+            driver.Do_PTZ(Enum_PTZ_Button.LEFT, "2");
+            driver.Do_PTZ(Enum_PTZ_Button.STOP, "2");
+            Assert.Equal(new[] { "ptz 2 LEFT move", "ptz 2 UP stop" }, Recorder.Requests.Where(request => request.StartsWith("ptz")));
+        }
+    }
+}

@@ -1,0 +1,109 @@
+using RentaZa.ExternalRecorder;
+using System;
+using System.Collections.Concurrent;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Xunit;
+
+namespace RentaZa.Tests
+{
+    /// <summary>
+    /// A recorder stand-in on a free loopback port (user admin, password admin123, 4 channels)
+    /// for each test, and the checks the driver tests share.
+    /// </summary>
+    public abstract class RecorderTest : IDisposable
+    {
+        protected readonly int Port = Ui.FreePort();
+        protected readonly RecorderStandIn.Recorder Recorder;
+
+        protected RecorderTest()
+        {
+            Recorder = new RecorderStandIn.Recorder(Port, "admin", "admin123", 4);
+            Recorder.Start();
+        }
+
+        public virtual void Dispose()
+        {
+            Recorder.Stop();
+        }
+
+        private Nvr Device(string password)
+        {
+            return new Nvr { ID = 7, IPAddress = "127.0.0.1:" + Port, Username = "admin", Password = password };
+        }
+
+        protected bool Login(IRecorderAlarmHandler driver, string password)
+        {
+            return driver.ConnectForAlarm(Device(password)).Result && driver.ConnectionStatus;
+        }
+
+        /// <summary>
+        /// Connects for alarms as the alarm worker does.
+        /// </summary>
+        protected bool Listen(IRecorderAlarmHandler driver)
+        {
+            return driver.ConnectForAlarm(Device("admin123")).Result && driver.RegisterForAlerts().Result;
+        }
+
+        protected StreamInfo Stream(int isLive, DateTime start)
+        {
+            return StreamInfo.GetStreamInfoAllProperty(isLive, "", "127.0.0.1", Port.ToString(), "admin", "admin123", "2", "Main_Stream", null, start, DateTime.Now);
+        }
+
+        /// <summary>
+        /// A player control with its window made on this thread, which pumps while tests wait.
+        /// </summary>
+        protected static UserControl Screen()
+        {
+            var screen = new UserControl();
+            Assert.NotEqual(IntPtr.Zero, screen.Handle);
+            return screen;
+        }
+
+        /// <summary>
+        /// Runs a call that waits for this thread's messages (as the player's window thread would
+        /// serve them) on another thread.
+        /// </summary>
+        protected static void OffUiThread(Action call)
+        {
+            Task task = Task.Run(call);
+            Assert.True(Ui.WaitFor(() => task.IsCompleted));
+        }
+
+        /// <summary>
+        /// The time on the picture drawn on the screen once it shows channel 2 in the mode ("live"
+        /// or "playback"), and not the time given as before.
+        /// </summary>
+        protected DateTime Shown(Control screen, string mode, DateTime? before = null)
+        {
+            string start = "127.0.0.1:" + Port + "\nchannel 2\n" + mode + " ";
+            DateTime? time = null;
+            Assert.True(Ui.WaitFor(() => screen.Text.StartsWith(start) && screen.BackgroundImage != null && (time = DateTime.Parse(screen.Text.Substring(start.Length))) != before));
+            return time.Value;
+        }
+
+        protected static T Take<T>(BlockingCollection<T> items)
+        {
+            T item;
+            Assert.True(items.TryTake(out item, 5000));
+            return item;
+        }
+
+        protected void AssertAlarm(BlockingCollection<RecorderAlarmEventArgs> alarms, int channel, int type)
+        {
+            RecorderAlarmEventArgs alarm = Take(alarms);
+            Assert.Equal(new object[] { 7, "127.0.0.1:" + Port, channel, type }, new object[] { alarm.RecorderId, alarm.RecorderIp, alarm.ChannelNo, alarm.EventType });
+        }
+
+        protected static void AssertJpegIn(string folder)
+        {
+            using (Image picture = Image.FromFile(Directory.GetFiles(folder).Single()))
+                Assert.Equal(ImageFormat.Jpeg.Guid, picture.RawFormat.Guid);
+            Directory.Delete(folder, true);
+        }
+    }
+}
