@@ -1,3 +1,5 @@
+// The recorder stand-in as a program (Recorder.cs says what it stands in for): started by hand to
+// give the drivers a recorder to log in to.
 using System;
 using System.Threading;
 
