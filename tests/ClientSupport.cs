@@ -78,6 +78,10 @@ namespace RentaZa.Tests
                 }
                 catch (ArgumentException)
                 {
+                    // The player has gone already.
+                }
+                catch (InvalidOperationException)
+                {
                 }
                 MPlayer.Remove_DictionaryChannle(pane._Process_ID);
             }

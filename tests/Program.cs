@@ -33,7 +33,9 @@ namespace RentaZa.Tests
                     Thread.Sleep(100);
             }
             Console.WriteLine("{0} passed, {1} failed", passed, failed);
-            return failed == 0 && passed > 0 ? 0 : 1;
+            // Listener threads of the code under test would keep the process alive.
+            Environment.Exit(failed == 0 && passed > 0 ? 0 : 1);
+            return 1;
         }
     }
 }

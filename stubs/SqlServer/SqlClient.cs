@@ -43,7 +43,9 @@ namespace System.Data.SqlClient
         {
             if (!IsMaster && !File.Exists(FileOf(Catalog)))
                 throw new Exception(string.Format("Cannot open database \"{0}\" requested by the login. The login failed.", Catalog));
-            var sqlite = new SqliteConnection("Data Source=" + (IsMaster ? ":memory:" : FileOf(Catalog)));
+            // Journal Mode=WAL: Mono.Data.Sqlite would otherwise set the file back to DELETE on
+            // every open, which waits for every other process that has it open.
+            var sqlite = new SqliteConnection(IsMaster ? "Data Source=:memory:" : "Journal Mode=WAL;Data Source=" + FileOf(Catalog));
             sqlite.Open();
             Sqlite = sqlite;
             // WAL and the busy timeout let another process (the worker) use the file at the same time.
