@@ -27,7 +27,8 @@ namespace RentaZa.Tests
                     Console.WriteLine("FAIL " + info.TestDisplayName + Environment.NewLine + info.ExceptionMessage + Environment.NewLine + info.ExceptionStackTrace);
                 };
                 runner.OnExecutionComplete = info => done.Set();
-                runner.Start(args.Length > 0 ? args[0] : null, parallel: false);
+                // One worker thread runs every test, as one UI thread runs the client.
+                runner.Start(args.Length > 0 ? args[0] : null, parallel: false, maxParallelThreads: 1);
                 done.WaitOne();
                 while (runner.Status != AssemblyRunnerStatus.Idle)
                     Thread.Sleep(100);

@@ -64,15 +64,27 @@ namespace RentaZa.Tests
         /// </summary>
         public static bool WaitFor(Func<bool> condition, int milliseconds = 10000)
         {
-            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
-            while (!condition())
+            // What the loop runs may start async void work that never ends here (a pane waits for
+            // its player's window handle, which Mono never gives), so the test framework's context,
+            // which waits for such work, is set aside meanwhile.
+            SynchronizationContext context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            try
             {
-                if (DateTime.Now > end)
-                    return false;
-                Application.DoEvents();
-                Thread.Sleep(20);
+                DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+                while (!condition())
+                {
+                    if (DateTime.Now > end)
+                        return false;
+                    Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+                return true;
             }
-            return true;
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
         }
 
         public static T Find<T>(Control parent, string name) where T : Control

@@ -46,7 +46,10 @@ namespace System.Data.SqlClient
             // Journal Mode=WAL: Mono.Data.Sqlite would otherwise set the file back to DELETE on
             // every open, which waits for every other process that has it open.
             var sqlite = new SqliteConnection(IsMaster ? "Data Source=:memory:" : "Journal Mode=WAL;Data Source=" + FileOf(Catalog));
-            sqlite.Open();
+            // DataBase uses no ambient transactions, and Mono's WCF leaves one behind on the
+            // threads that open its hosts and channels; the connection stays out of it.
+            using (new Transactions.TransactionScope(Transactions.TransactionScopeOption.Suppress))
+                sqlite.Open();
             Sqlite = sqlite;
             // WAL and the busy timeout let another process (the worker) use the file at the same time.
             TSql.Query(Sqlite, IsMaster

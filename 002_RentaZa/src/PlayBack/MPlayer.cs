@@ -477,7 +477,7 @@ namespace RentaZa.PlayBack
                 string PluginPath = "";
                 PluginPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
-                processInfo.FileName = PluginPath + "\\" + exeName + ".exe";
+                processInfo.FileName = Path.Combine(PluginPath, exeName + ".exe");
                 processInfo.Arguments = "\"" + args + "\"";
                 processInfo.UseShellExecute = false;
 
