@@ -229,6 +229,95 @@ namespace RentaZa.Tests
         }
 
         [Fact]
+        public void DroppedChannelPlaysAndThePaneCommandsReachTheRecorder()
+        {
+            int port = Ui.FreePort();
+            var recorder = new RecorderStandIn.Recorder(port, "admin", "admin123", 4);
+            recorder.Start();
+            int id = Db.InsertUpdateNVR(new Nvr { DeviceType = 1, Name = "play-nvr", IPAddress = "127.0.0.1:" + port, Username = "admin", Password = "admin123", UserId = 1 });
+            int channel = Db.InsertUpdateNVR(new Nvr { DeviceType = 2, Name = "play-ch1", IPAddress = "127.0.0.1:" + port, Username = "admin", Password = "admin123", ParentId = id, ChannelNo = "1", UserId = 1 });
+            Func<string, bool> logged = request => Ui.WaitFor(() => recorder.Requests.Any(r => r.StartsWith(request)), 20000);
+            try
+            {
+                using (var client = new MainWindow())
+                {
+                    MPlayer pane = client.Drop("2", id, channel);
+                    Assert.True(logged("live 1 0"));
+                    Assert.True(Ui.WaitFor(() => RentaZa.Wcf.WcfHost.m_clients.Values.Any(c => c.ProcessID == pane._Process_ID), 20000));
+
+                    PTZButton up = Ui.Find<PTZControls>(client.Form, "ptz_Controls").Controls[0].Controls.OfType<PTZButton>().Single(b => b.Command == "UP");
+                    Ui.Mouse(up, "OnMouseDown");
+                    Assert.True(logged("ptz 1 NETDEV_PTZ_UP"));
+
+                    Ui.Mouse(Ui.Find<PictureBox>(pane, "bt_SwitchVideo"), "OnClick");
+                    Assert.True(logged("playback 1 "));
+                    var timeline = Ui.Find<TimelineUserControl>(pane, "ctrl_SimpleTimeLine1");
+                    DateTime? first = timeline.currentPlaybackTime;
+                    Assert.True(Ui.WaitFor(() => timeline.currentPlaybackTime != first, 20000));
+
+                    System.Diagnostics.Process player = System.Diagnostics.Process.GetProcessById(pane._Process_ID);
+                    Ui.Mouse(Ui.Find<PictureBox>(pane, "bt_Close"), "OnClick");
+                    Assert.True(player.WaitForExit(20000));
+                    Assert.False(Ctrl_PlayBack.dic_MediaPlayer.ContainsKey("2"));
+                }
+            }
+            finally
+            {
+                recorder.Stop();
+            }
+        }
+
+        [Fact]
+        public void DoubleClickedEventPlaysItsChannelFromTheEventTime()
+        {
+            int port = Ui.FreePort();
+            var recorder = new RecorderStandIn.Recorder(port, "admin", "admin123", 4);
+            recorder.Start();
+            int id = Db.InsertUpdateNVR(new Nvr { DeviceType = 1, Name = "popup-nvr", IPAddress = "127.0.0.1:" + port, Username = "admin", Password = "admin123", UserId = 1 });
+            Db.InsertUpdateNVR(new Nvr { DeviceType = 2, Name = "popup-ch1", IPAddress = "127.0.0.1:" + port, Username = "admin", Password = "admin123", ParentId = id, ChannelNo = "1", UserId = 1 });
+            try
+            {
+                using (var client = new MainWindow())
+                {
+                    string alarm = Newtonsoft.Json.JsonConvert.SerializeObject(new RentaZa.ExternalRecorder.RecorderAlarmEventArgs { RecorderId = id, ChannelNo = 1, EventType = (int)Enum_EventType.Motion_Detected });
+                    using (var sender = new System.Net.Sockets.TcpClient("127.0.0.1", 5555))
+                        sender.GetStream().Write(System.Text.Encoding.UTF8.GetBytes(alarm), 0, alarm.Length);
+                    DataGridView grid;
+                    ctrl_EventScreen.GetObject().GridSelectedIndex(out grid);
+                    DataGridViewRow row = null;
+                    Assert.True(Ui.WaitFor(() => (row = grid.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => (string)r.Cells["Device_Name"].Value == "popup-ch1")) != null));
+                    DateTime eventTime = (DateTime)row.Cells["Time"].Value;
+
+                    string playback = null;
+                    MainWindow.OnDialog<FormPopupVideo>(popup =>
+                    {
+                        var poll = new Timer { Interval = 100 };
+                        DateTime end = DateTime.Now.AddSeconds(20);
+                        poll.Tick += (s, e) =>
+                        {
+                            playback = recorder.Requests.FirstOrDefault(r => r.StartsWith("playback 1 "));
+                            if (playback != null || DateTime.Now > end)
+                            {
+                                poll.Stop();
+                                popup.Close();
+                            }
+                        };
+                        poll.Start();
+                    });
+                    typeof(DataGridView).GetMethod("OnCellMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(grid, new object[] { new DataGridViewCellMouseEventArgs(0, row.Index, 1, 1, new MouseEventArgs(MouseButtons.Left, 2, 1, 1, 0)) });
+
+                    Assert.NotNull(playback);
+                    Assert.True(Math.Abs((DateTime.Parse(playback.Split(' ')[2]) - eventTime).TotalSeconds) < 60);
+                }
+            }
+            finally
+            {
+                recorder.Stop();
+            }
+        }
+
+        [Fact]
         public void DashboardShowsTheConfiguredPage()
         {
             using (var client = new MainWindow())
