@@ -16,6 +16,9 @@ namespace RentaZa.Tests
         {
             // Windows Forms starts on this thread before any test runs on another.
             new Control().Dispose();
+            // Each player a pane starts keeps a pool thread waiting for the player's window handle,
+            // which Mono never gives; enough threads keep the rest of the work going.
+            ThreadPool.SetMinThreads(64, 64);
             int passed = 0, failed = 0;
             var done = new ManualResetEvent(false);
             using (var runner = AssemblyRunner.WithoutAppDomain(typeof(Program).Assembly.Location))
