@@ -883,7 +883,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         public Task<bool> Connect()
         {
             NETDEV_DEVICE_INFO_S stDevInfo = new NETDEV_DEVICE_INFO_S();
-            return Connect(IPAddress.Split(':')[0], Convert.ToInt16(IPAddress.Split(':')[1]), Username, Password, ref stDevInfo);
+            return Connect(IPAddress.Split(':')[0], (short)Convert.ToInt32(IPAddress.Split(':')[1]), Username, Password, ref stDevInfo);
         }
 
         /// <summary>
@@ -949,8 +949,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             IPAddress = nvr.IPAddress;
             Username = nvr.Username;
             Password = nvr.Password;
-            NETDEV_DEVICE_INFO_S deviceInfo = new NETDEV_DEVICE_INFO_S();
-            return Connect(IPAddress.Split(':')[0], (short)Convert.ToInt32(IPAddress.Split(':')[1]), Username, Password, ref deviceInfo);
+            return Connect();
         }
 
         /// <summary>
