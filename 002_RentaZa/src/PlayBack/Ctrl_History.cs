@@ -1,6 +1,5 @@
 using RentaZa.Comman;
 using System;
-using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace RentaZa.PlayBack
@@ -24,20 +23,7 @@ namespace RentaZa.PlayBack
             {
                 dgView_HistoryEvents.AutoGenerateColumns = true;
                 dgView_HistoryEvents.DataSource = RentaZa.DataBase.DataBase.GetIncidentEvents(DateTime.Today, DateTime.Today.AddDays(1));
-
-                // The setting is read as ctrl_EventScreen reads its own: the part after '@' names
-                // a column's DataPropertyName.
-                List<string> visible_cols = new List<string>();
-                foreach (string ar_col in UserConfig.XML_VISIBLE_EVENT_HISTORY_COLUMNS.Split(','))
-                {
-                    string[] cols_info = ar_col.Split('@');
-                    if (cols_info.Length > 1)
-                        visible_cols.Add(cols_info[1].Trim());
-                }
-                foreach (DataGridViewColumn column in dgView_HistoryEvents.Columns)
-                {
-                    column.Visible = visible_cols.Contains(column.DataPropertyName);
-                }
+                ctrl_EventScreen.ShowColumns(dgView_HistoryEvents, UserConfig.XML_VISIBLE_EVENT_HISTORY_COLUMNS);
             }
             catch (Exception ex)
             {

@@ -53,12 +53,21 @@ namespace RentaZa.PlayBack
             dgView_CurrentEvents.AutoGenerateColumns = true;
             dgView_CurrentEvents.DataSource = _liveEvents;
             dgView_CurrentEvents.RowsDefaultCellStyle.ForeColor = Color.Black;
+            ShowColumns(dgView_CurrentEvents, UserConfig.XML_VISIBLE_EVENTS_COLUMNS);
 
-            // Each comma-separated entry is read as "label@PropertyName". Only the part after the
-            // first '@' is used, matched against DataPropertyName. For example,
-            // "When@Time,Text@Message" shows only Time and Message. Entries without '@' are
-            // ignored, and any column not listed stays hidden.
-            string[] ar_cols = UserConfig.XML_VISIBLE_EVENTS_COLUMNS.Split(',');
+            if (this.tabControl1.TabPages.Count > 1)
+                this.tabControl1.TabPages.RemoveAt(1);
+        }
+
+        /// <summary>
+        /// Each comma-separated entry is read as "label@PropertyName". Only the part after the
+        /// first '@' is used, matched against DataPropertyName. For example,
+        /// "When@Time,Text@Message" shows only Time and Message. Entries without '@' are
+        /// ignored, and any column not listed stays hidden.
+        /// </summary>
+        internal static void ShowColumns(DataGridView grid, string setting)
+        {
+            string[] ar_cols = setting.Split(',');
             List<string> visible_cols = new List<string>();
             foreach (string ar_col in ar_cols)
             {
@@ -67,13 +76,10 @@ namespace RentaZa.PlayBack
                     visible_cols.Add(cols_info[1].Trim());
             }
 
-            foreach (DataGridViewColumn column in dgView_CurrentEvents.Columns)
+            foreach (DataGridViewColumn column in grid.Columns)
             {
                 column.Visible = visible_cols.Contains(column.DataPropertyName);
             }
-
-            if (this.tabControl1.TabPages.Count > 1)
-                this.tabControl1.TabPages.RemoveAt(1);
         }
 
         private void Ctrl_EventScreen_Load(object sender, EventArgs e)
