@@ -193,6 +193,9 @@ namespace RentaZa.Tests
         public void AlarmsOnTheEventPortFillTheEventGridWhoseColumnsCanBeChosen()
         {
             int recorder = AddRecorder("event-nvr", 1);
+            // A fresh install's settings.
+            typeof(UserConfig).TypeInitializer.Invoke(null, null);
+            Func<DataGridView, string[]> visible = grid => grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.DataPropertyName).ToArray();
             using (var boxes = new MessageBoxes())
             using (var client = new MainWindow())
             {
@@ -207,6 +210,7 @@ namespace RentaZa.Tests
                 Assert.True(Ui.WaitFor(() => grid.Rows.Cast<DataGridViewRow>().Any(r => (string)r.Cells["Device_Name"].Value == "event-nvr-ch1")));
                 EventInfo row = (EventInfo)grid.Rows[0].DataBoundItem;
                 Assert.Equal("Connected link up 1", row.Incident_Category + " " + row.Message + " " + row.OWNER);
+                Assert.Equal(new[] { "Time", "Device_Name", "Message" }, visible(grid));
 
                 MainWindow.OnDialog<Form_GridProperties>(form =>
                 {
@@ -221,11 +225,18 @@ namespace RentaZa.Tests
                 Ui.Find<Button>(screen, "btnShowHideColumns").PerformClick();
 
                 Assert.Equal(new[] { "Time", "Camera" }, grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.HeaderText));
-                Assert.Equal("1@Time,4@Camera,", UserConfig.XML_VISIBLE_EVENTS_COLUMNS);
                 screen.Close();
             }
+            // The next start loads the saved choice and builds the event screen anew.
             UserConfig.Load();
-            Assert.Equal("1@Time,4@Camera,", UserConfig.XML_VISIBLE_EVENTS_COLUMNS);
+            using (var client = new MainWindow())
+            {
+                client.Command("bt_Events");
+                DataGridView grid;
+                Form_EventScreen.GetObject().ctrl_EventScreen1.GridSelectedIndex(out grid);
+                Assert.Equal(new[] { "Time", "Device_Name" }, visible(grid));
+                Form_EventScreen.GetObject().Close();
+            }
         }
 
         [Fact]

@@ -16,18 +16,18 @@ namespace RentaZa.Comman
         #region XML_DATA-PATH
 
         /// <summary>
-        /// Each entry is index@header, separated by commas. The indexes match Enum_EventColumn
+        /// Each entry is index@column, separated by commas. The indexes match Enum_EventColumn
         /// values, for example 11 is Incident_State.
         /// </summary>
         public static string XML_VISIBLE_INCIDENTS_COLUMNS = "1@Time,4@Device Name,5@Message,6@Category,11@State";
 
 
-        public static string XML_VISIBLE_EVENTS_COLUMNS = "1@Time,4@Device Name,5@Message";
+        public static string XML_VISIBLE_EVENTS_COLUMNS = "1@Time,4@Device_Name,5@Message";
 
 
         public static string XML_VISIBLE_INCIDENT_HISTORY_COLUMNS = "1@Time,4@Device Name,5@Message,6@Category";
 
-        public static string XML_VISIBLE_EVENT_HISTORY_COLUMNS = "1@Time,4@Device Name,5@Message";
+        public static string XML_VISIBLE_EVENT_HISTORY_COLUMNS = "1@Time,4@Device_Name,5@Message";
 
 
         public static bool XML_DisplayIncidentImageWithAlarm = true;

@@ -103,9 +103,9 @@ namespace RentaZa.PlayBack
                 {
                     gridView.Columns[column.Name].Visible = true;
                     gridView.Columns[column.Name].HeaderText = lib.DisplayText;
-                    // HeaderText is read after it was replaced, so the saved entry holds the new
-                    // text, e.g. "0@Time,3@Camera," with a trailing comma.
-                    columnsIndex += column.DisplayIndex.ToString() + "@" + column.HeaderText + ",";
+                    // The saved entry names the column's DataPropertyName, which ShowColumns reads,
+                    // e.g. "0@Time,3@Device_Name," with a trailing comma.
+                    columnsIndex += column.DisplayIndex.ToString() + "@" + column.DataPropertyName + ",";
                 }
                 else
                 {

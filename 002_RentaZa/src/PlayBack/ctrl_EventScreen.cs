@@ -47,13 +47,11 @@ namespace RentaZa.PlayBack
             InitializeComponent();
             Initialize_Ctrl_Events();
 
-            // Columns are generated from EventInfo's public properties when the DataSource is set.
-            // Visibility must therefore be applied after this binding, or there are no columns to
-            // hide.
+            // Columns are generated from EventInfo's public properties once the grid has a binding
+            // context, after this binding; visibility is therefore applied on Load, when they exist.
             dgView_CurrentEvents.AutoGenerateColumns = true;
             dgView_CurrentEvents.DataSource = _liveEvents;
             dgView_CurrentEvents.RowsDefaultCellStyle.ForeColor = Color.Black;
-            ShowColumns(dgView_CurrentEvents, UserConfig.XML_VISIBLE_EVENTS_COLUMNS);
 
             if (this.tabControl1.TabPages.Count > 1)
                 this.tabControl1.TabPages.RemoveAt(1);
@@ -84,6 +82,7 @@ namespace RentaZa.PlayBack
 
         private void Ctrl_EventScreen_Load(object sender, EventArgs e)
         {
+            ShowColumns(dgView_CurrentEvents, UserConfig.XML_VISIBLE_EVENTS_COLUMNS);
         }
 
         #region "live events"
