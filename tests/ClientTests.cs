@@ -131,6 +131,7 @@ namespace RentaZa.Tests
         {
             int recorder = AddRecorder("user-nvr", 1);
             UserDetails user = Db.InsertUpdateUserDetails(new UserDetails { userType = UserType.Admin, username = "user-modify", password = "Old@12345" });
+            bool cancelled = false;
             using (var boxes = new MessageBoxes())
             using (var client = new MainWindow())
             {
@@ -145,9 +146,17 @@ namespace RentaZa.Tests
                     TreeView devices = Ui.Find<TreeView>(form, "treeView1");
                     devices.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "user-nvr").Nodes[0].Checked = true;
                     Ui.Find<Button>(form, "btnModfiy").PerformClick();
-                    form.Close();
+                    Ui.Find<TextBox>(form, "tB_ChangePassword").Text = "Not@12345";
+                    bool closing = false;
+                    form.FormClosing += (s, e) => closing = true;
+                    Ui.Find<Button>(form, "bt_Cancel").PerformClick();
+                    cancelled = closing;
+                    if (!closing)
+                        form.Close();
                 });
                 client.Command("bt_ModifyUser");
+
+                Assert.True(cancelled);
 
                 Assert.Contains("User Updated Successfully ✅", boxes.Texts);
                 UserDetails saved = Db.GetAllUser().Single(u => u.username == "user-modify");
@@ -167,6 +176,7 @@ namespace RentaZa.Tests
             {
                 Action<string> save = name => MainWindow.OnDialog<ScreenLayout>(form =>
                 {
+                    Ui.Find<CheckBox>(form, "cB_DefaultLayout").Checked = true;
                     Ui.Find<TextBox>(form, "tb_LayoutName").Text = name;
                     Ui.Find<TextBox>(form, "tb_layoutDescription").Text = "front door";
                     Ui.Find<Button>(form, "bt_SaveLayout").PerformClick();
@@ -183,7 +193,7 @@ namespace RentaZa.Tests
 
                 Assert.Equal(new[] { "Befor Save Layout Drop Device in Panels", "Please Enter Layout Details", "Layout Save Successfull !" }, boxes.Texts);
                 ScreenLayoutDetails layout = Db.GetLayouts(1).Single(l => l.ScreenName == "layout-one");
-                Assert.Equal("4", layout.PanelLayout);
+                Assert.Equal("4 1", layout.PanelLayout + " " + layout.DelaultLayout);
                 DeviceLayoutMappingModel mapping = Db.GetDeviceMappings(layout.LayoutId).Single();
                 Assert.Equal("1 " + channel, mapping.PanelId + " " + mapping.DeviceId);
             }
@@ -259,6 +269,11 @@ namespace RentaZa.Tests
                     PTZButton up = Ui.Find<PTZControls>(client.Form, "ptz_Controls").Controls[0].Controls.OfType<PTZButton>().Single(b => b.Command == "UP");
                     Ui.Mouse(up, "OnMouseDown");
                     Assert.True(logged("ptz 1 NETDEV_PTZ_UP"));
+                    Button zoomIn = Ui.Find<PTZControls>(client.Form, "ptz_Controls").Controls.OfType<Button>().First();
+                    Ui.Mouse(zoomIn, "OnMouseDown");
+                    Ui.Mouse(zoomIn, "OnMouseUp");
+                    Assert.True(logged("ptz 1 NETDEV_PTZ_ZOOM_IN"));
+                    Assert.True(logged("ptz 1 NETDEV_PTZ_MOVE_STOP"));
 
                     Ui.Mouse(Ui.Find<PictureBox>(pane, "bt_SwitchVideo"), "OnClick");
                     Assert.True(logged("playback 1 "));
@@ -300,26 +315,55 @@ namespace RentaZa.Tests
                     DateTime eventTime = (DateTime)row.Cells["Time"].Value;
 
                     string playback = null;
+                    DateTime picked = DateTime.Now.AddMinutes(-10);
+                    var done = new System.Collections.Generic.List<string>();
                     MainWindow.OnDialog<FormPopupVideo>(popup =>
                     {
-                        var poll = new Timer { Interval = 100 };
-                        DateTime end = DateTime.Now.AddSeconds(20);
-                        poll.Tick += (s, e) =>
-                        {
-                            playback = recorder.Requests.FirstOrDefault(r => r.StartsWith("playback 1 "));
-                            if (playback != null || DateTime.Now > end)
-                            {
-                                poll.Stop();
-                                popup.Close();
-                            }
-                        };
-                        poll.Start();
+                        Func<string, bool> logged = request => Ui.WaitFor(() => recorder.Requests.Any(r => r.StartsWith(request)), 20000);
+                        Func<MPlayer> pane = () => Ui.Find<Panel>(popup, "panel1").Controls.OfType<MPlayer>().Single();
+                        Func<DateTime?> time = () => Ui.Find<TimelineUserControl>(pane(), "ctrl_SimpleTimeLine1").currentPlaybackTime;
+                        Action<string> press = button => Ui.Find<Button>(popup, button).PerformClick();
+                        if (logged("playback 1 "))
+                            playback = recorder.Requests.First(r => r.StartsWith("playback 1 "));
+                        Ui.WaitFor(() => RentaZa.Wcf.WcfHost.m_clients.Values.Any(c => c.ProcessID == pane()._Process_ID), 20000);
+                        var first = System.Diagnostics.Process.GetProcessById(pane()._Process_ID);
+
+                        Ui.Find<DateTimePicker>(popup, "dateTimePicker1").Value = picked;
+                        press("bt_SerchPlayBack");
+                        if (Ui.WaitFor(() => first.HasExited, 20000) && logged("playback 1 " + picked.ToString("yyyy-MM-ddTHH:mm:ss")))
+                            done.Add("picked");
+                        DateTime? start = time();
+                        Ui.WaitFor(() => time() != start, 20000);
+
+                        press("bt_PlayPause");
+                        Ui.WaitFor(() => false, 2000);
+                        DateTime? paused = time();
+                        Ui.WaitFor(() => false, 2000);
+                        if (time() == paused)
+                            done.Add("paused");
+                        press("bt_PlayPause");
+                        if (Ui.WaitFor(() => time() > paused))
+                            done.Add("resumed");
+                        press("bt_backward");
+                        DateTime? before = time();
+                        if (Ui.WaitFor(() => time() < before))
+                            done.Add("backward");
+                        press("bt_forword");
+                        before = time();
+                        if (Ui.WaitFor(() => time() > before))
+                            done.Add("forward");
+                        var player = System.Diagnostics.Process.GetProcessById(pane()._Process_ID);
+                        press("bt_Stop");
+                        if (Ui.WaitFor(() => player.HasExited, 20000))
+                            done.Add("stopped");
+                        popup.Close();
                     });
                     typeof(DataGridView).GetMethod("OnCellMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                         .Invoke(grid, new object[] { new DataGridViewCellMouseEventArgs(0, row.Index, 1, 1, new MouseEventArgs(MouseButtons.Left, 2, 1, 1, 0)) });
 
                     Assert.NotNull(playback);
                     Assert.True(Math.Abs((DateTime.Parse(playback.Split(' ')[2]) - eventTime).TotalSeconds) < 60);
+                    Assert.Equal(new[] { "picked", "paused", "resumed", "backward", "forward", "stopped" }, done);
                 }
             }
             finally

@@ -2,6 +2,7 @@ using RentaZa.Comman;
 using RentaZa.DataBase;
 using RentaZa.PlayBack;
 using RentaZa.Properties;
+using RentaZa.Wcf;
 using MetroFramework;
 using System;
 using System.CodeDom.Compiler;
@@ -19,6 +20,10 @@ namespace RentaZa.Comman
     public class FormPopupVideo : Form
     {
         Nvr _nvr;
+        /// <summary>
+        /// The pane PlayVideo created last; the playback buttons command its player.
+        /// </summary>
+        MPlayer uc_Live_CHnl;
         private TableLayoutPanel tableLayoutPanel1;
         private Panel panel1;
         private Panel panel2;
@@ -43,7 +48,7 @@ namespace RentaZa.Comman
         {
             try
             {
-                MPlayer uc_Live_CHnl = new MPlayer
+                uc_Live_CHnl = new MPlayer
                 {
                     Name = "",
                     Dock = DockStyle.Fill,
@@ -55,6 +60,72 @@ namespace RentaZa.Comman
                 // Runs after the control is added to the panel, so the player has a parent when
                 // playback starts.
                 uc_Live_CHnl.PlayNvrChannel(_nvr, _startTime, _endTime, true);
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.handleException(ex);
+            }
+        }
+
+        private void bt_PlayPause_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                // Each press turns between pause and resume.
+                uc_Live_CHnl.IsPlayPause = !uc_Live_CHnl.IsPlayPause;
+                uc_Live_CHnl.SendCommand(uc_Live_CHnl.IsPlayPause ? Enum_AppliedMenu.Pause : Enum_AppliedMenu.Resume);
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.handleException(ex);
+            }
+        }
+
+        private void bt_backward_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                uc_Live_CHnl.SendCommand(Enum_AppliedMenu.Slow_Forward);
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.handleException(ex);
+            }
+        }
+
+        private void bt_forword_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                uc_Live_CHnl.SendCommand(Enum_AppliedMenu.Fast_Forward);
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.handleException(ex);
+            }
+        }
+
+        private void bt_Stop_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                uc_Live_CHnl.SendCommand(Enum_AppliedMenu.STOP_VIDEO);
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.handleException(ex);
+            }
+        }
+
+        /// <summary>
+        /// Stops the current player and plays back from the picker's time up to now.
+        /// </summary>
+        private void bt_SerchPlayBack_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                uc_Live_CHnl.SendCommand(Enum_AppliedMenu.STOP_VIDEO);
+                PlayVideo(dateTimePicker1.Value, DateTime.Now);
             }
             catch (Exception ex)
             {
@@ -153,6 +224,7 @@ namespace RentaZa.Comman
             this.bt_SerchPlayBack.Size = new System.Drawing.Size(36, 26);
             this.bt_SerchPlayBack.TabIndex = 1;
             this.bt_SerchPlayBack.UseVisualStyleBackColor = true;
+            this.bt_SerchPlayBack.Click += new System.EventHandler(this.bt_SerchPlayBack_Click);
             // 
             // bt_forword
             // 
@@ -165,6 +237,7 @@ namespace RentaZa.Comman
             this.bt_forword.Size = new System.Drawing.Size(32, 32);
             this.bt_forword.TabIndex = 4;
             this.bt_forword.UseVisualStyleBackColor = true;
+            this.bt_forword.Click += new System.EventHandler(this.bt_forword_Click);
             // 
             // dateTimePicker1
             // 
@@ -187,6 +260,7 @@ namespace RentaZa.Comman
             this.bt_backward.Size = new System.Drawing.Size(32, 32);
             this.bt_backward.TabIndex = 3;
             this.bt_backward.UseVisualStyleBackColor = true;
+            this.bt_backward.Click += new System.EventHandler(this.bt_backward_Click);
             // 
             // bt_Stop
             // 
@@ -199,6 +273,7 @@ namespace RentaZa.Comman
             this.bt_Stop.Size = new System.Drawing.Size(32, 32);
             this.bt_Stop.TabIndex = 2;
             this.bt_Stop.UseVisualStyleBackColor = true;
+            this.bt_Stop.Click += new System.EventHandler(this.bt_Stop_Click);
             // 
             // bt_PlayPause
             // 
@@ -211,6 +286,7 @@ namespace RentaZa.Comman
             this.bt_PlayPause.Size = new System.Drawing.Size(32, 32);
             this.bt_PlayPause.TabIndex = 1;
             this.bt_PlayPause.UseVisualStyleBackColor = true;
+            this.bt_PlayPause.Click += new System.EventHandler(this.bt_PlayPause_Click);
             // 
             // FormPopupVideo
             // 

@@ -94,7 +94,7 @@ namespace RentaZa.Comman
 	public class ScreenLayout : Form
 	{
 		/// <summary>
-		/// Stays 0; the DefaultLayout check box is not read when saving.
+		/// 1 when the DefaultLayout check box is ticked at saving, else 0.
 		/// </summary>
 		private int defaultLayout = 0;
 		private UserDetails _userDetails = null;
@@ -140,6 +140,7 @@ namespace RentaZa.Comman
 					MessageBox.Show("Befor Save Layout Drop Device in Panels");
 					return;
 				}
+				defaultLayout = cB_DefaultLayout.Checked ? 1 : 0;
 				int layoutId = RentaZa.DataBase.DataBase.AddLayout(screenName, ScreenDescription, _userDetails.UserId, panelLayout, defaultLayout);
 				// An id of 0 means the layout row was not created, so no mappings are written.
 				if (layoutId == 0)

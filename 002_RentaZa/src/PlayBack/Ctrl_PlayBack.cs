@@ -51,8 +51,8 @@ namespace RentaZa.PlayBack
             { "UP", Enum_PTZ_Button.UP }, { "DOWN", Enum_PTZ_Button.DOWN },
             { "LEFT", Enum_PTZ_Button.LEFT }, { "RIGHT", Enum_PTZ_Button.RIGHT },
             { "CENTER", Enum_PTZ_Button.HOME }, { "STOP", Enum_PTZ_Button.STOP },
-            { "ZoomIn", Enum_PTZ_Button.ZOOM_IN }, { "ZoomInStop", Enum_PTZ_Button.ZOOM_STOP },
-            { "ZoomOut", Enum_PTZ_Button.ZOOM_OUT }, { "ZoomOutStop", Enum_PTZ_Button.ZOOM_STOP },
+            { "ZoomIn", Enum_PTZ_Button.ZOOM_IN }, { "ZoomInStop", Enum_PTZ_Button.STOP },
+            { "ZoomOut", Enum_PTZ_Button.ZOOM_OUT }, { "ZoomOutStop", Enum_PTZ_Button.STOP },
         };
 
         private readonly UserDetails m_userDetails;

@@ -251,7 +251,7 @@ namespace RentaZa.PlayBack
         {
             try
             {
-
+                this.Close();
             }
             catch (Exception x)
             {
