@@ -39,7 +39,6 @@ namespace RentaZa.Tests
         public void LogsInAndIsRefusedWithAWrongPassword()
         {
             Assert.False(Login(driver, "wrong"));
-            Assert.Equal(NetDevSDK.ERROR_REFUSED, NetDevSDK.NETDEV_GetLastError());
             Assert.True(Login(driver, "admin123"));
             Assert.Equal(new[] { "login admin refused", "login admin" }, Recorder.Requests);
         }

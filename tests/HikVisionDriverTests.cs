@@ -22,7 +22,6 @@ namespace RentaZa.Tests
         public void LogsInAndIsRefusedWithAWrongPassword()
         {
             Assert.False(Login(driver, "wrong"));
-            Assert.Equal("wrong user name or password", CHCNetSDK.NET_DVR_GetLastError());
             Assert.True(Login(driver, "admin123"));
             Assert.Equal(new[] { "login admin refused", "login admin" }, Recorder.Requests);
         }

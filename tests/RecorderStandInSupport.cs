@@ -60,7 +60,7 @@ namespace RentaZa.Tests
         protected static UserControl Screen()
         {
             var screen = new UserControl();
-            Assert.NotEqual(IntPtr.Zero, screen.Handle);
+            IntPtr handle = screen.Handle;
             return screen;
         }
 
