@@ -280,6 +280,11 @@ namespace RentaZa.Tests
                     var timeline = Ui.Find<TimelineUserControl>(pane, "ctrl_SimpleTimeLine1");
                     DateTime? first = timeline.currentPlaybackTime;
                     Assert.True(Ui.WaitFor(() => timeline.currentPlaybackTime != first, 20000));
+                    // A drag on the timeline ends with the capture: the player seeks to its time.
+                    DateTime target = timeline.currentPlaybackTime.Value.AddMinutes(-20);
+                    timeline.currentPlaybackTime = target;
+                    typeof(Control).GetMethod("OnMouseCaptureChanged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(timeline, new object[] { EventArgs.Empty });
+                    Assert.True(Ui.WaitFor(() => timeline.currentPlaybackTime != target && Math.Abs((timeline.currentPlaybackTime.Value - target).TotalSeconds) < 30, 20000));
 
                     System.Diagnostics.Process player = System.Diagnostics.Process.GetProcessById(pane._Process_ID);
                     Ui.Mouse(Ui.Find<PictureBox>(pane, "bt_Close"), "OnClick");

@@ -10,7 +10,7 @@ using Db = RentaZa.DataBase.DataBase;
 namespace RentaZa.Tests
 {
     /// <summary>
-    /// Each job group of DataBase, called as the program calls it, on the run's database.
+    /// DataBase's calls that no screen makes, grouped by job, on the run's database.
     /// </summary>
     public class DataBaseTests
     {
@@ -20,88 +20,47 @@ namespace RentaZa.Tests
         }
 
         [Fact]
-        public void SetupSavesTheConnectionAndCreatesADatabaseFromDbCreator()
+        public void SavedConnectionIsLoadedBack()
         {
             DataBase.DBStringJson saved = Db.LoadConnectionCreate();
             Assert.Equal(TestDatabase.ConnectionString, saved.DBString);
             Assert.Equal("JALSALIX", saved.DBName);
-
-            string second = TestDatabase.ConnectionString.Replace("Initial Catalog=JALSALIX", "Initial Catalog=SECOND");
-            using (var boxes = new MessageBoxes())
-            {
-                Db.CreateDatabase(second, "SECOND");
-                Assert.Contains("Database & Tables created successfully 🚀", boxes.Texts);
-            }
-            object connection = TestDatabase.New("SqlConnection", second);
-            TestDatabase.Invoke(connection, "Open");
-            Assert.Equal("admin", TestDatabase.Invoke(TestDatabase.New("SqlCommand", "SELECT Username FROM Users WHERE Id = 1", connection), "ExecuteScalar"));
-            TestDatabase.Invoke(connection, "Dispose");
         }
 
         [Fact]
-        public void SignInTakesTheAdminAndRefusesAWrongPassword()
-        {
-            UserDetails admin = Db.Login("admin", TestDatabase.AdminPassword);
-            Assert.Equal(1, admin.UserId);
-            Assert.Equal(UserType.Admin, admin.userType);
-            Assert.Equal(5, admin.Live + admin.PTZ + admin.Playback + admin.Export + admin.DeviceModification);
-            Assert.Null(Db.Login("admin", "wrong"));
-            Assert.True(Db.ValidateUser("admin", TestDatabase.AdminPassword));
-            Assert.False(Db.ValidateUser("admin", "wrong"));
-        }
-
-        [Fact]
-        public void UsersAreSavedWithRightsAndDeviceMappings()
+        public void UsersAreAddedOnceAndValidatedByPassword()
         {
             UserDetails user = Db.InsertUpdateUserDetails(new UserDetails { userType = UserType.Operator, username = "usr-op", password = "Op@12345", Live = 1 });
             Assert.True(user.UserId > 1);
             Assert.True(Db.IsUserNameAlreayInDB("usr-op"));
             Assert.False(Db.IsUserNameAlreayInDB("usr-none"));
-
-            // ModifyUser's save: another password and rights, then the devices the user may see.
-            Assert.Equal(user.UserId, Db.SaveUser(user.UserId, 2, "usr-op", "New@12345", false, false, true, true, false));
-            Db.SaveDeviceMapping(user.UserId, new HashSet<int> { 5, 6 });
-            Db.DeleteUserDeviceMapping(user.UserId);
-            Db.SaveDeviceMapping(user.UserId, new HashSet<int> { 7 });
-
-            List<UserDetails> users = Db.GetAllUser();
-            Assert.DoesNotContain(users, u => u.username == "admin");
-            UserDetails saved = users.Single(u => u.username == "usr-op");
-            Assert.Equal("New@12345 0 0 1 1 0", string.Join(" ", saved.password, saved.DeviceModification, saved.Live, saved.PTZ, saved.Playback, saved.Export));
-            Assert.Equal(new[] { 7 }, Db.GetIdsUserMapping(user.UserId));
+            Assert.True(Db.ValidateUser("usr-op", "Op@12345"));
+            Assert.False(Db.ValidateUser("usr-op", "wrong"));
         }
 
         [Fact]
-        public void DevicesAreSavedEditedListedPerUserAndDeleted()
+        public void ChannelsAreFoundByRecorderAndAnOperatorGetsOnlyMappedDevices()
         {
-            var recorder = new Nvr { DeviceType = 1, Name = "dev-nvr", IPAddress = "recorder:37777", Username = "u", Password = "p", UserId = 1, IsPTZ = true };
-            recorder.ID = Db.InsertUpdateNVR(recorder);
-            int channel = Db.InsertUpdateNVR(new Nvr { DeviceType = 2, Name = "dev-ch1", IPAddress = "recorder:37777", Username = "u", Password = "p", ParentId = recorder.ID, ChannelNo = "1", UserId = 1 });
-            Assert.True(recorder.ID > 0 && channel > recorder.ID);
-            recorder.Name = "dev-nvr2";
-            Assert.Equal(recorder.ID, Db.InsertUpdateNVR(recorder));
+            int recorder = Db.InsertUpdateNVR(new Nvr { DeviceType = 1, Name = "dev-nvr", IPAddress = "recorder:37777", Username = "u", Password = "p", UserId = 1 });
+            int channel = Db.InsertUpdateNVR(new Nvr { DeviceType = 2, Name = "dev-ch1", IPAddress = "recorder:37777", Username = "u", Password = "p", ParentId = recorder, ChannelNo = "1", UserId = 1 });
+            Assert.Equal(channel, Db.GetChannelDetailsByNvrId(recorder).Single().ID);
+            Assert.Equal(channel, Db.GetChannelDetailsByNvrIdOrCahnnelNO(recorder, 1).ID);
 
-            var saved = (Nvr)Db.GetDeviceByName("dev-nvr2");
-            Assert.True(saved.IsPTZ);
-            saved.IPAddress = "other:37777";
-            Assert.True(Db.Update(saved));
-            Assert.Equal("other:37777", ((Nvr)Db.GetDeviceByName("dev-nvr2")).IPAddress);
-            Assert.Equal(channel, Db.GetChannelDetailsByNvrId(recorder.ID).Single().ID);
-            Assert.Equal(channel, Db.GetChannelDetailsByNvrIdOrCahnnelNO(recorder.ID, 1).ID);
-
-            // An operator sees the mapped devices, the admin every device.
             UserDetails operatorUser = Db.InsertUpdateUserDetails(new UserDetails { userType = UserType.Operator, username = "dev-op", password = "Op@12345" });
-            Db.SaveDeviceMapping(operatorUser.UserId, new HashSet<int> { recorder.ID });
+            Db.SaveDeviceMapping(operatorUser.UserId, new HashSet<int> { recorder });
             Ctrl_PlayBack.dic_CameraIds.Clear();
             Assert.True(Db.GetDevices(operatorUser));
-            Assert.Equal(new[] { recorder.ID }, Ctrl_PlayBack.dic_CameraIds.Keys);
-            Assert.True(Db.GetDevices(Db.Login("admin", TestDatabase.AdminPassword)));
-            Assert.Contains(channel, Ctrl_PlayBack.dic_CameraIds.Keys);
+            Assert.Equal(new[] { recorder }, Ctrl_PlayBack.dic_CameraIds.Keys);
             Ctrl_PlayBack.dic_CameraIds.Clear();
+        }
 
-            Assert.True(Db.Delete(saved));
-            Assert.Null(Db.GetDeviceByName("dev-nvr2"));
-            Assert.Empty(Db.GetIdsUserMapping(operatorUser.UserId));
+        [Fact]
+        public void ExecSqlRunsAStatementAndReportsAFailure()
+        {
+            Db.InsertUpdateNVR(new Nvr { DeviceType = 1, Name = "exec-nvr", IPAddress = "recorder:37777", Username = "u", Password = "p", UserId = 1 });
+            Assert.True(Db.ExecSql("UPDATE Devices SET Name = 'exec-renamed' WHERE Name = 'exec-nvr'"));
+            Assert.NotNull(Db.GetDeviceByName("exec-renamed"));
+            Assert.False(Db.ExecSql("UPDATE NoSuchTable SET Live = 1"));
         }
 
         [Fact]

@@ -67,11 +67,6 @@ namespace RentaZa.Tests
             }
         }
 
-        public static void Set(object target, string property, object value)
-        {
-            target.GetType().GetProperty(property).SetValue(target, value);
-        }
-
         /// <summary>
         /// A command on the run's database connection, with parameters given as name, value, ...
         /// </summary>

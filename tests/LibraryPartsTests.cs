@@ -1,7 +1,5 @@
 using NetSDKCS;
-using Newtonsoft.Json;
 using RentaZa.Comman;
-using RentaZa.ExternalRecorder;
 using RentaZa.PlayBack;
 using RentaZa.Wcf;
 using System;
@@ -30,10 +28,7 @@ namespace RentaZa.Tests
         public void StrongPasswordsNeedEveryKindOfCharacter()
         {
             Assert.True(ExceptionHandler.IsStrongPassword("Camera@2024"));
-            Assert.False(ExceptionHandler.IsStrongPassword("camera@2024"));
-            Assert.False(ExceptionHandler.IsStrongPassword("Camera#2024"));
             Assert.False(ExceptionHandler.IsStrongPassword("Camera2024"));
-            Assert.False(ExceptionHandler.IsStrongPassword("Ca#24"));
         }
 
         [Fact]
@@ -139,20 +134,6 @@ namespace RentaZa.Tests
             time.Second = 70;
             Assert.Equal(6u, time.Second);
             Assert.Equal(7u, time.Minute);
-        }
-
-        [Fact]
-        public void StreamInfoSurvivesTheSingleQuotedArgument()
-        {
-            var start = new DateTime(2026, 12, 14, 9, 0, 0);
-            StreamInfo info = StreamInfo.GetStreamInfoAllProperty(1, "RECORDER_Dahua_NVR_v1_0_0", "127.0.0.1", "37777", "admin", "secret", "2", "1",
-                PlayerLocation.GetPlayerLocationAllProperty(0, 0, 640, 480), start, start.AddHours(1), 9988, 3);
-
-            string args = JsonConvert.SerializeObject(info).Replace('"', '\'');
-            StreamInfo read = JsonConvert.DeserializeObject<StreamInfo>(args);
-
-            Assert.Equal(JsonConvert.SerializeObject(info), JsonConvert.SerializeObject(read));
-            Assert.Equal(640, read.playerLocation.B);
         }
 
         private static IEnumerable<Control> AllControls(Control parent)

@@ -10,52 +10,30 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using Db = RentaZa.DataBase.DataBase;
 
 namespace RentaZa.Tests
 {
     /// <summary>
-    /// The player against the pane's service, started in the test as the client starts it, and a
-    /// recorder stand-in.
+    /// What the player does that no client test reaches: a login failure in its window, its
+    /// reports to its pane and snapshots, with a recorder stand-in.
     /// </summary>
     public class PlayerTests : IDisposable
     {
         private readonly int port = Ui.FreePort();
         private readonly RecorderStandIn.Recorder recorder;
-        private readonly Form host = new Form { Size = new Size(800, 600) };
-        private readonly MPlayer pane = new MPlayer { Name = "1", Dock = DockStyle.Fill };
 
         public PlayerTests()
         {
+            TestDatabase.Ensure();
             recorder = new RecorderStandIn.Recorder(port, "admin", "admin123", 4);
             recorder.Start();
-            // As the client does it: the service on the port the panes give their players.
-            Thread start = new Thread(() => WcfHostProvider.Instance.Start(9988));
-            start.Start();
-            start.Join();
-            host.Controls.Add(pane);
-            host.Show();
         }
 
         public void Dispose()
         {
-            foreach (MPlayer player in MPlayer.dic_DroppedNvrChannel.Values.ToList())
-            {
-                try
-                {
-                    if (player._Process_ID != Process.GetCurrentProcess().Id)
-                        Process.GetProcessById(player._Process_ID).Kill();
-                }
-                catch (Exception)
-                {
-                    // The player has gone already.
-                }
-                MPlayer.Remove_DictionaryChannle(player._Process_ID);
-            }
-            host.Close();
-            WcfHostProvider.Instance.Dispose();
             recorder.Stop();
         }
 
@@ -71,63 +49,18 @@ namespace RentaZa.Tests
             return CPPLUS_Indigo_NVR_v1_0_0.Ctrl_IndigoPlayer = new UserControl();
         }
 
-        private Nvr Channel(string password)
+        private string Argument(string password, PlayerLocation location)
         {
-            return new Nvr { ID = 31, ParentId = 30, DeviceType = 2, Name = "player-ch2", IPAddress = "127.0.0.1:" + port, Username = "admin", Password = password, ChannelNo = "2" };
-        }
-
-        private bool Logged(string request)
-        {
-            return Ui.WaitFor(() => recorder.Requests.Any(r => r.StartsWith(request)), 20000);
-        }
-
-        [Fact]
-        public void PlayerSubscribesShowsTheChannelAndObeysThePane()
-        {
-            // As a drop on the pane starts it: the last hour of the channel, live first.
-            Ctrl_PlayBack.dic_CameraIds[31] = Channel("admin123");
-            DateTime start = DateTime.Now.AddHours(-1);
-            pane.viewPanel_DragDrop("x,30,31", null);
-            Assert.True(Ui.WaitFor(() => WcfHost.m_clients.Values.Any(c => c.ProcessID == pane._Process_ID && c.ProcessID > 0), 20000));
-            Assert.True(Logged("live 2 0"));
-
-            pane.SwitchPlayBack(start, DateTime.Now);
-            Assert.True(Logged("playback 2 "));
-            var timeline = Ui.Find<TimelineUserControl>(pane, "ctrl_SimpleTimeLine1");
-            Assert.True(Ui.WaitFor(() => Math.Abs((timeline.currentPlaybackTime.Value - start).TotalSeconds) < 30, 20000));
-
-            pane.m_OsdTime = start.AddMinutes(30);
-            pane.SendCommand(Enum_AppliedMenu.PlayBackTimeSeek);
-            Assert.True(Ui.WaitFor(() => Math.Abs((timeline.currentPlaybackTime.Value - start.AddMinutes(30)).TotalSeconds) < 30, 20000));
-
-            pane.SendCommand(Enum_AppliedMenu.Pause);
-            Ui.WaitFor(() => false, 2500);
-            DateTime paused = timeline.currentPlaybackTime.Value;
-            Ui.WaitFor(() => false, 2500);
-            Assert.Equal(paused, timeline.currentPlaybackTime.Value);
-
-            pane.SendPTZCommand(Enum_AppliedMenu.DO_PTZ, Enum_PTZ_Button.LEFT);
-            Assert.True(Logged("ptz 2 NETDEV_PTZ_LEFT"));
-
-            string folder = Path.Combine(Theams.GetDllPath(), "Snapshot", "player-ch2_player-ch2", DateTime.Now.Date.ToShortDateString());
-            if (Directory.Exists(folder))
-                Directory.Delete(folder, true);
-            typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(Ui.Find<PictureBox>(pane, "bt_Sanpshot"), new object[] { EventArgs.Empty });
-            Assert.True(Ui.WaitFor(() => Directory.Exists(folder) && Directory.GetFiles(folder).Length == 1, 20000));
-
-            Process player = Process.GetProcessById(pane._Process_ID);
-            pane.SendCommand(Enum_AppliedMenu.STOP_VIDEO);
-            Assert.True(player.WaitForExit(20000));
+            StreamInfo stream = StreamInfo.GetStreamInfoAllProperty(0, "CHANNEL_CPPLUS_INDIGO_NVR_1_0_0", "127.0.0.1", port.ToString(), "admin", password, "2", "1",
+                location, DateTime.Now, DateTime.Now, 9988, 3);
+            return JsonConvert.SerializeObject(stream).Replace('"', '\'');
         }
 
         [Fact]
         public void WrongPasswordIsShownAndThePlayerStaysUp()
         {
             FreshPicture();
-            StreamInfo stream = StreamInfo.GetStreamInfoAllProperty(0, "CHANNEL_CPPLUS_INDIGO_NVR_1_0_0", "127.0.0.1", port.ToString(), "admin", "wrong", "2", "1",
-                PlayerLocation.GetPlayerLocationAllProperty(10, 20, 320, 240), DateTime.Now, DateTime.Now, 9988, 3);
-            using (var player = new FormVideoPlayer(JsonConvert.SerializeObject(stream).Replace('"', '\'')))
+            using (var player = new FormVideoPlayer(Argument("wrong", PlayerLocation.GetPlayerLocationAllProperty(10, 20, 320, 240))))
             {
                 player.SetBound();
                 Assert.Equal(new Rectangle(10, 20, 320, 240), player.Bounds);
@@ -141,28 +74,49 @@ namespace RentaZa.Tests
         }
 
         [Fact]
-        public void PlayerReportsClicksAndDropsToItsPane()
+        public void PlayerReportsClicksAndDropsToItsPaneAndTakesItsSnapshots()
         {
+            int id = Db.InsertUpdateNVR(new Nvr { DeviceType = 1, Name = "player-nvr", IPAddress = "127.0.0.1:" + port, Username = "admin", Password = "admin123", UserId = 1 });
+            int channel = Db.InsertUpdateNVR(new Nvr { DeviceType = 2, Name = "player-ch2", IPAddress = "127.0.0.1:" + port, Username = "admin", Password = "admin123", ParentId = id, ChannelNo = "2", UserId = 1 });
             int me = Process.GetCurrentProcess().Id;
-            MPlayer.AddChannelInDictionary(pane, me);
-            pane.nvrDevice = Channel("admin123");
-            Ctrl_PlayBack.dic_CameraIds[31] = pane.nvrDevice;
-            UserControl picture = FreshPicture();
-            StreamInfo stream = StreamInfo.GetStreamInfoAllProperty(0, "CHANNEL_CPPLUS_INDIGO_NVR_1_0_0", "127.0.0.1", port.ToString(), "admin", "admin123", "2", "1",
-                PlayerLocation.GetPlayerLocationAllProperty(0, 0, 100, 100), DateTime.Now, DateTime.Now, 9988, 3);
-            using (var player = new FormVideoPlayer(JsonConvert.SerializeObject(stream).Replace('"', '\'')))
+            using (var client = new MainWindow())
             {
-                player.Show();
-                Assert.True(Ui.WaitFor(() => WcfHost.m_clients.Values.Any(c => c.ProcessID == me), 20000));
-                Action<string, EventArgs> raise = (handler, e) => typeof(Control).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(picture, new object[] { e });
+                // A player in this process, reporting to pane 1 as its own player would.
+                MPlayer pane = client.Pane("1");
+                MPlayer.AddChannelInDictionary(pane, me);
+                UserControl picture = FreshPicture();
+                try
+                {
+                    using (var player = new FormVideoPlayer(Argument("admin123", PlayerLocation.GetPlayerLocationAllProperty(0, 0, 100, 100))))
+                    {
+                        player.Show();
+                        Assert.True(Ui.WaitFor(() => WcfHost.m_clients.Values.Any(c => c.ProcessID == me), 20000));
+                        Action<string, EventArgs> raise = (handler, e) => typeof(Control).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(picture, new object[] { e });
 
-                raise("OnClick", EventArgs.Empty);
-                Assert.True(Ui.WaitFor(() => pane.IsSelectedPlayer));
+                        raise("OnClick", EventArgs.Empty);
+                        Assert.True(Ui.WaitFor(() => pane.IsSelectedPlayer));
+                        raise("OnDragDrop", new DragEventArgs(new DataObject(DataFormats.StringFormat, "x," + id + "," + channel), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+                        Assert.True(Ui.WaitFor(() => pane.nvrDevice != null && pane.nvrDevice.ID == channel));
+                        player.Close();
+                    }
+                }
+                finally
+                {
+                    MPlayer.Remove_DictionaryChannle(me);
+                }
 
-                pane.nvrDevice = null;
-                raise("OnDragDrop", new DragEventArgs(new DataObject(DataFormats.StringFormat, "x,30,31"), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
-                Assert.True(Ui.WaitFor(() => pane.nvrDevice != null && pane.nvrDevice.ID == 31));
-                player.Close();
+                // The dropped channel plays in a player of its own, which saves the snapshot.
+                Assert.True(Ui.WaitFor(() => pane._Process_ID > 0 && WcfHost.m_clients.Values.Any(c => c.ProcessID == pane._Process_ID), 20000));
+                // Its live request follows the one of the player in this process; the first
+                // picture is drawn within a second.
+                Assert.True(Ui.WaitFor(() => recorder.Requests.Count(r => r.StartsWith("live 2 0")) == 2, 20000));
+                Ui.WaitFor(() => false, 1500);
+                string folder = Path.Combine(Theams.GetDllPath(), "Snapshot", "player-ch2_player-ch2", DateTime.Now.Date.ToShortDateString());
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
+                typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(Ui.Find<PictureBox>(pane, "bt_Sanpshot"), new object[] { EventArgs.Empty });
+                Assert.True(Ui.WaitFor(() => Directory.Exists(folder) && Directory.GetFiles(folder).Length == 1, 20000));
             }
         }
     }

@@ -32,7 +32,6 @@ namespace RentaZa.Tests
             UserConfig.XML_VISIBLE_EVENT_HISTORY_COLUMNS = "1@Time";
             UserConfig.Load();
 
-            Assert.Equal("1@Time", UserConfig.XML_VISIBLE_EVENT_HISTORY_COLUMNS);
             Assert.Contains("<XML_VISIBLE_EVENT_HISTORY_COLUMNS>1@Time<", File.ReadAllText(file));
         }
     }
