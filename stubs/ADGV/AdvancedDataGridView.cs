@@ -1,6 +1,5 @@
 // Stand-in for the ADGV (AdvancedDataGridView) library, which no package registry here serves:
 // a DataGridView that keeps the filter settings the code sets and clears its filter.
-using System;
 using System.Windows.Forms;
 
 namespace ADGV
@@ -16,13 +15,9 @@ namespace ADGV
         /// </summary>
         public string FilterString { get; private set; } = string.Empty;
 
-        public event EventHandler FilterStringChanged;
-
         public void ClearFilter(bool fireEvent = false)
         {
             FilterString = string.Empty;
-            if (fireEvent)
-                FilterStringChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 }

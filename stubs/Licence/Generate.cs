@@ -13,8 +13,6 @@ namespace RentaZa.Comman
     {
         public static event LicenseStatusChanged OnLicenseStatusChanged;
 
-        private static string savedLicense = string.Empty;
-
         /// <summary>
         /// The key stored in License.json beside the program, or "" when there is none.
         /// </summary>
@@ -37,7 +35,6 @@ namespace RentaZa.Comman
 
         public static void SaveLicense(string licenseText)
         {
-            savedLicense = licenseText ?? string.Empty;
         }
 
         /// <summary>

@@ -21,21 +21,16 @@ namespace MaterialSkin
 
     public enum TextShade
     {
-        WHITE = 0xFFFFFF,
-        BLACK = 0x212121
+        WHITE = 0xFFFFFF
     }
 
     public class ColorScheme
     {
-        public readonly Color PrimaryColor, DarkPrimaryColor, LightPrimaryColor, AccentColor, TextColor;
+        public readonly Color DarkPrimaryColor;
 
         public ColorScheme(Primary primary, Primary darkPrimary, Primary lightPrimary, Accent accent, TextShade textShade)
         {
-            PrimaryColor = Color.FromArgb(255, Color.FromArgb((int)primary));
             DarkPrimaryColor = Color.FromArgb(255, Color.FromArgb((int)darkPrimary));
-            LightPrimaryColor = Color.FromArgb(255, Color.FromArgb((int)lightPrimary));
-            AccentColor = Color.FromArgb(255, Color.FromArgb((int)accent));
-            TextColor = Color.FromArgb(255, Color.FromArgb((int)textShade));
         }
     }
 
@@ -43,8 +38,7 @@ namespace MaterialSkin
     {
         public enum Themes
         {
-            LIGHT,
-            DARK
+            LIGHT
         }
 
         public static MaterialSkinManager Instance { get; } = new MaterialSkinManager();
@@ -76,10 +70,10 @@ namespace MaterialSkin
         {
             foreach (MaterialForm form in forms)
             {
-                form.BackColor = theme == Themes.LIGHT ? Color.FromArgb(242, 242, 242) : Color.FromArgb(51, 51, 51);
+                form.BackColor = Color.FromArgb(242, 242, 242);
                 if (colorScheme != null)
                 {
-                    form.ForeColor = theme == Themes.LIGHT ? colorScheme.DarkPrimaryColor : colorScheme.TextColor;
+                    form.ForeColor = colorScheme.DarkPrimaryColor;
                 }
             }
         }

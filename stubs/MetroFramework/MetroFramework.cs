@@ -7,9 +7,7 @@ namespace MetroFramework
 {
     public enum MetroLabelSize
     {
-        Small,
-        Medium,
-        Tall
+        Small
     }
 }
 
@@ -29,12 +27,7 @@ namespace MetroFramework.Controls
 
     public class MetroLabel : Label
     {
-        private MetroLabelSize fontSize = MetroLabelSize.Medium;
-
-        public MetroLabel()
-        {
-            FontSize = MetroLabelSize.Medium;
-        }
+        private MetroLabelSize fontSize;
 
         public MetroLabelSize FontSize
         {
@@ -42,8 +35,7 @@ namespace MetroFramework.Controls
             set
             {
                 fontSize = value;
-                float points = value == MetroLabelSize.Small ? 8f : value == MetroLabelSize.Tall ? 14f : 10f;
-                Font = new Font(Font.FontFamily, points);
+                Font = new Font(Font.FontFamily, 8f);
             }
         }
     }
