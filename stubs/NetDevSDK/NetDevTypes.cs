@@ -8,7 +8,6 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
 {
     public enum emNETRET
     {
-        NETDEV_FALSE = 0,
         NETDEV_TRUE = 1,
     }
 
