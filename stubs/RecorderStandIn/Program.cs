@@ -1,5 +1,5 @@
-// The recorder stand-in as a program (Recorder.cs says what it stands in for): started by hand to
-// give the drivers a recorder to log in to.
+// Stand-in for a CCTV recorder (NVR), as a program: no recorder can be had here, so this one is
+// started by hand to give the drivers a recorder to log in to (Recorder.cs has the protocol).
 using System;
 using System.Threading;
 
