@@ -13,6 +13,8 @@ namespace RentaZa.Comman
     {
         public static event LicenseStatusChanged OnLicenseStatusChanged;
 
+        private static string savedLicense = string.Empty;
+
         /// <summary>
         /// The key stored in License.json beside the program, or "" when there is none.
         /// </summary>
@@ -35,6 +37,7 @@ namespace RentaZa.Comman
 
         public static void SaveLicense(string licenseText)
         {
+            savedLicense = licenseText ?? string.Empty;
         }
 
         /// <summary>
