@@ -203,8 +203,9 @@ namespace RentaZa.Tests
         public void AlarmsOnTheEventPortFillTheEventGridWhoseColumnsCanBeChosen()
         {
             int recorder = AddRecorder("event-nvr", 1);
-            // A fresh install's settings.
+            // A fresh install's settings, and an event screen that the start builds anew.
             typeof(UserConfig).TypeInitializer.Invoke(null, null);
+            ctrl_EventScreen.GetObject().Dispose();
             Func<DataGridView, string[]> visible = grid => grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.DataPropertyName).ToArray();
             using (var boxes = new MessageBoxes())
             using (var client = new MainWindow())
