@@ -238,8 +238,10 @@ namespace RentaZa.Comman
                 m_tcpListener = null;
                 // Stopping the listener unblocks AcceptTcpClient with an exception; Abort then
                 // ends the thread if it is still running.
-                m_listenThread.Abort();
+                Thread listenThread = m_listenThread;
                 m_listenThread = null;
+                if (!listenThread.Join(1000))
+                    listenThread.Abort();
             }
         }
 
