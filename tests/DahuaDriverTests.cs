@@ -50,6 +50,7 @@ namespace RentaZa.Tests
             Assert.True(Listen(driver));
             Recorder.PushAlarm(2, (int)EM_ALARM_TYPE.MOTION_ALARM_EX, true);
             AssertAlarm(alarms, 2, 897);
+            // Channel 2 is still active in the state that starts channel 4: it is not raised again.
             Recorder.PushAlarm(4, (int)EM_ALARM_TYPE.MOTION_ALARM_EX, true);
             AssertAlarm(alarms, 4, 897);
             Recorder.PushAlarm(2, (int)EM_ALARM_TYPE.MOTION_ALARM_EX, false);
