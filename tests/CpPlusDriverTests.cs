@@ -14,6 +14,11 @@ namespace RentaZa.Tests
     public class CpPlusDriverTests : RecorderTest
     {
         private readonly CPPLUS_Indigo_NVR_v1_0_0 driver = new CPPLUS_Indigo_NVR_v1_0_0();
+
+        protected override IRecorderAlarmHandler Driver
+        {
+            get { return driver; }
+        }
         private readonly BlockingCollection<DateTime> times = new BlockingCollection<DateTime>();
 
         public CpPlusDriverTests()
@@ -33,14 +38,6 @@ namespace RentaZa.Tests
             driver.Logout();
             NetDevSDK.NETDEV_Cleanup();
             base.Dispose();
-        }
-
-        [Fact]
-        public void LogsInAndIsRefusedWithAWrongPassword()
-        {
-            Assert.False(Login(driver, "wrong"));
-            Assert.True(Login(driver, "admin123"));
-            Assert.Equal(new[] { "login admin refused", "login admin" }, Recorder.Requests);
         }
 
         [Fact]

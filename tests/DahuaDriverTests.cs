@@ -14,6 +14,11 @@ namespace RentaZa.Tests
     public class DahuaDriverTests : RecorderTest
     {
         private readonly Dahua_NVR_v1_0_0 driver = new Dahua_NVR_v1_0_0();
+
+        protected override IRecorderAlarmHandler Driver
+        {
+            get { return driver; }
+        }
         private readonly UserControl screen = Dahua_NVR_v1_0_0.Ctrl_IndigoPlayer = Screen();
 
         public DahuaDriverTests()
@@ -28,14 +33,6 @@ namespace RentaZa.Tests
             driver.Logout();
             NETClient.Cleanup();
             base.Dispose();
-        }
-
-        [Fact]
-        public void LogsInAndIsRefusedWithAWrongPassword()
-        {
-            Assert.False(Login(driver, "wrong"));
-            Assert.True(Login(driver, "admin123"));
-            Assert.Equal(new[] { "login admin refused", "login admin" }, Recorder.Requests);
         }
 
         /// <summary>

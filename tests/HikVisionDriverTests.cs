@@ -11,19 +11,16 @@ namespace RentaZa.Tests
     {
         private readonly IRecorderAlarmHandler driver = new HikVision_NVR_v1_0_0();
 
+        protected override IRecorderAlarmHandler Driver
+        {
+            get { return driver; }
+        }
+
         public override void Dispose()
         {
             driver.Disconnect();
             driver.Cleanup();
             base.Dispose();
-        }
-
-        [Fact]
-        public void LogsInAndIsRefusedWithAWrongPassword()
-        {
-            Assert.False(Login(driver, "wrong"));
-            Assert.True(Login(driver, "admin123"));
-            Assert.Equal(new[] { "login admin refused", "login admin" }, Recorder.Requests);
         }
 
         [Fact]

@@ -114,8 +114,7 @@ namespace RentaZa.Tests
                 string folder = Path.Combine(Theams.GetDllPath(), "Snapshot", "player-ch2_player-ch2", DateTime.Now.Date.ToShortDateString());
                 if (Directory.Exists(folder))
                     Directory.Delete(folder, true);
-                typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(Ui.Find<PictureBox>(pane, "bt_Sanpshot"), new object[] { EventArgs.Empty });
+                Ui.Mouse(Ui.Find<PictureBox>(pane, "bt_Sanpshot"), "OnClick");
                 Assert.True(Ui.WaitFor(() => Directory.Exists(folder) && Directory.GetFiles(folder).Length == 1, 20000));
             }
         }

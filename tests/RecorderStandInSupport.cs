@@ -31,6 +31,19 @@ namespace RentaZa.Tests
             Recorder.Stop();
         }
 
+        /// <summary>
+        /// The driver under test, logged out in the test class's Dispose.
+        /// </summary>
+        protected abstract IRecorderAlarmHandler Driver { get; }
+
+        [Fact]
+        public void LogsInAndIsRefusedWithAWrongPassword()
+        {
+            Assert.False(Login(Driver, "wrong"));
+            Assert.True(Login(Driver, "admin123"));
+            Assert.Equal(new[] { "login admin refused", "login admin" }, Recorder.Requests);
+        }
+
         private Nvr Device(string password)
         {
             return new Nvr { ID = 7, IPAddress = "127.0.0.1:" + Port, Username = "admin", Password = password };
