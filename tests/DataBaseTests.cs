@@ -63,6 +63,24 @@ namespace RentaZa.Tests
             Assert.False(Db.ExecSql("UPDATE NoSuchTable SET Live = 1"));
         }
 
+        /// <summary>
+        /// An error that names the recorders' procedure is tried once more, then reported.
+        /// </summary>
+        [Fact]
+        public void SavingARecorderWithoutItsProcedureFailsAfterOneMoreTry()
+        {
+            // The stand-in keeps its procedures by name in sys_procedures.
+            Assert.True(Db.ExecSql("UPDATE sys_procedures SET name = 'In_InsertNVR_away' WHERE name = 'In_InsertNVR'"));
+            try
+            {
+                Assert.Equal(-1, Db.InsertUpdateNVR(new Nvr { DeviceType = 1, Name = "proc-nvr", IPAddress = "recorder:37777", Username = "u", Password = "p", UserId = 1 }));
+            }
+            finally
+            {
+                Db.ExecSql("UPDATE sys_procedures SET name = 'In_InsertNVR' WHERE name = 'In_InsertNVR_away'");
+            }
+        }
+
         [Fact]
         public void LayoutsAreSavedWithTheirPanesAndDeleted()
         {
@@ -84,11 +102,13 @@ namespace RentaZa.Tests
         public void IncidentsAreStoredListedByTimeAndDeleted()
         {
             DateTime start = DateTime.Now;
+            int id = 0;
             for (int i = 0; i <= 50; i++)
-                Db.InsertIncidentEvent(new EventInfo { Device_ID = 7, Device_Type = 1, Device_Name = "inc-" + i, Message = "m", Incident_Category = "Connected", EventId = 328, OWNER = "0", serverid = 3 });
+                id = Db.InsertIncidentEvent(new EventInfo { Device_ID = 7, Device_Type = 1, Device_Name = "inc-" + i, Message = "m", Incident_Category = "Connected", EventId = 328, OWNER = "0", serverid = 3 });
             List<EventInfo> events = Db.GetIncidentEvents(start, DateTime.Now);
             Assert.Equal(51, events.Count);
             EventInfo newest = events[0];
+            Assert.Equal(id, newest.ID);
             Assert.Equal(("inc-50", 328, "Active", 3, "7"), (newest.Device_Name, newest.EventId, newest.Incident_State, newest.serverid, newest.S_Para1));
             Assert.Empty(Db.GetIncidentEvents(start.AddDays(-2), start.AddDays(-1)));
 

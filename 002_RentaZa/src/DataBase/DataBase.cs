@@ -243,7 +243,7 @@ namespace RentaZa.DataBase
                 return null;
             }
         }
-        public static int InsertUpdateNVR(Nvr nvr)
+        public static int InsertUpdateNVR(Nvr nvr, bool retried = false)
         {
             try
             {
@@ -281,9 +281,10 @@ namespace RentaZa.DataBase
             }
             catch (Exception ex)
             {
-                if (ex.Message.Contains("In_InsertNVR"))
+                // An error that names the procedure is tried once more.
+                if (!retried && ex.Message.Contains("In_InsertNVR"))
                 {
-                    return InsertUpdateNVR(nvr);
+                    return InsertUpdateNVR(nvr, true);
                 }
                 Comman.ExceptionHandler.handleException("InsertUpdateNVR Error : " + ex);
                 return -1;
@@ -497,6 +498,7 @@ namespace RentaZa.DataBase
                                 IPAddress = r["IPAddress"].ToString(),
                                 ParentId = Convert.ToInt32(r["Frk"]),
                                 ChannelNo = r["ChannelNo"].ToString(),
+                                IsPTZ = Convert.ToBoolean(r["IsPTZ"]),
                                 UserId = r["UserId"] == DBNull.Value ? 0 : Convert.ToInt32(r["UserId"]),
                                 IsConnected = r["Status"] == DBNull.Value ? 0 : Convert.ToInt32(r["Status"]),
                                 Recording_Status = r["RecStatus"] == DBNull.Value ? 0 : Convert.ToInt32(r["RecStatus"])
@@ -536,6 +538,7 @@ namespace RentaZa.DataBase
                                 IPAddress = r["IPAddress"].ToString(),
                                 ParentId = Convert.ToInt32(r["Frk"]),
                                 ChannelNo = r["ChannelNo"].ToString(),
+                                IsPTZ = Convert.ToBoolean(r["IsPTZ"]),
                                 UserId = r["UserId"] == DBNull.Value ? 0 : Convert.ToInt32(r["UserId"]),
                                 IsConnected = r["Status"] == DBNull.Value ? 0 : Convert.ToInt32(r["Status"]),
                                 Recording_Status = r["RecStatus"] == DBNull.Value ? 0 : Convert.ToInt32(r["RecStatus"])
@@ -1120,6 +1123,7 @@ namespace RentaZa.DataBase
         [Recording_IDs],[Rec_No],[serverid],[alarm_Status],
         [Action_Result_Message],[Event_Time]
     )
+    OUTPUT INSERTED.ID
     VALUES
     (
         @Time,@Device_ID,@Device_Type,@Device_Name,@Message,
@@ -1257,7 +1261,7 @@ namespace RentaZa.DataBase
                         evt.ID = GetInt(dr["ID"]);
                         evt.Time = GetDate(dr["Time"]);
                         evt.Device_ID = GetInt(dr["Device_ID"]);
-                        evt.Device_Type = 1;
+                        evt.Device_Type = GetInt(dr["Device_Type"]);
                         evt.Device_Name = GetString(dr["Device_Name"]);
                         evt.Message = GetString(dr["Message"]);
 
