@@ -21,7 +21,7 @@ namespace RentaZa.Comman
     /// </summary>
     public class TcpServerWrapper : ISocketClient
     {
-        private List<TcpClient> m_tcpClients;
+        private List<TcpClient> m_tcpClients = new List<TcpClient>();
         private TcpListener m_tcpListener;
         private Thread m_listenThread;
         private bool m_initialized;
@@ -63,8 +63,7 @@ namespace RentaZa.Comman
         public void RegisterClientIps(List<string> clientIps)
         {
             // Locks the client list because OnClientConnect reads RegisteredClientsIP under that
-            // same lock. m_tcpClients is only created in StartListening, so this throws if called
-            // before the server has started.
+            // same lock. The list exists from construction, so this may be called before Start.
             lock (m_tcpClients)
             {
                 RegisteredClientsIP.Clear();
@@ -218,9 +217,9 @@ namespace RentaZa.Comman
                 m_connectionStatus(false);
             }
 
-            for (int i = 0; i < m_tcpClients.Count; i++)
+            // A copy is walked: each closed client's own thread removes it from the list.
+            foreach (TcpClient tcpClient in ConnectedClients())
             {
-                TcpClient tcpClient = m_tcpClients[i];
                 if (tcpClient != null)
                 {
                     // GetStream throws on a client whose socket is already closed. An exception
@@ -527,6 +526,15 @@ namespace RentaZa.Comman
         }
 
         /// <summary>
+        /// A copy of the client list, taken under its lock, for the loops that send or close.
+        /// </summary>
+        private TcpClient[] ConnectedClients()
+        {
+            lock (m_tcpClients)
+                return m_tcpClients.ToArray();
+        }
+
+        /// <summary>
         /// Safe to call more than once: removal from the list is conditional and any close errors
         /// are caught and logged.
         /// </summary>
@@ -655,9 +663,9 @@ namespace RentaZa.Comman
             {
                 if (!string.IsNullOrEmpty(data))
                 {
-                    // The list is read here under SEND_LOCK but not under the m_tcpClients lock,
-                    // so a connect or disconnect at the same moment can invalidate this loop.
-                    foreach (TcpClient tcpClient in m_tcpClients)
+                    // A copy of the list is walked, so a connect or disconnect at the same moment
+                    // does not invalidate this loop.
+                    foreach (TcpClient tcpClient in ConnectedClients())
                     {
                         var tcpClientIP = ((IPEndPoint)tcpClient.Client.RemoteEndPoint).Address;
                         if (tcpClientIP.Equals(clientIP))
@@ -692,10 +700,14 @@ namespace RentaZa.Comman
                 // cause.
                 if (!string.IsNullOrEmpty(data))
                 {
-                    foreach (TcpClient tcpClient in m_tcpClients)
+                    foreach (TcpClient tcpClient in ConnectedClients())
                     {
+                        // The address is read before the write: a client whose write failed, or
+                        // that left meanwhile, may have none to give.
+                        IPAddress tcpClientIP = null;
                         try
                         {
+                            tcpClientIP = ((IPEndPoint)tcpClient.Client.RemoteEndPoint).Address;
                             NetworkStream clientStream = tcpClient.GetStream();
                             ASCIIEncoding encoder = new ASCIIEncoding();
                             byte[] buffer = encoder.GetBytes(data);
@@ -705,7 +717,6 @@ namespace RentaZa.Comman
                         catch (Exception ex)
                         {
                             ExceptionHandler.handleException(ex);
-                            var tcpClientIP = ((IPEndPoint)tcpClient.Client.RemoteEndPoint).Address;
                             Console.WriteLine("TCP Server: failed to send data to " + tcpClientIP + ": " + ex.Message);
                         }
                     }
@@ -724,7 +735,7 @@ namespace RentaZa.Comman
                 // Throws NullReferenceException when data is null.
                 if (data.Length > 0)
                 {
-                    foreach (TcpClient tcpClient in m_tcpClients)
+                    foreach (TcpClient tcpClient in ConnectedClients())
                     {
                         var tcpClientIP = ((IPEndPoint)tcpClient.Client.RemoteEndPoint).Address;
                         if (tcpClientIP.Equals(clientIP))
@@ -785,17 +796,18 @@ namespace RentaZa.Comman
             {
                 if (data.Length > 0)
                 {
-                    foreach (TcpClient tcpClient in m_tcpClients)
+                    foreach (TcpClient tcpClient in ConnectedClients())
                     {
+                        IPAddress tcpClientIP = null;
                         try
                         {
+                            tcpClientIP = ((IPEndPoint)tcpClient.Client.RemoteEndPoint).Address;
                             NetworkStream clientStream = tcpClient.GetStream();
                             clientStream.Write(data, 0, data.Length);
                             clientStream.Flush();
                         }
                         catch (Exception ex)
                         {
-                            var tcpClientIP = ((IPEndPoint)tcpClient.Client.RemoteEndPoint).Address;
                             Console.WriteLine(" TCP Server: failed to send data to " + tcpClientIP + ": " + ex.Message);
                         }
                     }
