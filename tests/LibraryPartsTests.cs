@@ -50,7 +50,7 @@ namespace RentaZa.Tests
             Assert.Equal(time, timeline.currentPlaybackTime);
             Assert.Equal(time.AddMinutes(-timeline.viewMinutes / 2), timeline.startTime);
 
-            timeline.UpdateTimelineCenter(time.AddMinutes(1));
+            timeline.UpdateTimelineCenter(time.AddMilliseconds(500));
             Assert.Equal(time, timeline.currentPlaybackTime);
             timeline.UpdateTimelineCenter(time.AddSeconds(1));
             Assert.Equal(time.AddSeconds(1), timeline.currentPlaybackTime);
@@ -71,6 +71,66 @@ namespace RentaZa.Tests
             Assert.Equal(98, timeline.tBar_Seek.Value);
             timeline.SeTNVRTimeLine(start.AddHours(-1));
             Assert.Equal(0, timeline.tBar_Seek.Value);
+        }
+
+        /// <summary>
+        /// The player service's port is taken: it opens on the next one and reports its start once.
+        /// </summary>
+        [Fact]
+        public void PlayerServiceMovesToTheNextPortWhenItsOwnIsTaken()
+        {
+            var taken = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Any, 0);
+            taken.Start();
+            int port = ((System.Net.IPEndPoint)taken.LocalEndpoint).Port;
+            var started = new System.Collections.Concurrent.BlockingCollection<bool>();
+            EventHandler<bool> onStarted = (sender, isStarted) => started.Add(isStarted);
+            WcfHostProvider.Instance.Started += onStarted;
+            try
+            {
+                // As the client starts it: on a thread of its own.
+                var host = new System.Threading.Thread(() => WcfHostProvider.Instance.Start(port));
+                host.Start();
+                host.Join();
+                bool first;
+                Assert.True(started.TryTake(out first, 5000) && first);
+                Assert.False(started.TryTake(out first, 1000));
+                Assert.Equal(port + 1, ServerConnection.VideoPort);
+            }
+            finally
+            {
+                WcfHostProvider.Instance.Started -= onStarted;
+                WcfHostProvider.Instance.Dispose();
+                taken.Stop();
+            }
+        }
+
+        /// <summary>
+        /// Event-state objects are marked serializable: their lock and the subscribers of their
+        /// event stay behind, and a copy takes actions again.
+        /// </summary>
+        [Fact]
+        public void EventStateObjectsSerializeWithoutTheirLockOrSubscribers()
+        {
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            Func<object, object> copy = value =>
+            {
+                using (var stream = new MemoryStream())
+                {
+                    formatter.Serialize(stream, value);
+                    stream.Position = 0;
+                    return formatter.Deserialize(stream);
+                }
+            };
+            var node = new EventStateTemplateObject(Guid.NewGuid(), Enum_EventStateObjectType.EventState, 1, 2, true);
+            node.AddAction(new EventStateActionHistory(1, DateTime.Now, 1, Enum_IncidentActionType.Locked, "first"));
+            var nodeCopy = (EventStateTemplateObject)copy(node);
+            nodeCopy.AddAction(new EventStateActionHistory(2, DateTime.Now, 1, Enum_IncidentActionType.Unlocked, "second"));
+            Assert.Equal("second", nodeCopy.GetAllActions().Single().AdditionalInformation);
+
+            var action = new AutoAction(1, 2, Enum_ActionResultStatus.Running, "auto", DateTime.Now);
+            var changed = new List<object>();
+            action.CurrentStateChanged += (sender, e) => changed.Add(sender);
+            Assert.Equal(Enum_ActionResultStatus.Running, ((AutoAction)copy(action)).CurrentState);
         }
 
         [Fact]

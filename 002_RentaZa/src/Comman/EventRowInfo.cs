@@ -154,6 +154,7 @@ namespace RentaZa.Comman
     {
 
         Enum_ActionResultStatus currentState;
+        [field: NonSerialized]
         public event EventHandler CurrentStateChanged;
         public int ActionId;
         /// <summary>
@@ -173,12 +174,13 @@ namespace RentaZa.Comman
             }
             // Raises CurrentStateChanged asynchronously via delegate BeginInvoke, so handlers run
             // on a thread-pool thread and must marshal to the UI themselves. BeginInvoke accepts
-            // only a single-target delegate, so at most one handler may be attached.
+            // only a single-target delegate, so each handler is begun on its own.
             set
             {
                 currentState = value;
                 if (CurrentStateChanged != null)
-                    CurrentStateChanged.BeginInvoke(this, null, null, null);
+                    foreach (EventHandler handler in CurrentStateChanged.GetInvocationList())
+                        handler.BeginInvoke(this, null, null, null);
             }
         }
     }
@@ -249,6 +251,10 @@ namespace RentaZa.Comman
         public Guid Next1 { get; set; }
         public Guid Next2 { get; set; }
         public readonly bool IsFirstNode = false;
+        /// <summary>
+        /// Not serialized (an object is not serializable); a deserialized copy gets a new one.
+        /// </summary>
+        [NonSerialized]
         private object mLock = new object();
         /// <summary>
         /// Initializes a new instance of the <see cref="EventStateTemplateObject"/> class.
@@ -265,6 +271,12 @@ namespace RentaZa.Comman
             this.ObjectId = objectId;
             this.EventStateTemplateId = eventStateTemplateId;
             this.IsFirstNode = isFirstNode;
+        }
+
+        [System.Runtime.Serialization.OnDeserialized]
+        private void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
+        {
+            mLock = new object();
         }
 
         /// <summary>

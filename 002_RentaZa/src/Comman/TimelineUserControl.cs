@@ -290,13 +290,13 @@ namespace RentaZa.Comman
                 // always drawn.
                 if (tickStep.TotalDays >= 1 || (x - lastTickX) >= (textSize.Width + 10))
                 {
-                    if (tickStep.TotalDays >= 1)
+                    // Alternating day block: ticks are whole steps from DateTime.MinValue, so every
+                    // other one by that count starts a block.
+                    if (tickStep.TotalDays >= 1 && (t.Ticks / tickStep.Ticks) % 2 == 0)
                     {
-                        // Alternating day block
                         using (SolidBrush dayBrush = new SolidBrush(Color.FromArgb(30, Color.White)))
                         {
-                            // The block is one step wide in pixels, and every drawn day-or-longer
-                            // tick adds one.
+                            // The block is one step wide in pixels.
                             float blockWidth = (float)(tickStep.TotalMinutes / viewMinutes * Width);
                             gp.FillRectangle(dayBrush, x, 0, blockWidth, Height);
                         }
@@ -436,13 +436,13 @@ namespace RentaZa.Comman
         private DateTime? lastUpdate = null;
 
         /// <summary>
-        /// A call whose Second component equals that of the last accepted call returns early,
-        /// before the event is raised or the control repaints.
+        /// A call within the same second as the last accepted call returns early, before the event
+        /// is raised or the control repaints.
         /// </summary>
         public void UpdateTimelineCenter(DateTime currentTime)
         {
             // Skip if seconds are the same as the last update
-            if (lastUpdate.HasValue && currentTime.Second == lastUpdate.Value.Second)
+            if (lastUpdate.HasValue && currentTime.Second == lastUpdate.Value.Second && Math.Abs((currentTime - lastUpdate.Value).TotalSeconds) < 1)
                 return;
             Console.WriteLine("Time line update time = " + currentTime.ToString());
             lastUpdate = currentTime;
@@ -478,6 +478,7 @@ namespace RentaZa.Comman
             if (disposing && (components != null))
             {
                 components.Dispose();
+                toolTip.Dispose();
             }
             base.Dispose(disposing);
         }

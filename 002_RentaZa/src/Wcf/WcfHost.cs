@@ -4,6 +4,7 @@ using RentaZa.PlayBack;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Sockets;
 using System.ServiceModel;
 
 namespace RentaZa.Wcf
@@ -235,7 +236,10 @@ namespace RentaZa.Wcf
                                         var session = "";
                                         WcfHost.m_clients.ToList().ForEach(x => { if (x.Value.ProcessID == mPlayer._Process_ID) { session = x.Key; } });
                                         if (WcfHost.m_clients.ContainsKey(session))
+                                        {
+                                            WcfHost.m_clients[session].Dispose();
                                             WcfHost.m_clients.Remove(session);
+                                        }
                                     }
                                     catch (Exception ex)
                                     {
@@ -291,11 +295,16 @@ namespace RentaZa.Wcf
                 catch (Exception e)
                 {
                     ExceptionHandler.handleException(string.Format("WcfHostProvider WCF hosting failed at port: {0} because {1}", port, e.Message));
-                    if(e.InnerException?.Message== "Only one usage of each socket address (protocol/network address/port) is normally permitted")
+                    // A port in use is told by the socket's error code, whatever the language of its
+                    // message (.NET wraps the socket error, Mono throws it).
+                    if(((e as SocketException) ?? (e.InnerException as SocketException))?.SocketErrorCode == SocketError.AddressAlreadyInUse)
                     {
+                        m_host.Abort();
                         port++;
                         ExceptionHandler.handleException(string.Format("WcfHostProvider WCF hosting failed try   With new port: {0} because {1}", port, e.Message));
+                        // The try on the next port reports Started itself.
                         this.Start(port);
+                        return;
                     }
                     
                 }
