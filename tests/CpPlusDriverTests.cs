@@ -5,6 +5,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -48,6 +49,22 @@ namespace RentaZa.Tests
             Assert.True(Listen(driver));
             Recorder.PushAlarm(3, (int)Enum_EventType.Motion_Detected, true);
             AssertAlarm(alarms, 3, 171);
+        }
+
+        [Fact]
+        public void ASecondRecordersAlarmReachesItsOwnDriver()
+        {
+            AssertASecondRecordersAlarmReachesItsOwnDriver(new CPPLUS_Indigo_NVR_v1_0_0(), (int)Enum_EventType.Motion_Detected, 171);
+        }
+
+        [Fact]
+        public void LogoutEndsTheSessionAndALaterLoginWorks()
+        {
+            Assert.True(Login(driver, "admin123"));
+            driver.Logout();
+            Assert.False(driver.ConnectionStatus);
+            Assert.Equal("logout", Recorder.Requests.Last());
+            Assert.True(Login(driver, "admin123"));
         }
 
         [Fact]
@@ -114,6 +131,45 @@ namespace RentaZa.Tests
             File.Delete(file);
             Assert.Equal(21, seconds.Length);
             Assert.Equal("127.0.0.1:" + Port + " channel 1 download 2026-12-14 10:00:20", seconds[20]);
+        }
+
+        /// <summary>
+        /// The download's position stands still now and then, more often than the stall limit in
+        /// all, but never for that long in a row: the export is not taken as finished.
+        /// </summary>
+        [Fact]
+        public void ExportThatStallsNowAndThenIsNotTakenAsFinished()
+        {
+            var progress = new BlockingCollection<int>();
+            NetDevExporter exporter = Export(3600, progress);
+            Take(progress);
+            var download = (NETDEMO.NETDEMO_UPDATE_TIME_INFO)typeof(NetDevExporter).GetField("currentDownload", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(exporter);
+            long none = 0;
+            for (int stall = 0; stall < 4; stall++)
+            {
+                NetDevSDK.NETDEV_PlayBackControl(download.lpHandle, (int)NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_PAUSE, ref none);
+                for (int poll = 0; poll < 3; poll++)
+                    exporter.GetExportProgress(null, null);
+                NetDevSDK.NETDEV_PlayBackControl(download.lpHandle, (int)NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_START, ref none);
+                Thread.Sleep(300);
+                exporter.GetExportProgress(null, null);
+            }
+            Assert.DoesNotContain(100, progress);
+            exporter.StopExport();
+            File.Delete(exporter.FileName);
+        }
+
+        /// <summary>
+        /// The stream and time-server lists are laid out as the SDK's: 32-bit flags and counts,
+        /// and an array of 16 stream entries.
+        /// </summary>
+        [Fact]
+        public void StreamAndTimeServerListsMarshalAsTheSdkLaysThemOut()
+        {
+            Assert.Equal(12 * 4, Marshal.SizeOf(typeof(NETDEV_VIDEO_ENCODE_INFO_S)));
+            Assert.Equal(3 * 4 + 12 * 4, Marshal.SizeOf(typeof(NETDEV_VIDEO_STREAM_INFO_EX_S)));
+            Assert.Equal(4 + 16 * 60, Marshal.SizeOf(typeof(NETDEV_VIDEO_STREAM_INFO_LIST_S)));
+            Assert.Equal(4, (int)Marshal.OffsetOf(typeof(NETDEV_SYSTEM_NTP_INFO_LIST_S), "astNTPServerInfoList"));
         }
 
         [Fact]

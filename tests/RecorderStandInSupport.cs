@@ -112,6 +112,33 @@ namespace RentaZa.Tests
             Assert.Equal(new object[] { 7, "127.0.0.1:" + Port, channel, type }, new object[] { alarm.RecorderId, alarm.RecorderIp, alarm.ChannelNo, alarm.EventType });
         }
 
+        /// <summary>
+        /// A second driver of the kind under test, on a second recorder, listening as the worker
+        /// does beside the first: its recorder's alarm reaches it, with its own recorder's id.
+        /// </summary>
+        protected void AssertASecondRecordersAlarmReachesItsOwnDriver(IRecorderAlarmHandler other, int pushed, int raised)
+        {
+            int port = Ui.FreePort();
+            var second = new RecorderStandIn.Recorder(port, "admin", "admin123", 4);
+            second.Start();
+            try
+            {
+                var alarms = new BlockingCollection<RecorderAlarmEventArgs>();
+                Driver.OnAlarmOccured += (sender, alarm) => alarms.Add(alarm);
+                other.OnAlarmOccured += (sender, alarm) => alarms.Add(alarm);
+                Assert.True(Listen(Driver));
+                Assert.True(other.ConnectForAlarm(new Nvr { ID = 8, IPAddress = "127.0.0.1:" + port, Username = "admin", Password = "admin123" }).Result && other.RegisterForAlerts().Result);
+                second.PushAlarm(3, pushed, true);
+                RecorderAlarmEventArgs raisedAlarm = Take(alarms);
+                Assert.Equal(new object[] { 8, "127.0.0.1:" + port, 3, raised }, new object[] { raisedAlarm.RecorderId, raisedAlarm.RecorderIp, raisedAlarm.ChannelNo, raisedAlarm.EventType });
+            }
+            finally
+            {
+                other.Disconnect();
+                second.Stop();
+            }
+        }
+
         protected static void AssertJpegIn(string folder)
         {
             using (Image picture = Image.FromFile(Directory.GetFiles(folder).Single()))

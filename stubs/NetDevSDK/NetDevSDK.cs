@@ -146,11 +146,21 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         }
 
         /// <summary>
-        /// Stops a live or a playback video.
+        /// Stops a live video; a playback handle is refused (NETDEV_StopPlayBack stops it).
         /// </summary>
         public static int NETDEV_StopRealPlay(IntPtr lpRealHandle)
         {
-            return NETDEV_StopGetFile(lpRealHandle);
+            Video video = Find<Video>(lpRealHandle);
+            return video == null || !video.Live ? Failed(ERROR_UNKNOWN_HANDLE) : NETDEV_StopGetFile(lpRealHandle);
+        }
+
+        /// <summary>
+        /// Stops a playback video; a live handle is refused.
+        /// </summary>
+        public static int NETDEV_StopPlayBack(IntPtr lpPlayHandle)
+        {
+            Video video = Find<Video>(lpPlayHandle);
+            return video == null || video.Live ? Failed(ERROR_UNKNOWN_HANDLE) : NETDEV_StopGetFile(lpPlayHandle);
         }
 
         /// <summary>

@@ -256,6 +256,11 @@ namespace RecorderLink
             timer = new System.Threading.Timer(_ => Draw(), null, 0, 1000);
         }
 
+        public bool Live
+        {
+            get { return mode == "live"; }
+        }
+
         public void Download(string path)
         {
             timer.Dispose();

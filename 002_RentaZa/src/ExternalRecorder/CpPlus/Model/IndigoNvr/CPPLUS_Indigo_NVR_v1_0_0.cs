@@ -2,6 +2,7 @@ using DevDllManage;
 using RentaZa.Comman;
 using RentaZa.Wcf;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.Diagnostics;
@@ -34,6 +35,14 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         /// starting one replaces the other.
         /// </summary>
         IntPtr _handle = IntPtr.Zero;
+        /// <summary>
+        /// Whether _handle is a live or a playback stream; each is stopped by its own call.
+        /// </summary>
+        EMode m_mode = EMode.IDLE;
+        /// <summary>
+        /// The stream index blnShowStream chose, which VideoSwitchToLive asks for again.
+        /// </summary>
+        int m_streamType = 0;
         private static Dlg_PlayerTimeChanged dlg_PlayerTimeChanged;
         private static Dlg_NvrConnectionFails m_dlg_NvrConnectionFails;
 
@@ -72,6 +81,13 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         public static NetDevSDK.NETDEV_ExceptionCallBack_PF ExceptionCallback = null;
 
         /// <summary>
+        /// Every logged-in instance by its login handle. The callbacks above are bound to the
+        /// instance that made them, so they hand each report on to the instance whose login it
+        /// came on.
+        /// </summary>
+        private static readonly ConcurrentDictionary<IntPtr, CPPLUS_Indigo_NVR_v1_0_0> m_logins = new ConcurrentDictionary<IntPtr, CPPLUS_Indigo_NVR_v1_0_0>();
+
+        /// <summary>
         /// Video is drawn into this control's window handle. It must be created on the UI thread
         /// before BeginInvoke can run, or StartLive and StartPlayback wait for ever.
         /// </summary>
@@ -90,6 +106,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         /// calls NETDEV_Init again.
         /// </summary>
         static bool sdkInitialized = false;
+        private static readonly object m_initLock = new object();
 
         public CPPLUS_Indigo_NVR_v1_0_0()
         {
@@ -169,8 +186,9 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                 bool blnRtn = StartPlayback(dateTime, DateTime.Now, Convert.ToInt32(m_channel));
                 if (!blnRtn)
                     return;
-                // Each successful call adds another Elapsed handler and none is ever removed, so
-                // after n switches each tick calls timer_Elapsed n times.
+                // The handler is removed before it is added, so it is attached once however often
+                // playback starts.
+                m_timer.Elapsed -= new ElapsedEventHandler(timer_Elapsed);
                 m_timer.Elapsed += new ElapsedEventHandler(timer_Elapsed);
             }
             catch (Exception ex)
@@ -189,9 +207,8 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                 m_timer.Stop();
             try
             {
-                // Always asks for stream type 0 here, whatever stream type was chosen in
-                // blnShowStream.
-                bool blnRtn = StartLive(Convert.ToInt32(m_channel), 0);
+                // Asks for the stream type chosen in blnShowStream.
+                bool blnRtn = StartLive(Convert.ToInt32(m_channel), m_streamType);
                 if (!blnRtn)
                     return;
             }
@@ -253,6 +270,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                     case "Third_Stream": v_sinStreamInfo.StreamType = "2"; break;
                     default: v_sinStreamInfo.StreamType = "0"; break;
                 }
+                m_streamType = Convert.ToInt32(v_sinStreamInfo.StreamType);
                 // An IsLive value other than 1 starts live video, and 1 starts playback, which is
                 // the reverse of what the name suggests.
                 if (v_sinStreamInfo.IsLive != 1)
@@ -268,6 +286,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                         bool blnRtn = StartPlayback(v_sinStreamInfo.PlayBackStartTime, v_sinStreamInfo.PlayBackEndTime, Convert.ToInt32(v_sinStreamInfo.ChannelNO));
                         if (!blnRtn)
                             return;
+                        m_timer.Elapsed -= new ElapsedEventHandler(timer_Elapsed);
                         m_timer.Elapsed += new ElapsedEventHandler(timer_Elapsed);
                     }
                     catch (Exception ex)
@@ -408,6 +427,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                 // end.
                 m_StartTime = dtStart;
                 m_EndTime = dtEnd;
+                m_mode = EMode.PLAYBACK;
                 StartTimer();
                 return true;
             }
@@ -449,8 +469,8 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
 
 
         /// <summary>
-        /// NETDEV_StopRealPlay is used for both live and playback handles. _handle is left non-zero
-        /// afterwards.
+        /// A live handle is stopped with NETDEV_StopRealPlay and a playback handle with
+        /// NETDEV_StopPlayBack. _handle is cleared afterwards.
         /// </summary>
         public void StopPlay()
         {
@@ -458,7 +478,11 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             {
                 if (_handle != IntPtr.Zero)
                 {
-                    NetDevSDK.NETDEV_StopRealPlay((IntPtr)_handle);
+                    if (m_mode == EMode.PLAYBACK)
+                        NetDevSDK.NETDEV_StopPlayBack(_handle);
+                    else
+                        NetDevSDK.NETDEV_StopRealPlay((IntPtr)_handle);
+                    _handle = IntPtr.Zero;
                 }
 
                 StopTimer();
@@ -701,6 +725,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                     int iErr = NetDevSDK.NETDEV_GetLastError();
                     return false;
                 }
+                m_mode = EMode.LIVE;
                 return true;
             }
             catch (Exception ex)
@@ -748,8 +773,8 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         }
 
         /// <summary>
-        /// NETDEV_Cleanup runs before NETDEV_Logout and sdkInitialized is not cleared, so a later
-        /// Connect skips Init.
+        /// Logs out, then cleans the SDK up through Cleanup, which clears sdkInitialized, so a
+        /// later Connect runs Init again.
         /// </summary>
         public void Logout()
         {
@@ -758,8 +783,9 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                 if (LoginId != IntPtr.Zero)
                 {
                     StopPlay();
-                    NetDevSDK.NETDEV_Cleanup();
                     NetDevSDK.NETDEV_Logout(LoginId);
+                    LoginId = IntPtr.Zero;
+                    Cleanup();
                 }
             }
             catch (Exception v_e)
@@ -780,6 +806,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             if (LoginId != IntPtr.Zero)
             {
                 var returnTask = Task.FromResult((NetDevSDK.NETDEV_Logout(LoginId) == (int)emNETRET.NETDEV_TRUE));
+                m_logins.TryRemove(LoginId, out _);
                 LoginId = IntPtr.Zero;
                 return returnTask;
             }
@@ -907,6 +934,8 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                 _currentUsername = szUserName;
                 _currentPassword = szPassword;
                 LoginId = NetDevSDK.NETDEV_Login(_currentIP, _currentPort, _currentUsername, _currentPassword, ref pstDevInfo);
+                if (LoginId != IntPtr.Zero)
+                    m_logins[LoginId] = this;
                 OnConnectionStateChanged?.BeginInvoke(this, LoginId != IntPtr.Zero, null, null);
 
                 if (LoginId == IntPtr.Zero)
@@ -927,12 +956,12 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
 
         /// <summary>
         /// Init succeeds only when SDK init, setting the keep-alive time and creating the callbacks
-        /// all succeed. If any step fails, the next Connect tries again. lock(this) locks per
-        /// instance while the flag is static, so two instances can still run Init at once.
+        /// all succeed. If any step fails, the next Connect tries again. The lock is static, as
+        /// the flag is, so two instances never run Init at once.
         /// </summary>
         private Task<bool> Init()
         {
-            lock (this)
+            lock (m_initLock)
             {
                 if (sdkInitialized == false)
                 {
@@ -1014,6 +1043,12 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         /// </summary>
         public void ExceptionReceivedCallback(IntPtr lpUserID, Int32 dwType, IntPtr lpExpHandle, IntPtr lpUserData)
         {
+            CPPLUS_Indigo_NVR_v1_0_0 owner;
+            if (lpUserID != LoginId && m_logins.TryGetValue(lpUserID, out owner))
+            {
+                owner.ExceptionReceivedCallback(lpUserID, dwType, lpExpHandle, lpUserData);
+                return;
+            }
             try
             {
                 ExceptionHandler.handleException(string.Format("CpPlusIndigoNvrProvider - ExceptionReceivedCallback Rcvd. lpUserID: {0} dwType: {1}, lpExpHandle: {2},lpUserData: {3}",
@@ -1022,6 +1057,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                 if ((int)NETDEV_EXCEPTION_TYPE_E.NETDEV_EXCEPTION_CONNECT_BREAK == dwType)
                 {
                     IsConnected = 0;
+                    m_logins.TryRemove(LoginId, out _);
                     LoginId = IntPtr.Zero;
                 }
                 else
@@ -1041,6 +1077,12 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         /// </summary>
         private void ProcessAlarm(IntPtr lpUserID, ref NETDEV_REPORT_INFO_S pstReportInfo, IntPtr lpBuf, Int32 dwBufLen, IntPtr lpUserData)
         {
+            CPPLUS_Indigo_NVR_v1_0_0 owner;
+            if (lpUserID != LoginId && m_logins.TryGetValue(lpUserID, out owner))
+            {
+                owner.ProcessAlarm(lpUserID, ref pstReportInfo, lpBuf, dwBufLen, lpUserData);
+                return;
+            }
             ExceptionHandler.handleException(string.Format("CpPlusIndigoNvrProvider - AlarmReceivedCallback Rcvd. lpUserID: {0} pstReportInfo.dwReportType:{1} lpBuf: {2}, dwBufLen: {3},lpUserData: {4}",
                 lpUserID, pstReportInfo.dwReportType, lpBuf, dwBufLen, lpUserData));
 

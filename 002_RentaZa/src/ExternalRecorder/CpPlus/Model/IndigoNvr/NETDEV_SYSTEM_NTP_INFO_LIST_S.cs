@@ -7,7 +7,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
     /// </summary>
     public struct NETDEV_SYSTEM_NTP_INFO_LIST_S
     {
-        public long ulNum;
+        public uint ulNum;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)]
         public NETDEV_SYSTEM_IPADDR_INFO_S[] astNTPServerInfoList;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 128)]

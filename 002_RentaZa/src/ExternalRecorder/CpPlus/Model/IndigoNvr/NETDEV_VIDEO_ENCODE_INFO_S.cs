@@ -8,7 +8,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
     /// </summary>
     public struct NETDEV_VIDEO_ENCODE_INFO_S
     {
-        public string bEnableSVCMode; 		//是否支持SVC模式
+        public Int32 bEnableSVCMode; 		//是否支持SVC模式
         public UInt32 udwEncodeFormat;		//视频编码格式
         public UInt32 udwWidth;				//宽度
         public UInt32 udwHeight;			    //高度

@@ -6,7 +6,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
     public struct NETDEV_VIDEO_STREAM_INFO_EX_S
     {
         //扩展通道码流状态
-        public string bEnabled;
+        public int bEnabled;
         //通道码流号
         public uint udwStreamID;
         //该通道的主码流类型

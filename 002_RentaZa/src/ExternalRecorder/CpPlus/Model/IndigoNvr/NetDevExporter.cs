@@ -229,69 +229,77 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         }
         public void StopExport()
         {
-            if (currentDownload != null)
+            // The lock keeps a running tick from seeing currentDownload cleared halfway.
+            lock (this)
             {
-                // Cancellation is reported through ExportFailed before the handle is released. A
-                // second call does nothing, because currentDownload is already null.
-                ExportFailed?.Invoke(this, "Export cancelled.");
-                NetDevSDK.NETDEV_StopGetFile(currentDownload.lpHandle);
-                currentDownload = null;
-                this.ExportTimer.Stop();
+                if (currentDownload != null)
+                {
+                    // Cancellation is reported through ExportFailed before the handle is released.
+                    // A second call does nothing, because currentDownload is already null.
+                    ExportFailed?.Invoke(this, "Export cancelled.");
+                    NetDevSDK.NETDEV_StopGetFile(currentDownload.lpHandle);
+                    currentDownload = null;
+                    this.ExportTimer.Stop();
+                }
             }
         }
 
         public void GetExportProgress(object sender, ElapsedEventArgs e)
         {
-            if (currentDownload != null)
+            lock (this)
             {
-                Int64 pCurTime = 0;
-                int nResult = NetDevSDK.NETDEV_PlayBackControl(currentDownload.lpHandle, 3, ref pCurTime);
-               
-                // If the position query fails, the timer is re-armed without touching the stall
-                // count, so failed queries never end the download on their own.
-                if (nResult != 1)
+                if (currentDownload != null)
                 {
-                   this.ExportTimer.Start();
-                    return;
-                }
+                    Int64 pCurTime = 0;
+                    int nResult = NetDevSDK.NETDEV_PlayBackControl(currentDownload.lpHandle, 3, ref pCurTime);
+               
+                    // If the position query fails, the timer is re-armed without touching the stall
+                    // count, so failed queries never end the download on their own.
+                    if (nResult != 1)
+                    {
+                       this.ExportTimer.Start();
+                        return;
+                    }
                
               
-                // The position is taken as finished once it reaches the end time, or once it has
-                // stayed the same for more than five polls in a row (about six seconds). Both
-                // cases report 100 and release the handle.
-                if (this.currentDownload.dwCount > 5||pCurTime >= this.currentDownload.tEndTime)
-                {
-                    NetDevSDK.NETDEV_StopGetFile(currentDownload.lpHandle);
-                    currentDownload.downLoad_status = false;
-                    ExportProgress?.Invoke(this, 100);
-                    currentDownload = null;
-                    // Stop after clearing currentDownload, so that any tick already running sees
-                    // null and only re-arms an idle poll.
-                    ExportTimer.Stop();
-                    return;
-                }
+                    // The position is taken as finished once it reaches the end time, or once it has
+                    // stayed the same for more than five polls in a row (about six seconds). Both
+                    // cases report 100 and release the handle.
+                    if (this.currentDownload.dwCount > 5||pCurTime >= this.currentDownload.tEndTime)
+                    {
+                        NetDevSDK.NETDEV_StopGetFile(currentDownload.lpHandle);
+                        currentDownload.downLoad_status = false;
+                        ExportProgress?.Invoke(this, 100);
+                        currentDownload = null;
+                        // Stop after clearing currentDownload, so that any tick already running
+                        // sees null and only re-arms an idle poll.
+                        ExportTimer.Stop();
+                        return;
+                    }
                 
-                // An unchanged position counts towards the stall limit. Any movement records the
-                // new position and reports progress, but the count is not reset.
-                if (this.currentDownload.tCurTime == pCurTime)
-                {
-                    this.currentDownload.dwCount++;
-                }
-                else
-                {
-                    this.currentDownload.tCurTime = pCurTime;
-                    // Progress is the elapsed share of the span, in the SDK's long-time units.
-                    // Example: begin 1000, end 4600, current 2800 gives 1800 / 3600 = 50.
-                    int progress = (int)(((float)(pCurTime - this.currentDownload.tBeginTime) / (this.currentDownload.tEndTime - this.currentDownload.tBeginTime)) * 100);
-                    ExportProgress?.Invoke(this, progress);
+                    // An unchanged position counts towards the stall limit. Any movement records the
+                    // new position, resets the count and reports progress.
+                    if (this.currentDownload.tCurTime == pCurTime)
+                    {
+                        this.currentDownload.dwCount++;
+                    }
+                    else
+                    {
+                        this.currentDownload.tCurTime = pCurTime;
+                        this.currentDownload.dwCount = 0;
+                        // Progress is the elapsed share of the span, in the SDK's long-time units.
+                        // Example: begin 1000, end 4600, current 2800 gives 1800 / 3600 = 50.
+                        int progress = (int)(((float)(pCurTime - this.currentDownload.tBeginTime) / (this.currentDownload.tEndTime - this.currentDownload.tBeginTime)) * 100);
+                        ExportProgress?.Invoke(this, progress);
                     
+                    }
+
+
                 }
-
-
+                // The timer is re-armed here, including when no download is active, and is only
+                // left stopped after completion.
+                this.ExportTimer.Start();
             }
-            // The timer is re-armed here, including when no download is active, and is only left
-            // stopped after completion.
-            this.ExportTimer.Start();
 
         }
     }
