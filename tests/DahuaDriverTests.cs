@@ -57,6 +57,28 @@ namespace RentaZa.Tests
         }
 
         [Fact]
+        public void ASecondRecordersAlarmReachesItsOwnDriver()
+        {
+            AssertASecondRecordersAlarmReachesItsOwnDriver(new Dahua_NVR_v1_0_0(), (int)EM_ALARM_TYPE.EVENT_MOTIONDETECT, 171);
+        }
+
+        /// <summary>
+        /// Showing a stream again logs the first session out; a logout lets the driver log in
+        /// again.
+        /// </summary>
+        [Fact]
+        public void ShowingAgainLogsTheFirstSessionOutAndLogoutAllowsANewLogin()
+        {
+            driver.blnShowStream(Stream(0, DateTime.Now));
+            driver.blnShowStream(Stream(0, DateTime.Now));
+            Assert.Equal(new[] { "login admin", "logout", "login admin" }, Recorder.Requests.Where(request => request.StartsWith("log")));
+            driver.Logout();
+            Assert.False(driver.ConnectionStatus);
+            Assert.Equal("logout", Recorder.Requests.Last());
+            Assert.True(Login(driver, "admin123"));
+        }
+
+        [Fact]
         public void DroppedLinkEndsTheConnection()
         {
             Assert.True(Listen(driver));
@@ -74,6 +96,14 @@ namespace RentaZa.Tests
             DateTime first = Shown(screen, "playback");
             Assert.InRange(first - start, TimeSpan.FromSeconds(-1), TimeSpan.FromSeconds(3));
             Assert.True(Shown(screen, "playback", first) > first);
+
+            // A seek plays on to the end of the playback it seeks in.
+            driver.VideoSeek(start.AddMinutes(10));
+            Assert.True(Ui.WaitFor(() => Math.Abs((Shown(screen, "playback") - start.AddMinutes(10)).TotalSeconds) < 3));
+            // Going live stops the playback: only the live picture is drawn from then on.
+            driver.VideoSwitchToLive();
+            Shown(screen, "live");
+            Assert.False(Ui.WaitFor(() => screen.Text.Contains("playback"), 2500));
         }
 
         [Fact]

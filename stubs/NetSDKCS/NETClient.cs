@@ -100,14 +100,25 @@ namespace NetSDKCS
         }
 
         /// <summary>
-        /// Stops a live or a playback video.
+        /// Stops a live video; a playback handle is refused (StopPlayBack stops it).
         /// </summary>
         public static bool StopRealPlay(IntPtr lRealHandle)
         {
             Video video = Find<Video>(lRealHandle);
-            if (video != null)
+            if (video != null && video.Live)
                 video.Stop();
-            return video != null;
+            return video != null && video.Live;
+        }
+
+        /// <summary>
+        /// Stops a playback video; a live handle is refused.
+        /// </summary>
+        public static bool StopPlayBack(IntPtr lPlayHandle)
+        {
+            Video video = Find<Video>(lPlayHandle);
+            if (video != null && !video.Live)
+                video.Stop();
+            return video != null && !video.Live;
         }
 
         /// <summary>

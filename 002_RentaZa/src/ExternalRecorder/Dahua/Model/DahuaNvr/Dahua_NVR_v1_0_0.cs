@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -49,6 +50,10 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
         
         private IntPtr LoginId = IntPtr.Zero;
         private IntPtr _handle = IntPtr.Zero;
+        /// <summary>
+        /// Whether _handle is a live or a playback stream; each is stopped by its own call.
+        /// </summary>
+        private EMode m_mode = EMode.IDLE;
 
         public DateTime m_StartTime;
         public DateTime m_EndTime;
@@ -83,6 +88,13 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
         public static fDisConnectCallBack m_DisConnectCallBack = null;
         public static fHaveReConnectCallBack m_ReConnectCallBack = null;
         private static bool sdkInitialized = false;
+        private static readonly object m_initLock = new object();
+        /// <summary>
+        /// Every logged-in instance by its login handle. The SDK's message and disconnect
+        /// callbacks are bound to the instance that made them, so they hand each report on to the
+        /// instance whose login it came on.
+        /// </summary>
+        private static readonly ConcurrentDictionary<IntPtr, Dahua_NVR_v1_0_0> m_Logins = new ConcurrentDictionary<IntPtr, Dahua_NVR_v1_0_0>();
         [NonSerialized]
         public static System.Windows.Forms.UserControl Ctrl_IndigoPlayer = new System.Windows.Forms.UserControl();
         private int m_ID = 1;
@@ -161,6 +173,8 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                     return ;
                 }
 
+                // Removed before it is added, so the handler is attached once.
+                m_timer.Elapsed -= new ElapsedEventHandler(timer_Elapsed);
                 m_timer.Elapsed += new ElapsedEventHandler(timer_Elapsed);
             }
             catch (Exception ex)
@@ -216,6 +230,10 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                 _currentPassword = password= v_sinStreamInfo.Password;
                 Password = password;
 
+                // A repeated show logs the previous session out first.
+                if (LoginId != IntPtr.Zero)
+                    Logout();
+
                 // .Result does not wait, because Connect returns a completed task. Success is
                 // judged by LoginId below rather than by this value.
                 var IsConnected = Connect(_currentIP, _currentPort, _currentUsername, _currentPassword, ref lpDeviceInfo).Result;
@@ -268,6 +286,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                             return;
 
 
+                        m_timer.Elapsed -= new ElapsedEventHandler(timer_Elapsed);
                         m_timer.Elapsed += new ElapsedEventHandler(timer_Elapsed);
                     }
                     catch (Exception ex)
@@ -430,7 +449,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
             {
                 m_dlg_NvrConnectionFails?.Invoke(false, "Failed to Start Palyback NVR IP " + _currentIP);
                 ExceptionHandler.handleException(String.Format("Failed to Start Playback for NVR ip: {0} channel no: {1} because ", IPAddress, intChannel) + e.Message);
-                return true;
+                return false;
             }
 
         }
@@ -464,6 +483,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                 NET_RECORDFILE_INFO[] netFileinfo = new NET_RECORDFILE_INFO[5000];
 
                NETClient.SetDeviceMode(LoginId, EM_USEDEV_MODE.RECORD_STREAM_TYPE, unmanagedPointer);
+                Marshal.FreeHGlobal(unmanagedPointer);
 
                 // A failed record search aborts playback before any playback handle is opened.
                 bool isOk = QueryRecordFile(LoginId, intChannel, EM_QUERY_RECORD_TYPE.ALL, dtStart, dtEnd, null, ref netFileinfo, ref filecount, 5000, false);
@@ -488,14 +508,18 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                     return false;
                 }
 
-
+                // The range is kept so VideoSeek can restart from a new start time with the same
+                // end.
+                m_StartTime = dtStart;
+                m_EndTime = dtEnd;
+                m_mode = EMode.PLAYBACK;
                 StartTimer();
             }
             catch (Exception e)
             {
                 m_dlg_NvrConnectionFails?.Invoke(false, "Failed to Start Palyback NVR IP " + _currentIP);
                 ExceptionHandler.handleException(String.Format("Failed to Start Playback for NVR ip: {0} channel no: {1} because ", IPAddress, intChannel) + e.Message);
-                return true;
+                return false;
             }
 
             return true;
@@ -607,9 +631,9 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                     result = NETClient.PausePlayGroup(lPlayHandle, true);
                     break;
                 case NetSDKCS.PlayBackType.Stop:
-                    // Stop closes the handle with StopRealPlay. The same call is used for live
-                    // video in StopPlay.
-                    result = NETClient.StopRealPlay(lPlayHandle);
+                    // A playback handle is closed with StopPlayBack; StopRealPlay is for live
+                    // video.
+                    result = NETClient.StopPlayBack(lPlayHandle);
                     break;
                 case NetSDKCS.PlayBackType.Fast:
                     result = NETClient.FastPlayGroup(lPlayHandle);
@@ -687,8 +711,8 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
         #endregion
 
         /// <summary>
-        /// Closes the current stream handle and stops the position timer. _handle keeps its old
-        /// value afterwards.
+        /// Closes the current stream handle, live or playback, and stops the position timer.
+        /// _handle is cleared afterwards.
         /// </summary>
         public void StopPlay()
         {
@@ -696,7 +720,11 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
             {
                 if (_handle != IntPtr.Zero)
                 {
-                    NetSDKCS.NETClient.StopRealPlay(_handle);
+                    if (m_mode == EMode.PLAYBACK)
+                        PlayBackControl(_handle, NetSDKCS.PlayBackType.Stop);
+                    else
+                        NetSDKCS.NETClient.StopRealPlay(_handle);
+                    _handle = IntPtr.Zero;
                 }
 
 
@@ -951,6 +979,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                         String sErr = NETClient.GetLastError();
                         return false;
                     }
+                m_mode = EMode.LIVE;
             }
             catch (Exception ex)
             {
@@ -999,13 +1028,15 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
         {
             try
             {
-                // Playback is stopped before the SDK is cleaned up and the session is logged out.
-                // With no login, nothing is done.
+                // Playback is stopped and the session logged out before Cleanup ends the SDK and
+                // clears sdkInitialized, so a later Connect initialises it again. With no login,
+                // nothing is done.
                 if (LoginId != IntPtr.Zero)
                 {
                     StopPlay();
-                    NetSDKCS.NETClient.Cleanup();
                     NetSDKCS.NETClient.Logout(LoginId);
+                    LoginId = IntPtr.Zero;
+                    Cleanup();
                 }
             }catch (Exception ex)
             {
@@ -1030,6 +1061,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
             if (LoginId != IntPtr.Zero)
             {
                 var result = Task.FromResult(NETClient.Logout(LoginId));
+                m_Logins.TryRemove(LoginId, out _);
                 LoginId = IntPtr.Zero;
                 return result;
             }
@@ -1208,6 +1240,8 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                                                            EM_LOGIN_SPAC_CAP_TYPE.TCP,
                                                            IntPtr.Zero,
                                                            ref pstDevInfo);
+            if (LoginId != IntPtr.Zero)
+                m_Logins[LoginId] = this;
             // The state change is raised through BeginInvoke, so handlers run on a thread-pool
             // thread and do not hold up the caller. It fires on both success and failure.
             OnConnectionStateChanged?.BeginInvoke(this, LoginId != IntPtr.Zero, null, null);
@@ -1240,9 +1274,9 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
 
         private Task<bool> Init()
         {
-            // The flag is checked again inside the lock, so concurrent callers on the same
-            // instance run Init only once.
-            lock (this)
+            // The flag is checked again inside the lock, which is static as the flag is, so
+            // concurrent callers run Init only once.
+            lock (m_initLock)
             {
                 if (!sdkInitialized)
                 {
@@ -1276,6 +1310,9 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
         /// </summary>
         private bool AlarmCallBackEx(int lCommand, IntPtr lLoginID, IntPtr pBuf, uint dwBufLen, IntPtr pchDVRIP, int nDVRPort, bool bAlarmAckFlag, int nEventID, IntPtr dwUser)
         {
+            Dahua_NVR_v1_0_0 owner;
+            if (lLoginID != LoginId && m_Logins.TryGetValue(lLoginID, out owner))
+                return owner.AlarmCallBackEx(lCommand, lLoginID, pBuf, dwBufLen, pchDVRIP, nDVRPort, bAlarmAckFlag, nEventID, dwUser);
             EM_ALARM_TYPE alarmType = (EM_ALARM_TYPE)lCommand;
             switch (alarmType)
             {
@@ -1516,7 +1553,9 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
 
         private void DisConnectCallBack(IntPtr lLoginID, IntPtr pchDVRIP, Int32 nDVRPort, IntPtr dwUser)
         {
-            LoginId = IntPtr.Zero;
+            Dahua_NVR_v1_0_0 owner;
+            if (m_Logins.TryRemove(lLoginID, out owner))
+                owner.LoginId = IntPtr.Zero;
         }
        
 
