@@ -254,10 +254,12 @@ namespace RentaZa.Tests
         public void DroppedChannelPlaysAndThePaneCommandsReachTheRecorder()
         {
             int port = Ui.FreePort();
-            var recorder = new RecorderStandIn.Recorder(port, "admin", "admin123", 4);
+            // Quotes of both kinds in the password reach the player as they are.
+            const string password = "it's\"123";
+            var recorder = new RecorderStandIn.Recorder(port, "admin", password, 4);
             recorder.Start();
-            int id = Db.InsertUpdateNVR(new Nvr { DeviceType = 1, Name = "play-nvr", IPAddress = "127.0.0.1:" + port, Username = "admin", Password = "admin123", UserId = 1 });
-            int channel = Db.InsertUpdateNVR(new Nvr { DeviceType = 2, Name = "play-ch1", IPAddress = "127.0.0.1:" + port, Username = "admin", Password = "admin123", ParentId = id, ChannelNo = "1", UserId = 1 });
+            int id = Db.InsertUpdateNVR(new Nvr { DeviceType = 1, Name = "play-nvr", IPAddress = "127.0.0.1:" + port, Username = "admin", Password = password, UserId = 1 });
+            int channel = Db.InsertUpdateNVR(new Nvr { DeviceType = 2, Name = "play-ch1", IPAddress = "127.0.0.1:" + port, Username = "admin", Password = password, ParentId = id, ChannelNo = "1", UserId = 1 });
             Func<string, bool> logged = request => Ui.WaitFor(() => recorder.Requests.Any(r => r.StartsWith(request)), 20000);
             try
             {
@@ -333,10 +335,11 @@ namespace RentaZa.Tests
                             playback = recorder.Requests.First(r => r.StartsWith("playback 1 "));
                         Ui.WaitFor(() => RentaZa.Wcf.WcfHost.m_clients.Values.Any(c => c.ProcessID == pane()._Process_ID), 20000);
                         var first = System.Diagnostics.Process.GetProcessById(pane()._Process_ID);
+                        MPlayer firstPane = pane();
 
                         Ui.Find<DateTimePicker>(popup, "dateTimePicker1").Value = picked;
                         press("bt_SerchPlayBack");
-                        if (Ui.WaitFor(() => first.HasExited, 20000) && logged("playback 1 " + picked.ToString("yyyy-MM-ddTHH:mm:ss")))
+                        if (Ui.WaitFor(() => first.HasExited, 20000) && logged("playback 1 " + picked.ToString("yyyy-MM-ddTHH:mm:ss")) && firstPane.IsDisposed)
                             done.Add("picked");
                         DateTime? start = time();
                         Ui.WaitFor(() => time() != start, 20000);

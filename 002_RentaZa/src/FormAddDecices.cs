@@ -144,17 +144,12 @@ namespace RentaZa
 
               
                 SavedDevice = BuildDeviceFromFormNvr();
-                // The duplicate-name check runs only for new devices. Edits of an existing device
-                // skip it.
-                if (SavedDevice.ID <= 0)
+                // The name must be free; an edited device may keep its own.
+                Devices sameName = DataBase.DataBase.GetDeviceByName(SavedDevice.Name);
+                if (sameName != null && sameName.ID != SavedDevice.ID)
                 {
-
-                    if (DataBase.DataBase.GetDeviceByName(SavedDevice.Name) != null)
-                    {
-                        MessageBox.Show("Device already exists.", "Failed",  MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        return;
-                    }
-                   
+                    MessageBox.Show("Device already exists.", "Failed",  MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
                 }
 
                 // Only a positive id is written back. Any other result leaves ID unchanged, and

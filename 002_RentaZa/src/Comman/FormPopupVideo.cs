@@ -42,12 +42,14 @@ namespace RentaZa.Comman
         }
 
         /// <summary>
-        /// Each call replaces the current player with a new one. Errors are logged, not rethrown.
+        /// Each call replaces the current player with a new one, and disposes the one it replaces.
+        /// Errors are logged, not rethrown.
         /// </summary>
         public void PlayVideo(DateTime _startTime, DateTime _endTime)
         {
             try
             {
+                uc_Live_CHnl?.Dispose();
                 uc_Live_CHnl = new MPlayer
                 {
                     Name = "",

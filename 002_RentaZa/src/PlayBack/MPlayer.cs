@@ -338,8 +338,10 @@ namespace RentaZa.PlayBack
 
             // Double quotes become single quotes so the JSON survives as one command-line
             // argument. Json.NET still reads single-quoted strings, which the deserialize below
-            // relies on.
-            string args = args_serialize.Replace('"', '\'');
+            // relies on. A quote of either kind inside a value (a name or password) is first
+            // written as its JSON escape \u0027 or \u0022, so it neither ends the string nor
+            // turns into the other quote.
+            string args = args_serialize.Replace("'", "\\u0027").Replace("\\\"", "\\u0022").Replace('"', '\'');
             loadStreamInfo = JsonConvert.DeserializeObject<StreamInfo>(args);
 
 
@@ -464,8 +466,8 @@ namespace RentaZa.PlayBack
                     try
                     {
                         ExceptionHandler.handleException("Process Already Started in With this Process id  : " + _Process_ID);
-                        Process prcess = Process.GetProcessById(_Process_ID);
-                        prcess.Kill();
+                        using (Process prcess = Process.GetProcessById(_Process_ID))
+                            prcess.Kill();
                     }
                     catch { }
 
@@ -502,8 +504,9 @@ namespace RentaZa.PlayBack
                         SetPlayerLocation(p, StartTime, EndTime);
                     });
                 }
-                catch (Win32Exception)
+                catch (Win32Exception ex)
                 {
+                    ExceptionHandler.handleException(ex);
                 }
             }
             catch (Exception ex)

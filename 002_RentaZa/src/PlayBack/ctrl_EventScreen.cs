@@ -126,6 +126,7 @@ namespace RentaZa.PlayBack
                                     frmPlayBackVideo.PlayVideo(time, DateTime.Now);
                                     // Modal; this handler does not return until the popup closes.
                                     frmPlayBackVideo.ShowDialog(this);
+                                    frmPlayBackVideo.Dispose();
                                 }
                             }
                         }
