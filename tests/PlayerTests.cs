@@ -74,6 +74,16 @@ namespace RentaZa.Tests
         }
 
         [Fact]
+        public void PlayerStartedWithoutAStreamStaysUp()
+        {
+            using (Process player = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(Application.StartupPath, "SolneVik.exe") + "\"") { UseShellExecute = false }))
+            {
+                Assert.False(player.WaitForExit(3000));
+                player.Kill();
+            }
+        }
+
+        [Fact]
         public void PlayerReportsClicksAndDropsToItsPaneAndTakesItsSnapshots()
         {
             int id = Db.InsertUpdateNVR(new Nvr { DeviceType = 1, Name = "player-nvr", IPAddress = "127.0.0.1:" + port, Username = "admin", Password = "admin123", UserId = 1 });

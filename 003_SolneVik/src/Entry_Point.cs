@@ -23,7 +23,8 @@ namespace SolneVik
 
             try
             {
-                obj_Form_Home = new FormVideoPlayer(args[0]);
+                // Without an argument the player shows with an empty stream.
+                obj_Form_Home = new FormVideoPlayer(args.Length > 0 ? args[0] : "{}");
                 if (args.Length > 0)
                 {
                     ExceptionHandler.handleException("Before connect server");
