@@ -10,6 +10,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using AlarmListner.Worker.Nvr;
 using Db = RentaZa.DataBase.DataBase;
 
 namespace RentaZa.Tests
@@ -103,6 +104,35 @@ namespace RentaZa.Tests
             Process.Start("kill", "-INT " + worker.Id).WaitForExit();
             Assert.True(worker.WaitForExit(20000));
             Assert.Contains("logout", recorder.Requests);
+        }
+
+        /// <summary>
+        /// A recorder's provider passes its driver's report of a lost link on at once, as the
+        /// recorder's, without waiting for its next check.
+        /// </summary>
+        [Fact]
+        public void ProviderPassesTheDriversConnectionReportsOnAsTheRecorders()
+        {
+            int id = AddRecorder("worker-provider", "admin123");
+            var nvr = (Nvr)Db.GetDeviceByName("worker-provider");
+            var provider = new NvrProvider(nvr, 600000);
+            var reports = new BlockingCollection<Tuple<object, bool>>();
+            provider.OnConnectionStateChanged += (sender, isConnected) => reports.Add(Tuple.Create(sender, isConnected));
+            try
+            {
+                provider.Connect(600000);
+                Assert.Equal(ConnectionState.Connected, provider.ConnectionState);
+                recorder.DropAll();
+                Tuple<object, bool> report;
+                do
+                    Assert.True(reports.TryTake(out report, 5000));
+                while (report.Item2);
+                Assert.Same(nvr, report.Item1);
+            }
+            finally
+            {
+                provider.Dispose();
+            }
         }
 
         [Fact]

@@ -62,6 +62,7 @@ namespace AlarmListner.Worker
                 ExceptionHandler.handleException("Service  IntegrationServiceWorker BriraFen.AlarmListner Integration Service Starting...");
                 // Initialize blocks until Stop is called, so it runs on the thread pool and Start
                 // returns at once.
+                m_workerEvent.Reset();
                 _ = Task.Run(Initialize);
             }
             catch (Exception)
@@ -80,9 +81,7 @@ namespace AlarmListner.Worker
                 var devices = DataBase.GetDevices(new UserDetails() { username = "admin", password = "<password>", userType = UserType.Admin, UserId = 1 });
                 ExceptionHandler.handleException("IntegrationServiceWorker Waiting for stop request");
                 ConnectToRecorders();
-                // Reset comes before WaitOne, so a Stop that fired before this point is cleared
-                // and the wait goes on until the next Stop.
-                m_workerEvent.Reset();
+                // Start reset the event, so a Stop that fired while connecting ends the wait.
                 m_workerEvent.WaitOne();
                 ExceptionHandler.handleException("IntegrationServiceWorker Worker has stopped");
                 // Once Stop signals, the whole process ends here rather than returning to a host.

@@ -54,8 +54,8 @@ namespace AlarmListner.Worker.Nvr
 
             AlarmHandler = Factory_Devices.Get_IRecorderAlarmHandler_Object(recorder.DeviceType);
             // Connection changes reported by the alarm handler go straight to this provider's
-            // subscribers.
-            AlarmHandler.OnConnectionStateChanged += OnConnectionStateChanged;
+            // subscribers, as this provider's own reports do: with the recorder as sender.
+            AlarmHandler.OnConnectionStateChanged += (sender, isConnected) => OnConnectionStateChanged?.Invoke(Recorder, isConnected);
             ConnectionState = ConnectionState.Connecting;
 
 
@@ -203,12 +203,13 @@ namespace AlarmListner.Worker.Nvr
                         if (!m_isFetchingStatus)
                         {
                             m_isFetchingStatus = true;
-                            // Counts down toward the next status fetch; the counter is never reset
-                            // on this path, so it stays at zero or below once it runs out.
+                            // Counts down toward the next status fetch and starts again once it
+                            // runs out, so the fetch comes every fourth tick.
                             m_statusFetchInterval -= m_reconnectInterval;
                             if (m_statusFetchInterval <= 0)
                             {
                                 ExceptionHandler.handleException("NvrProvider [" + Recorder.IPAddress + "]- fetching devices status ");
+                                m_statusFetchInterval = m_reconnectInterval * 4;
                             }
                             m_isFetchingStatus = false;
                         }
