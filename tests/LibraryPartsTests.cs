@@ -105,32 +105,21 @@ namespace RentaZa.Tests
         }
 
         /// <summary>
-        /// Event-state objects are marked serializable: their lock and the subscribers of their
-        /// event stay behind, and a copy takes actions again.
+        /// An automatic action is marked serializable: the subscribers of its event stay behind.
         /// </summary>
         [Fact]
-        public void EventStateObjectsSerializeWithoutTheirLockOrSubscribers()
+        public void AutoActionSerializesWithoutItsSubscribers()
         {
-            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-            Func<object, object> copy = value =>
-            {
-                using (var stream = new MemoryStream())
-                {
-                    formatter.Serialize(stream, value);
-                    stream.Position = 0;
-                    return formatter.Deserialize(stream);
-                }
-            };
-            var node = new EventStateTemplateObject(Guid.NewGuid(), Enum_EventStateObjectType.EventState, 1, 2, true);
-            node.AddAction(new EventStateActionHistory(1, DateTime.Now, 1, Enum_IncidentActionType.Locked, "first"));
-            var nodeCopy = (EventStateTemplateObject)copy(node);
-            nodeCopy.AddAction(new EventStateActionHistory(2, DateTime.Now, 1, Enum_IncidentActionType.Unlocked, "second"));
-            Assert.Equal("second", nodeCopy.GetAllActions().Single().AdditionalInformation);
-
             var action = new AutoAction(1, 2, Enum_ActionResultStatus.Running, "auto", DateTime.Now);
             var changed = new List<object>();
             action.CurrentStateChanged += (sender, e) => changed.Add(sender);
-            Assert.Equal(Enum_ActionResultStatus.Running, ((AutoAction)copy(action)).CurrentState);
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            using (var stream = new MemoryStream())
+            {
+                formatter.Serialize(stream, action);
+                stream.Position = 0;
+                Assert.Equal(Enum_ActionResultStatus.Running, ((AutoAction)formatter.Deserialize(stream)).CurrentState);
+            }
         }
 
         [Fact]

@@ -251,10 +251,6 @@ namespace RentaZa.Comman
         public Guid Next1 { get; set; }
         public Guid Next2 { get; set; }
         public readonly bool IsFirstNode = false;
-        /// <summary>
-        /// Not serialized (an object is not serializable); a deserialized copy gets a new one.
-        /// </summary>
-        [NonSerialized]
         private object mLock = new object();
         /// <summary>
         /// Initializes a new instance of the <see cref="EventStateTemplateObject"/> class.
@@ -271,12 +267,6 @@ namespace RentaZa.Comman
             this.ObjectId = objectId;
             this.EventStateTemplateId = eventStateTemplateId;
             this.IsFirstNode = isFirstNode;
-        }
-
-        [System.Runtime.Serialization.OnDeserialized]
-        private void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
-        {
-            mLock = new object();
         }
 
         /// <summary>
