@@ -61,10 +61,7 @@ namespace RentaZa.Tests
         public void LogoutEndsTheSessionAndALaterLoginWorks()
         {
             Assert.True(Login(driver, "admin123"));
-            driver.Logout();
-            Assert.False(driver.ConnectionStatus);
-            Assert.Equal("logout", Recorder.Requests.Last());
-            Assert.True(Login(driver, "admin123"));
+            AssertLogoutEndsTheSessionAndALaterLoginWorks(driver.Logout);
         }
 
         [Fact]

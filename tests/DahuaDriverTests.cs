@@ -72,10 +72,7 @@ namespace RentaZa.Tests
             driver.blnShowStream(Stream(0, DateTime.Now));
             driver.blnShowStream(Stream(0, DateTime.Now));
             Assert.Equal(new[] { "login admin", "logout", "login admin" }, Recorder.Requests.Where(request => request.StartsWith("log")));
-            driver.Logout();
-            Assert.False(driver.ConnectionStatus);
-            Assert.Equal("logout", Recorder.Requests.Last());
-            Assert.True(Login(driver, "admin123"));
+            AssertLogoutEndsTheSessionAndALaterLoginWorks(driver.Logout);
         }
 
         [Fact]

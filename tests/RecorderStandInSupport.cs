@@ -113,6 +113,17 @@ namespace RentaZa.Tests
         }
 
         /// <summary>
+        /// The driver's logout ends its session at the recorder, and a later login works.
+        /// </summary>
+        protected void AssertLogoutEndsTheSessionAndALaterLoginWorks(Action logout)
+        {
+            logout();
+            Assert.False(Driver.ConnectionStatus);
+            Assert.Equal("logout", Recorder.Requests.Last());
+            Assert.True(Login(Driver, "admin123"));
+        }
+
+        /// <summary>
         /// A second driver of the kind under test, on a second recorder, listening as the worker
         /// does beside the first: its recorder's alarm reaches it, with its own recorder's id.
         /// </summary>
