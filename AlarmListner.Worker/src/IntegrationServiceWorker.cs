@@ -113,15 +113,15 @@ namespace AlarmListner.Worker
         {
             try
             {
-                foreach (var recorderractive in m_dicRecorderProviders.Values)
+                foreach (var recorderProvider in m_dicRecorderProviders.Values)
                 {
                     try
                     {
                         // Unhooked before Dispose, whose Disconnect(true) would otherwise raise a
                         // last status change back into this worker.
-                        recorderractive.OnConnectionStateChanged -= OnRecorderConnectionStatusChanged;
-                        recorderractive.Dispose();
-                        recorderractive.AlarmHandler.Cleanup();
+                        recorderProvider.OnConnectionStateChanged -= OnRecorderConnectionStatusChanged;
+                        recorderProvider.Dispose();
+                        recorderProvider.AlarmHandler.Cleanup();
                     }
                     catch (Exception)
                     {

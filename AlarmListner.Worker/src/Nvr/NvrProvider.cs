@@ -92,7 +92,7 @@ namespace AlarmListner.Worker.Nvr
                     AlarmHandler.ConnectForAlarm(Recorder);
                     if (!AlarmHandler.ConnectionStatus)
                     {
-                        OnDistConnectedToServer();
+                        OnDisconnectedFromServer();
                     }
                     else
                     {
@@ -102,7 +102,7 @@ namespace AlarmListner.Worker.Nvr
                         if (!result)
                         {
                             ExceptionHandler.handleException("NvrProvider - Initialize Alarmcallback for recorder " + Recorder.IPAddress + " is failed");
-                            OnDistConnectedToServer();
+                            OnDisconnectedFromServer();
                         }
                         else
                         {
@@ -139,13 +139,13 @@ namespace AlarmListner.Worker.Nvr
         }
 
 
-        public void OnDistConnectedToServer()
+        public void OnDisconnectedFromServer()
         {
             // Only a live or pending connection is reported as lost, which prevents a repeat
             // disconnect event.
             if (ConnectionState == ConnectionState.Connected || ConnectionState == ConnectionState.Connecting)
             {
-                ExceptionHandler.handleException("NvrProvider[" + Recorder.IPAddress + "] - OnDistConnectedToServer");
+                ExceptionHandler.handleException("NvrProvider[" + Recorder.IPAddress + "] - OnDisconnectedFromServer");
                 DispatchConnectionEvent(false);
             }
         }
@@ -197,7 +197,7 @@ namespace AlarmListner.Worker.Nvr
                         ExceptionHandler.handleException(string.Format("NvrProvider [{0}]- Connection State {1} ", Recorder.IPAddress, !AlarmHandler.ConnectionStatus));
                         if (!AlarmHandler.ConnectionStatus)
                         {
-                            OnDistConnectedToServer();
+                            OnDisconnectedFromServer();
                         }
 
                         if (!m_isFetchingStatus)
