@@ -237,9 +237,9 @@ namespace AlarmListner.Worker
         }
 
         /// <summary>
-        /// Writes one incident for each alarm whose recorder ID is in dic_CameraIds. Events 328 and
-        /// 329 also set the connection status to 1 or 0, and events 125 and 126 set the recording
-        /// status to 1 or 0.
+        /// Writes one incident for each alarm whose recorder ID is in dic_CameraIds. Connected and
+        /// Disconnected events also set the connection status to 1 or 0, and Recording_Started and
+        /// Recording_Stopped events set the recording status to 1 or 0.
         /// </summary>
         private void SetEvents(RecorderAlarmEventArgs eventInfo)
         {
@@ -281,9 +281,9 @@ namespace AlarmListner.Worker
                                     OWNER = eventInfo.ChannelNo.ToString()
                                 };
 
-                                if (eventInfo.EventType == 328 || eventInfo.EventType == 329)
+                                if (eventInfo.EventType == (int)Enum_EventType.Connected || eventInfo.EventType == (int)Enum_EventType.Disconnected)
                                 {
-                                    if (eventInfo.EventType == 328)
+                                    if (eventInfo.EventType == (int)Enum_EventType.Connected)
                                         camera.IsConnected = 1;
                                     else
                                         camera.IsConnected = 0;
@@ -293,9 +293,9 @@ namespace AlarmListner.Worker
                                     // not reach this catch.
                                     DataBase.UpdateDeviceConnectionStatus(camera.ID, camera.IsConnected);
                                 }
-                                else if ((eventInfo.EventType == 125 || eventInfo.EventType == 126))
+                                else if ((eventInfo.EventType == (int)Enum_EventType.Recording_Started || eventInfo.EventType == (int)Enum_EventType.Recording_Stopped))
                                 {
-                                    if (eventInfo.EventType == 125)
+                                    if (eventInfo.EventType == (int)Enum_EventType.Recording_Started)
                                         camera.Recording_Status = 1;
                                     else
                                         camera.Recording_Status = 0;
@@ -324,10 +324,10 @@ namespace AlarmListner.Worker
                             };
 
 
-                            if (eventInfo.EventType == 328 || eventInfo.EventType == 329)
+                            if (eventInfo.EventType == (int)Enum_EventType.Connected || eventInfo.EventType == (int)Enum_EventType.Disconnected)
                             {
 
-                                if (eventInfo.EventType == 328)
+                                if (eventInfo.EventType == (int)Enum_EventType.Connected)
                                     (nvr as RentaZa.Nvr).IsConnected = 1;
                                 else
                                     (nvr as RentaZa.Nvr).IsConnected = 0;
@@ -335,9 +335,9 @@ namespace AlarmListner.Worker
                                 ExceptionHandler.handleException(string.Format(" Send Events Nvr Rec Status:" + (nvr as RentaZa.Nvr).IPAddress + " Channel NO : " + incident.OWNER + " Status : " + (nvr as RentaZa.Nvr).IsConnected.ToString()));
                                 DataBase.UpdateDeviceConnectionStatus(nvr.ID, (nvr as RentaZa.Nvr).IsConnected);
                             }
-                            else if ((eventInfo.EventType == 125 || eventInfo.EventType == 126))
+                            else if ((eventInfo.EventType == (int)Enum_EventType.Recording_Started || eventInfo.EventType == (int)Enum_EventType.Recording_Stopped))
                             {
-                                if (eventInfo.EventType == 125)
+                                if (eventInfo.EventType == (int)Enum_EventType.Recording_Started)
                                     (nvr as RentaZa.Nvr).Recording_Status = 1;
                                 else
                                     (nvr as RentaZa.Nvr).Recording_Status = 0;
