@@ -23,7 +23,7 @@ namespace AlarmListner.Worker
     public class IntegrationServiceWorker
     {
         protected object Dictionary_LOCK = new object();
-        private ConcurrentDictionary<int, Nvr.NvrProvider> m_dicRecorderProviders = new ConcurrentDictionary<int, NvrProvider>();
+        private ConcurrentDictionary<int, NvrProvider> m_dicRecorderProviders = new ConcurrentDictionary<int, NvrProvider>();
 
         private static readonly IntegrationServiceWorker m_instance;
         /// <summary>
@@ -78,7 +78,7 @@ namespace AlarmListner.Worker
                 ExceptionHandler.handleException("IntegrationServiceWorker about to connect to Recorder NVR IP interface...");
                 // The returned device list is not used below; connecting works from
                 // Ctrl_PlayBack.dic_CameraIds instead.
-                var devices = DataBase.GetDevices(new UserDetails() { username = "admin", password = "<password>", userType = UserType.Admin, UserId = 1 });
+                DataBase.GetDevices(new UserDetails() { username = "admin", password = "<password>", userType = UserType.Admin, UserId = 1 });
                 ExceptionHandler.handleException("IntegrationServiceWorker Waiting for stop request");
                 ConnectToRecorders();
                 // Start reset the event, so a Stop that fired while connecting ends the wait.
@@ -254,7 +254,7 @@ namespace AlarmListner.Worker
 
                     if (Ctrl_PlayBack.dic_CameraIds.ContainsKey(eventInfo.RecorderId))
                     {
-                        var nvr = Ctrl_PlayBack.dic_CameraIds[eventInfo.RecorderId];
+                        var nvr = Ctrl_PlayBack.dic_CameraIds[eventInfo.RecorderId] as RentaZa.Nvr;
 
                         // ChannelNo -1 marks an alarm about the recorder itself; 0 and above is a
                         // channel, looked up in the database.
@@ -316,7 +316,7 @@ namespace AlarmListner.Worker
                                 EventId = eventInfo.EventType,
                                 Incident_Category = ((Enum_EventType)eventInfo.EventType).ToString(),
                                 Message = eventInfo.AdditionalInfo,
-                                Device_Type = (nvr as RentaZa.Nvr).DeviceType,
+                                Device_Type = nvr.DeviceType,
                                 Time = DateTime.Now,
                                 Event_Time = DateTime.Now,
                                 serverid = nvr.ParentId,
@@ -328,22 +328,22 @@ namespace AlarmListner.Worker
                             {
 
                                 if (eventInfo.EventType == (int)Enum_EventType.Connected)
-                                    (nvr as RentaZa.Nvr).IsConnected = 1;
+                                    nvr.IsConnected = 1;
                                 else
-                                    (nvr as RentaZa.Nvr).IsConnected = 0;
+                                    nvr.IsConnected = 0;
 
-                                ExceptionHandler.handleException(string.Format(" Send Events Nvr Rec Status:" + (nvr as RentaZa.Nvr).IPAddress + " Channel NO : " + incident.OWNER + " Status : " + (nvr as RentaZa.Nvr).IsConnected.ToString()));
-                                DataBase.UpdateDeviceConnectionStatus(nvr.ID, (nvr as RentaZa.Nvr).IsConnected);
+                                ExceptionHandler.handleException(string.Format(" Send Events Nvr Rec Status:" + nvr.IPAddress + " Channel NO : " + incident.OWNER + " Status : " + nvr.IsConnected.ToString()));
+                                DataBase.UpdateDeviceConnectionStatus(nvr.ID, nvr.IsConnected);
                             }
                             else if ((eventInfo.EventType == (int)Enum_EventType.Recording_Started || eventInfo.EventType == (int)Enum_EventType.Recording_Stopped))
                             {
                                 if (eventInfo.EventType == (int)Enum_EventType.Recording_Started)
-                                    (nvr as RentaZa.Nvr).Recording_Status = 1;
+                                    nvr.Recording_Status = 1;
                                 else
-                                    (nvr as RentaZa.Nvr).Recording_Status = 0;
+                                    nvr.Recording_Status = 0;
 
-                                ExceptionHandler.handleException(string.Format(" Send Events Nvr Rec Status:" + (nvr as RentaZa.Nvr).IPAddress + " Channel NO : " + incident.OWNER + " Status : " + (nvr as RentaZa.Nvr).Recording_Status.ToString()));
-                                DataBase.UpdateDeviceRecStatus((nvr as RentaZa.Nvr).ID, (nvr as RentaZa.Nvr).Recording_Status);
+                                ExceptionHandler.handleException(string.Format(" Send Events Nvr Rec Status:" + nvr.IPAddress + " Channel NO : " + incident.OWNER + " Status : " + nvr.Recording_Status.ToString()));
+                                DataBase.UpdateDeviceRecStatus(nvr.ID, nvr.Recording_Status);
                             }
                             _ = DataBase.InsertIncidentEvent(incident);
                         }
@@ -458,10 +458,7 @@ namespace AlarmListner.Worker
                 {
                     recorder.IsConnected = Convert.ToInt32(e);
 
-                    // The alarm built here only supplies the ID for the update; it is never raised
-                    // or stored as an incident.
-                    var alarm = new RecorderAlarmEventArgs() { RecorderId = recorder.ID, RecorderIp = recorder.IPAddress, ChannelNo = -1, EventType = e ? (int)Enum_EventType.Connected : (int)Enum_EventType.Disconnected, IsRecorder = true };
-                    DataBase.UpdateDeviceConnectionStatus(alarm.RecorderId, recorder.IsConnected);
+                    DataBase.UpdateDeviceConnectionStatus(recorder.ID, recorder.IsConnected);
                     UpdateConnectionStatus(recorder, e);
                 }
             }

@@ -96,9 +96,8 @@ namespace AlarmListner.Worker.Nvr
                     }
                     else
                     {
-                        var resultTask = AlarmHandler.RegisterForAlerts();
                         // Blocks until registration completes; this runs while m_syncObj is held.
-                        var result = resultTask.Result;
+                        var result = AlarmHandler.RegisterForAlerts().Result;
                         if (!result)
                         {
                             ExceptionHandler.handleException("NvrProvider - Initialize Alarmcallback for recorder " + Recorder.IPAddress + " is failed");
@@ -117,7 +116,7 @@ namespace AlarmListner.Worker.Nvr
                 }
                 catch (Exception ex)
                 {
-                    ExceptionHandler.handleException(string.Format("NvrProvider [{0}] - Connect failed to start at ip: [{1}]  {2}", Recorder.IPAddress, Recorder.IPAddress, (ex == null ? null : ex.ToString())));
+                    ExceptionHandler.handleException(string.Format("NvrProvider [{0}] - Connect failed to start at ip: [{1}]  {2}", Recorder.IPAddress, Recorder.IPAddress, ex));
 
                 }
                 // The timer is enabled again even after a failure, so reconnect attempts keep
@@ -154,7 +153,7 @@ namespace AlarmListner.Worker.Nvr
         {
             try
             {
-                var result = AlarmHandler.Disconnect();
+                AlarmHandler.Disconnect();
                 if (dispatchConnectionEvent)
                     DispatchConnectionEvent(false);
 
@@ -176,9 +175,7 @@ namespace AlarmListner.Worker.Nvr
             // This handler is not attached to any timer in this file.
             m_statusFetchInterval = m_reconnectInterval * 4;
 
-            var status = "NvrProvider [" + Recorder.IPAddress + "] OnGetStatusCheck()";
-
-            ExceptionHandler.handleException(" " + status + " ");
+            ExceptionHandler.handleException(" NvrProvider [" + Recorder.IPAddress + "] OnGetStatusCheck() ");
         }
         private void OnConnectivityCheck(object sender, ElapsedEventArgs e)
         {
@@ -286,7 +283,7 @@ namespace AlarmListner.Worker.Nvr
             }
             catch (Exception ex)
             {
-                ExceptionHandler.handleException($"NvrProvider  [{Recorder.IPAddress}] - Dispose Error" + (ex == null ? null : ex.ToString()));
+                ExceptionHandler.handleException($"NvrProvider  [{Recorder.IPAddress}] - Dispose Error" + ex);
             }
         }
 
