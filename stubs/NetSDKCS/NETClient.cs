@@ -1,6 +1,6 @@
 // Stand-in for the Dahua NetSDK C# wrapper (NetSDKCS): the native SDK and a recorder can't be had
 // here, so it works against stubs/RecorderStandIn. Called members only, written from their callers
-// (Dahua_NVR_v1_0_0.cs and the wrapper fragment in 002_RentaZa/src/NetSDKCS/NetSDKCS.cs).
+// (Dahua_NVR_v1_0_0.cs and the wrapper fragment in RentaZa/src/NetSDKCS/NetSDKCS.cs).
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
