@@ -65,7 +65,7 @@ namespace RentaZa.Tests
             using (var boxes = new MessageBoxes())
             using (var client = new MainWindow())
             {
-                MainWindow.OnDialog<FormAddDecices>(form =>
+                MainWindow.OnDialog<FormAddDevices>(form =>
                 {
                     Action<string, string> save = (name, address) =>
                     {

@@ -42,7 +42,7 @@ namespace SolneVik
             m_streamInfo = JsonConvert.DeserializeObject<StreamInfo>(arg);
 
             // A pane plays a channel, and a channel is shown through its recorder's driver.
-            FormAddDecices.DeviceType deviceType;
+            FormAddDevices.DeviceType deviceType;
             if (Enum.TryParse((m_streamInfo.nvtNVRType ?? "").Replace("CHANNEL_", "RECORDER_"), out deviceType))
                 m_viewer = Factory_Devices.Get_IRecorderAlarmHandler_Object((int)deviceType) as ILiveViewer;
 

@@ -16,22 +16,22 @@ namespace RentaZa
         /// </summary>
         public static IRecorderAlarmHandler Get_IRecorderAlarmHandler_Object(int deviceType)
         {
-            // The numbers are those the form saves, FormAddDecices.DeviceType.
-            switch ((FormAddDecices.DeviceType)deviceType)
+            // The numbers are those the form saves, FormAddDevices.DeviceType.
+            switch ((FormAddDevices.DeviceType)deviceType)
             {
-                case FormAddDecices.DeviceType.RECORDER_HIKVISION_NVR_1_0_0:
+                case FormAddDevices.DeviceType.RECORDER_HIKVISION_NVR_1_0_0:
                     return new ExternalRecorder.HikVision.Models.HikVisionNvr.HikVision_NVR_v1_0_0();
 
-                case FormAddDecices.DeviceType.RECORDER_CPPLUS_INDIGO_NVR_1_0_0:
+                case FormAddDevices.DeviceType.RECORDER_CPPLUS_INDIGO_NVR_1_0_0:
                     return new ExternalRecorder.CpPlus.Model.IndigoNvr.CPPLUS_Indigo_NVR_v1_0_0();
 
-                case FormAddDecices.DeviceType.RECORDER_CPPLUS_ORANGE_NVR_1_0_0:
+                case FormAddDevices.DeviceType.RECORDER_CPPLUS_ORANGE_NVR_1_0_0:
                     return new ExternalRecorder.CpPlus.Model.IndigoNvr.CPPLUS_Indigo_NVR_v1_0_0();
 
-                case FormAddDecices.DeviceType.RECORDER_UNV_NVR_1_0_0:
+                case FormAddDevices.DeviceType.RECORDER_UNV_NVR_1_0_0:
                     return new ExternalRecorder.CpPlus.Model.IndigoNvr.CPPLUS_Indigo_NVR_v1_0_0();
 
-                case FormAddDecices.DeviceType.RECORDER_Dahua_NVR_v1_0_0:
+                case FormAddDevices.DeviceType.RECORDER_Dahua_NVR_v1_0_0:
                     return new ExternalRecorder.Dahua.Model.DahuaNvr.Dahua_NVR_v1_0_0();
 
                 default:

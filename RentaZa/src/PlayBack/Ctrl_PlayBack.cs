@@ -270,7 +270,7 @@ namespace RentaZa.PlayBack
 
         private void bt_AddRecorder_Click(object sender, EventArgs e)
         {
-            using (FormAddDecices form = new FormAddDecices(m_userDetails))
+            using (FormAddDevices form = new FormAddDevices(m_userDetails))
             {
                 if (form.ShowDialog(this) == DialogResult.OK)
                     LoadDevices();

@@ -319,7 +319,7 @@ namespace RentaZa.PlayBack
             // IPAddress must be in "host:port" form. Without a colon, the [1] index throws before
             // any process is started.
             StreamInfo streamInfo = RentaZa.ExternalRecorder.StreamInfo.GetStreamInfoAllProperty(nvrType,
-                ((FormAddDecices.DeviceType)objRecorder.DeviceType).ToString(),
+                ((FormAddDevices.DeviceType)objRecorder.DeviceType).ToString(),
                  objRecorder.IPAddress.Split(':')[0],
                  objRecorder.IPAddress.Split(':')[1].ToString(),
                  objRecorder.Username,
@@ -332,7 +332,7 @@ namespace RentaZa.PlayBack
                  streamNurgId,
                  3
                  );
-            streamInfo.nvtNVRType = ((FormAddDecices.DeviceType)objRecorder.DeviceType).ToString();
+            streamInfo.nvtNVRType = ((FormAddDevices.DeviceType)objRecorder.DeviceType).ToString();
             var args_serialize = JsonConvert.SerializeObject(streamInfo);
             StreamInfo loadStreamInfo = JsonConvert.DeserializeObject<StreamInfo>(args_serialize);
 

@@ -79,7 +79,7 @@ namespace RentaZa.PlayBack
                 };
                 Nvr d = cam as Nvr;
 
-                FormAddDecices.DeviceType deviceTypeDigit = (FormAddDecices.DeviceType)d.DeviceType;
+                FormAddDevices.DeviceType deviceTypeDigit = (FormAddDevices.DeviceType)d.DeviceType;
                 // Assign images based on DeviceType
                 if (!deviceTypeDigit.ToString().Contains("CHANNEL"))
                 {

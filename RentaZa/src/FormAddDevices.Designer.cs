@@ -1,6 +1,6 @@
 namespace RentaZa
 {
-    partial class FormAddDecices
+    partial class FormAddDevices
     {
         /// <summary>
         /// 必需的设计器变量。
@@ -28,7 +28,7 @@ namespace RentaZa
         /// </summary>
         private void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormAddDecices));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormAddDevices));
             this.tb_Password = new System.Windows.Forms.TextBox();
             this.lblPassword = new System.Windows.Forms.Label();
             this.tb_UserName = new System.Windows.Forms.TextBox();
@@ -211,16 +211,16 @@ namespace RentaZa
             this.Devices.TabIndex = 20;
             this.Devices.SelectedIndexChanged += new System.EventHandler(this.Devices_SelectedIndexChanged);
             // 
-            // FormAddDecices
+            // FormAddDevices
             // 
             this.ClientSize = new System.Drawing.Size(492, 267);
             this.Controls.Add(this.Devices);
             this.Icon = Comman.Theams.GetButtonIcon("MainIcon.ico");
             this.MaximumSize = new System.Drawing.Size(538, 705);
-            this.Name = "FormAddDecices";
+            this.Name = "FormAddDevices";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Device Configuration";
-            this.Load += new System.EventHandler(this.FormAddDecices_Load);
+            this.Load += new System.EventHandler(this.FormAddDevices_Load);
             this.tabPage1Nvr.ResumeLayout(false);
             this.panel1_Nvr.ResumeLayout(false);
             this.panel1_Nvr.PerformLayout();

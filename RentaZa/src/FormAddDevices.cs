@@ -11,7 +11,7 @@ using RentaZa.ExternalRecorder;
 
 namespace RentaZa
 {
-    public partial class FormAddDecices : MaterialForm
+    public partial class FormAddDevices : MaterialForm
     {
         public Devices SavedDevice { get; private set; }
         public List<Channel> SavedChannels { get; private set; }
@@ -22,7 +22,7 @@ namespace RentaZa
         /// With a null node the dialog creates a new Nvr. Otherwise the given node is edited in
         /// place and must be an Nvr, because the build step casts it with "as".
         /// </summary>
-        public FormAddDecices(Comman.UserDetails userDetails,Devices node = null)
+        public FormAddDevices(Comman.UserDetails userDetails,Devices node = null)
         {
             InitializeComponent();
 
@@ -63,7 +63,7 @@ namespace RentaZa
 
         /// <summary>
         /// These numbers are saved to the database and later read by Factory_Devices as
-        /// Comman.DeviceType. Do not renumber them.
+        /// FormAddDevices.DeviceType. Do not renumber them.
         /// </summary>
         public enum DeviceType
         {
@@ -78,7 +78,7 @@ namespace RentaZa
             RECORDER_Dahua_NVR_v1_0_0 = 9,
             CHANNEL_Dahua_NVR_v1_0_0 = 10
         }
-        private void FormAddDecices_Load(object sender, EventArgs e)
+        private void FormAddDevices_Load(object sender, EventArgs e)
         {
             try
             {
