@@ -11,7 +11,7 @@ namespace RentaZa.Comman
 {
     public delegate void ConnectionStatusDelegate(bool isConnected);
     public delegate void ClientConnectionStatusDelegate(bool isConnected, string clientIp);
-    public delegate void Dlg_ReceveidTCPData(byte[] data, TcpClient client, int port);
+    public delegate void Dlg_ReceivedTCPData(byte[] data, TcpClient client, int port);
 
     public enum Enum_EventScreenSelectedTab
     {

@@ -113,8 +113,8 @@ namespace RentaZa.Comman
         List<Task> TaskList = new List<Task>();
         
        
-        public static List<TcpClientReceveid> List_ClientReceveid_ = new List<TcpClientReceveid>();
-        TcpClientReceveid tCP_Client = null;
+        public static List<TcpClientReceived> List_ClientReceived = new List<TcpClientReceived>();
+        TcpClientReceived tCP_Client = null;
         /// <summary>
         /// Settings from the config file override the port argument, so a valid port in the file
         /// wins over the one passed in.
@@ -328,16 +328,16 @@ namespace RentaZa.Comman
 
                     var client = await m_tcpListener.AcceptTcpClientAsync();
                    
-                     TcpClientReceveid tCP_Client = new TcpClientReceveid(client);
+                     TcpClientReceived tCP_Client = new TcpClientReceived(client);
                      tCP_Client.task = OnClientConnect(tCP_Client, cancellationToken.Token);
                      TaskList.Add(tCP_Client.task);
-                    if (!List_ClientReceveid_.Contains(tCP_Client))
+                    if (!List_ClientReceived.Contains(tCP_Client))
                     {
-                        List_ClientReceveid_.Remove(tCP_Client);
-                        List_ClientReceveid_.Add(tCP_Client);
+                        List_ClientReceived.Remove(tCP_Client);
+                        List_ClientReceived.Add(tCP_Client);
                     }else
                     {
-                        List_ClientReceveid_.Add(tCP_Client);
+                        List_ClientReceived.Add(tCP_Client);
                     }
                     
                 }
@@ -356,7 +356,7 @@ namespace RentaZa.Comman
         /// Reads until the stream ends or fails, then closes the client and drops it from the
         /// lists.
         /// </summary>
-        private async Task OnClientConnect(TcpClientReceveid tcpClients, CancellationToken token)
+        private async Task OnClientConnect(TcpClientReceived tcpClients, CancellationToken token)
         {
                     TcpClient tcpClient = tcpClients.Client;
                     NetworkStream clientStream=null;
@@ -395,7 +395,7 @@ namespace RentaZa.Comman
 
                             // Copies the received bytes before the work item is queued to run,
                             // because the shared buffer is overwritten by the next read.
-                            ThreadPool.QueueUserWorkItem(new WaitCallback(obj => { tcpClients.RecevingClientData_FromClien(buffer.Take(bytesRead).ToArray(), tcpClient, port); }));
+                            ThreadPool.QueueUserWorkItem(new WaitCallback(obj => { tcpClients.ReceivingClientData_FromClient(buffer.Take(bytesRead).ToArray(), tcpClient, port); }));
 
                         }
 
@@ -406,7 +406,7 @@ namespace RentaZa.Comman
                 {
                     ExceptionHandler.handleException(ex);
                     tcpClients.Client.Close();
-                    List_ClientReceveid_.Remove(tCP_Client);
+                    List_ClientReceived.Remove(tCP_Client);
                      RemoveClient(tcpClients.Client);
                     TaskList.Remove(tcpClients.task);
                     tcpClients = null;
@@ -414,7 +414,7 @@ namespace RentaZa.Comman
                 finally
                 {
                     if (tcpClients != null) tcpClients.Client.Close();
-                    if (!List_ClientReceveid_.Contains(tCP_Client)) List_ClientReceveid_.Remove(tCP_Client);
+                    if (!List_ClientReceived.Contains(tCP_Client)) List_ClientReceived.Remove(tCP_Client);
                     if (tcpClients != null)
                     {
                         RemoveClient(tcpClients.Client);

@@ -31,17 +31,17 @@ namespace RentaZa.Comman
 			this.Connected = connected;
 		}
 	}
-	#region TCP server receveidData
-	public class TcpClientReceveid
+	#region TCP server receivedData
+	public class TcpClientReceived
 	{
 		public readonly TcpClient Client;
 
-		~TcpClientReceveid()
+		~TcpClientReceived()
 		{
 
 		}
 
-		public TcpClientReceveid(TcpClient tcpClient)
+		public TcpClientReceived(TcpClient tcpClient)
 		{
 			this.Client = tcpClient;
 
@@ -50,25 +50,25 @@ namespace RentaZa.Comman
 		/// <summary>
 		/// Static, so every client shares one handler and the last assignment wins.
 		/// </summary>
-		static Dlg_ReceveidTCPData m_dlg_ReceveidTCPData;
-		public static Dlg_ReceveidTCPData dlg_ReceveidTCPData
+		static Dlg_ReceivedTCPData m_dlg_ReceivedTCPData;
+		public static Dlg_ReceivedTCPData dlg_ReceivedTCPData
 		{
-			get { return m_dlg_ReceveidTCPData; }
+			get { return m_dlg_ReceivedTCPData; }
 			set
 			{
-				m_dlg_ReceveidTCPData = value;
+				m_dlg_ReceivedTCPData = value;
 			}
 		}
 		/// <summary>
 		/// Hands one received buffer to the single static handler; with no handler set the data is
 		/// dropped silently.
 		/// </summary>
-		internal void RecevingClientData_FromClien(byte[] actualBuffer, TcpClient tcpClient, int port)
+		internal void ReceivingClientData_FromClient(byte[] actualBuffer, TcpClient tcpClient, int port)
 		{
 			try
 			{
-				if (m_dlg_ReceveidTCPData != null)
-					m_dlg_ReceveidTCPData(actualBuffer, tcpClient, port);
+				if (m_dlg_ReceivedTCPData != null)
+					m_dlg_ReceivedTCPData(actualBuffer, tcpClient, port);
 			}
 			catch (Exception ex)
 			{
