@@ -193,7 +193,7 @@ namespace RentaZa.Tests
 
                 Assert.Equal(new[] { "Befor Save Layout Drop Device in Panels", "Please Enter Layout Details", "Layout Save Successfull !" }, boxes.Texts);
                 ScreenLayoutDetails layout = Db.GetLayouts(1).Single(l => l.ScreenName == "layout-one");
-                Assert.Equal("4 1", layout.PanelLayout + " " + layout.DelaultLayout);
+                Assert.Equal("4 1", layout.PanelLayout + " " + layout.DefaultLayout);
                 DeviceLayoutMappingModel mapping = Db.GetDeviceMappings(layout.LayoutId).Single();
                 Assert.Equal("1 " + channel, mapping.PanelId + " " + mapping.DeviceId);
             }
@@ -338,7 +338,7 @@ namespace RentaZa.Tests
                         MPlayer firstPane = pane();
 
                         Ui.Find<DateTimePicker>(popup, "dateTimePicker1").Value = picked;
-                        press("bt_SerchPlayBack");
+                        press("bt_SearchPlayBack");
                         if (Ui.WaitFor(() => first.HasExited, 20000) && logged("playback 1 " + picked.ToString("yyyy-MM-ddTHH:mm:ss")) && firstPane.IsDisposed)
                             done.Add("picked");
                         DateTime? start = time();
@@ -357,7 +357,7 @@ namespace RentaZa.Tests
                         DateTime? before = time();
                         if (Ui.WaitFor(() => time() < before))
                             done.Add("backward");
-                        press("bt_forword");
+                        press("bt_forward");
                         before = time();
                         if (Ui.WaitFor(() => time() > before))
                             done.Add("forward");

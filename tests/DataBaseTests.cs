@@ -88,7 +88,7 @@ namespace RentaZa.Tests
             Db.AddDeviceMapping(id, "1", 11);
             Db.AddDeviceMapping(id, "2", 12);
             ScreenLayoutDetails layout = Db.GetLayoutById(id).Single();
-            Assert.Equal(new object[] { "lay-1", "two panes", 1, "4", 1 }, new object[] { layout.ScreenName, layout.ScreenDescription, layout.UserId, layout.PanelLayout, layout.DelaultLayout });
+            Assert.Equal(new object[] { "lay-1", "two panes", 1, "4", 1 }, new object[] { layout.ScreenName, layout.ScreenDescription, layout.UserId, layout.PanelLayout, layout.DefaultLayout });
             Assert.Contains(Db.GetLayouts(1), l => l.LayoutId == id);
 
             Db.DeleteMapping(id, 1);

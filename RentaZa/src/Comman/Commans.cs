@@ -8,7 +8,7 @@ using VideoOS.Platform;
 
 namespace RentaZa.Comman
 {
-    public static class StringExtention
+    public static class StringExtensions
     {
         /// <summary>
         /// Lowercases first so that all-caps words are also title-cased under the invariant

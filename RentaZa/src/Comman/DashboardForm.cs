@@ -31,7 +31,7 @@ namespace RentaZa.Comman
         /// the name is matched against a column's header text or name. Every entry needs an integer
         /// before '@', or LoadAlarms throws.
         /// </summary>
-        public static string XML_VISIBLE_Dasboard_ALARAM_COLUMNS = "1@Time,2@OWNER,4@Message,5@Message,6@Incident_Category,7@Event_Time,8@serverid";
+        public static string XML_VISIBLE_DASHBOARD_ALARM_COLUMNS = "1@Time,2@OWNER,4@Message,5@Message,6@Incident_Category,7@Event_Time,8@serverid";
 
         // UI
         private Label lblTotal;
@@ -251,7 +251,7 @@ namespace RentaZa.Comman
 
         /// <summary>
         /// Binds the grid to the live list, then shows only the columns named in
-        /// XML_VISIBLE_Dasboard_ALARAM_COLUMNS and hides all others.
+        /// XML_VISIBLE_DASHBOARD_ALARM_COLUMNS and hides all others.
         /// </summary>
         private void LoadAlarms()
         {
@@ -260,7 +260,7 @@ namespace RentaZa.Comman
 
 
 
-            var dict = XML_VISIBLE_Dasboard_ALARAM_COLUMNS
+            var dict = XML_VISIBLE_DASHBOARD_ALARM_COLUMNS
     .Split(',')
     .Select(x => new { Index = int.Parse(x.Split('@')[0]), Name = x.Split('@')[1] })
     .ToList();

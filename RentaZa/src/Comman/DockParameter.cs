@@ -11,7 +11,7 @@ namespace RentaZa.Comman
     {
         DockStyle m_dockStyle;
         zDockMode m_zDockMode;
-        DockStyle m_hostContainerDoc;
+        DockStyle m_hostContainerDock;
 
         /// <summary>
         /// Width of the container
@@ -29,7 +29,7 @@ namespace RentaZa.Comman
         {
             m_dockStyle = dockStyle;
             m_zDockMode = zDockMode;
-            m_hostContainerDoc = hostContainerDock;
+            m_hostContainerDock = hostContainerDock;
             width = width_; height = height_;
         }
 
@@ -53,7 +53,7 @@ namespace RentaZa.Comman
         {
             get
             {
-                return m_hostContainerDoc;
+                return m_hostContainerDock;
             }
 
         }

@@ -246,7 +246,7 @@ namespace RentaZa.Comman
         [NonSerialized()]
         private System.Collections.Generic.List<EventStateActionHistory> listActionHistory;
         [NonSerialized()]
-        public OnActionHistoryAddded OnActionAdded;
+        public OnActionHistoryAdded OnActionAdded;
         public bool IsCompleted;
         public Guid Next1 { get; set; }
         public Guid Next2 { get; set; }

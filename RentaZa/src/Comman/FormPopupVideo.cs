@@ -28,8 +28,8 @@ namespace RentaZa.Comman
         private Panel panel1;
         private Panel panel2;
         private GroupBox gBTime;
-        private Button bt_SerchPlayBack;
-        private Button bt_forword;
+        private Button bt_SearchPlayBack;
+        private Button bt_forward;
         private DateTimePicker dateTimePicker1;
         private Button bt_backward;
         private Button bt_Stop;
@@ -95,7 +95,7 @@ namespace RentaZa.Comman
             }
         }
 
-        private void bt_forword_Click(object sender, EventArgs e)
+        private void bt_forward_Click(object sender, EventArgs e)
         {
             try
             {
@@ -122,7 +122,7 @@ namespace RentaZa.Comman
         /// <summary>
         /// Stops the current player and plays back from the picker's time up to now.
         /// </summary>
-        private void bt_SerchPlayBack_Click(object sender, EventArgs e)
+        private void bt_SearchPlayBack_Click(object sender, EventArgs e)
         {
             try
             {
@@ -157,8 +157,8 @@ namespace RentaZa.Comman
             this.panel1 = new System.Windows.Forms.Panel();
             this.panel2 = new System.Windows.Forms.Panel();
             this.gBTime = new System.Windows.Forms.GroupBox();
-            this.bt_SerchPlayBack = new System.Windows.Forms.Button();
-            this.bt_forword = new System.Windows.Forms.Button();
+            this.bt_SearchPlayBack = new System.Windows.Forms.Button();
+            this.bt_forward = new System.Windows.Forms.Button();
             this.dateTimePicker1 = new System.Windows.Forms.DateTimePicker();
             this.bt_backward = new System.Windows.Forms.Button();
             this.bt_Stop = new System.Windows.Forms.Button();
@@ -202,8 +202,8 @@ namespace RentaZa.Comman
             // 
             // gBTime
             // 
-            this.gBTime.Controls.Add(this.bt_SerchPlayBack);
-            this.gBTime.Controls.Add(this.bt_forword);
+            this.gBTime.Controls.Add(this.bt_SearchPlayBack);
+            this.gBTime.Controls.Add(this.bt_forward);
             this.gBTime.Controls.Add(this.dateTimePicker1);
             this.gBTime.Controls.Add(this.bt_backward);
             this.gBTime.Controls.Add(this.bt_Stop);
@@ -217,29 +217,29 @@ namespace RentaZa.Comman
             this.gBTime.TabStop = false;
             this.gBTime.Text = "PlayBack Control";
             // 
-            // bt_SerchPlayBack
+            // bt_SearchPlayBack
             // 
-            this.bt_SerchPlayBack.BackgroundImage = global::RentaZa.Properties.Resources.Live;
-            this.bt_SerchPlayBack.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
-            this.bt_SerchPlayBack.Location = new System.Drawing.Point(191, 19);
-            this.bt_SerchPlayBack.Name = "bt_SerchPlayBack";
-            this.bt_SerchPlayBack.Size = new System.Drawing.Size(36, 26);
-            this.bt_SerchPlayBack.TabIndex = 1;
-            this.bt_SerchPlayBack.UseVisualStyleBackColor = true;
-            this.bt_SerchPlayBack.Click += new System.EventHandler(this.bt_SerchPlayBack_Click);
+            this.bt_SearchPlayBack.BackgroundImage = global::RentaZa.Properties.Resources.Live;
+            this.bt_SearchPlayBack.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.bt_SearchPlayBack.Location = new System.Drawing.Point(191, 19);
+            this.bt_SearchPlayBack.Name = "bt_SearchPlayBack";
+            this.bt_SearchPlayBack.Size = new System.Drawing.Size(36, 26);
+            this.bt_SearchPlayBack.TabIndex = 1;
+            this.bt_SearchPlayBack.UseVisualStyleBackColor = true;
+            this.bt_SearchPlayBack.Click += new System.EventHandler(this.bt_SearchPlayBack_Click);
             // 
-            // bt_forword
+            // bt_forward
             // 
-            this.bt_forword.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.bt_forword.BackgroundImage = global::RentaZa.Properties.Resources.forward;
-            this.bt_forword.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
-            this.bt_forword.Location = new System.Drawing.Point(390, 11);
-            this.bt_forword.Margin = new System.Windows.Forms.Padding(4, 6, 4, 6);
-            this.bt_forword.Name = "bt_forword";
-            this.bt_forword.Size = new System.Drawing.Size(32, 32);
-            this.bt_forword.TabIndex = 4;
-            this.bt_forword.UseVisualStyleBackColor = true;
-            this.bt_forword.Click += new System.EventHandler(this.bt_forword_Click);
+            this.bt_forward.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            this.bt_forward.BackgroundImage = global::RentaZa.Properties.Resources.forward;
+            this.bt_forward.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.bt_forward.Location = new System.Drawing.Point(390, 11);
+            this.bt_forward.Margin = new System.Windows.Forms.Padding(4, 6, 4, 6);
+            this.bt_forward.Name = "bt_forward";
+            this.bt_forward.Size = new System.Drawing.Size(32, 32);
+            this.bt_forward.TabIndex = 4;
+            this.bt_forward.UseVisualStyleBackColor = true;
+            this.bt_forward.Click += new System.EventHandler(this.bt_forward_Click);
             // 
             // dateTimePicker1
             // 

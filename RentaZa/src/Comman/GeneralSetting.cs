@@ -39,7 +39,7 @@ namespace RentaZa.Comman
         Operator = 2,
     }
 
-    public struct FeauturesVisibilityParameters
+    public struct FeaturesVisibilityParameters
     {
         /// <summary>
         /// These are const, so their values are copied into callers at compile time; other
@@ -48,7 +48,7 @@ namespace RentaZa.Comman
         public const bool IsVmsOnly = false;
 
         public const bool IncidentFormMappedEntities = true;
-        public const bool IncidentFormAttachement = true;
+        public const bool IncidentFormAttachment = true;
         public const bool IncidentFormTaggedEntities = true;
 
 

@@ -6,7 +6,7 @@ namespace RentaZa.Comman
     /// <summary>
     /// Raised with the template and the history entry that was added for it.
     /// </summary>
-    public delegate void OnActionHistoryAddded(EventStateTemplateObject eventStateTemplateObject, EventStateActionHistory eventStateActionHistory);
+    public delegate void OnActionHistoryAdded(EventStateTemplateObject eventStateTemplateObject, EventStateActionHistory eventStateActionHistory);
 
     /// <summary>
     /// The flag is the license validity after the change.

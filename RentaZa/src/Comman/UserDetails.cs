@@ -27,7 +27,7 @@ namespace RentaZa.Comman
         public string PanelLayout { get; set; }
 
         public int LayoutId { get; set; } = 0;
-        public int DelaultLayout { get; set; } = 0;
+        public int DefaultLayout { get; set; } = 0;
     }
 
     /// <summary>

@@ -162,7 +162,7 @@ namespace RentaZa.Comman
 					UserId = _userDetails.UserId,
 					PanelLayout = panelLayout,
 					LayoutId = layoutId,
-					DelaultLayout = defaultLayout
+					DefaultLayout = defaultLayout
 				};
 				MessageBox.Show("Layout Save Successfull !");
 				this.DialogResult = System.Windows.Forms.DialogResult.OK;

@@ -924,7 +924,7 @@ namespace RentaZa.DataBase
                             ScreenDescription = dr.GetString(2),
                             UserId = dr.GetInt32(3),
                             PanelLayout = dr.GetString(4),
-                            DelaultLayout = dr.GetBoolean(5) == true ? 1 : 0
+                            DefaultLayout = dr.GetBoolean(5) == true ? 1 : 0
                         };
 
                         layouts.Add(layout);
@@ -961,7 +961,7 @@ namespace RentaZa.DataBase
                             ScreenDescription = dr.GetString(2),
                             UserId = dr.GetInt32(3),
                             PanelLayout = dr.GetString(4),
-                            DelaultLayout = dr.GetBoolean(5) == true ? 1 : 0
+                            DefaultLayout = dr.GetBoolean(5) == true ? 1 : 0
                         };
                         layouts.Add(layout);
                     }
