@@ -260,7 +260,7 @@ namespace RentaZa.Comman
 
 
 
-            var dict = XML_VISIBLE_DASHBOARD_ALARM_COLUMNS
+            var visibleColumns = XML_VISIBLE_DASHBOARD_ALARM_COLUMNS
     .Split(',')
     .Select(x => new { Index = int.Parse(x.Split('@')[0]), Name = x.Split('@')[1] })
     .ToList();
@@ -268,7 +268,7 @@ namespace RentaZa.Comman
             foreach (DataGridViewColumn column in dgvAlarms.Columns)
             {
                 // When several entries share a name, the first one wins.
-                var match = dict.FirstOrDefault(x =>
+                var match = visibleColumns.FirstOrDefault(x =>
                     x.Name == column.HeaderText || x.Name == column.Name);
 
                 if (match != null)

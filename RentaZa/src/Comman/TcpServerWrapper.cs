@@ -107,7 +107,7 @@ namespace RentaZa.Comman
         {
         }
 
-        private CancellationTokenSource cancellationToken;
+        private CancellationTokenSource cancellationTokenSource;
         public bool ListenOnlyForRegisteredClientIp = false;
         List<string> RegisteredClientsIP = new List<string>();
         List<Task> TaskList = new List<Task>();
@@ -313,7 +313,7 @@ namespace RentaZa.Comman
                 m_tcpListener.Start(m_queueSize);
 
                 
-                cancellationToken = new CancellationTokenSource();
+                cancellationTokenSource = new CancellationTokenSource();
                 m_initialized = true;
                 while (m_initialized)
                 {
@@ -329,7 +329,7 @@ namespace RentaZa.Comman
                     var client = await m_tcpListener.AcceptTcpClientAsync();
                    
                      TcpClientReceived tCP_Client = new TcpClientReceived(client);
-                     tCP_Client.task = OnClientConnect(tCP_Client, cancellationToken.Token);
+                     tCP_Client.task = OnClientConnect(tCP_Client, cancellationTokenSource.Token);
                      TaskList.Add(tCP_Client.task);
                     if (!List_ClientReceived.Contains(tCP_Client))
                     {
@@ -342,8 +342,8 @@ namespace RentaZa.Comman
                     
                 }
                 await Task.WhenAll(TaskList);
-                cancellationToken.CancelAfter(10);
-                cancellationToken.Dispose();
+                cancellationTokenSource.CancelAfter(10);
+                cancellationTokenSource.Dispose();
                
             }
             catch (Exception ex)
@@ -356,9 +356,9 @@ namespace RentaZa.Comman
         /// Reads until the stream ends or fails, then closes the client and drops it from the
         /// lists.
         /// </summary>
-        private async Task OnClientConnect(TcpClientReceived tcpClients, CancellationToken token)
+        private async Task OnClientConnect(TcpClientReceived receivedClient, CancellationToken token)
         {
-                    TcpClient tcpClient = tcpClients.Client;
+                    TcpClient tcpClient = receivedClient.Client;
                     NetworkStream clientStream=null;
                 try
                 {
@@ -395,7 +395,7 @@ namespace RentaZa.Comman
 
                             // Copies the received bytes before the work item is queued to run,
                             // because the shared buffer is overwritten by the next read.
-                            ThreadPool.QueueUserWorkItem(new WaitCallback(obj => { tcpClients.ReceivingClientData_FromClient(buffer.Take(bytesRead).ToArray(), tcpClient, port); }));
+                            ThreadPool.QueueUserWorkItem(new WaitCallback(obj => { receivedClient.ReceivingClientData_FromClient(buffer.Take(bytesRead).ToArray(), tcpClient, port); }));
 
                         }
 
@@ -405,22 +405,22 @@ namespace RentaZa.Comman
                 catch (Exception ex)
                 {
                     ExceptionHandler.handleException(ex);
-                    tcpClients.Client.Close();
+                    receivedClient.Client.Close();
                     List_ClientReceived.Remove(tCP_Client);
-                     RemoveClient(tcpClients.Client);
-                    TaskList.Remove(tcpClients.task);
-                    tcpClients = null;
+                     RemoveClient(receivedClient.Client);
+                    TaskList.Remove(receivedClient.task);
+                    receivedClient = null;
                 }
                 finally
                 {
-                    if (tcpClients != null) tcpClients.Client.Close();
+                    if (receivedClient != null) receivedClient.Client.Close();
                     if (!List_ClientReceived.Contains(tCP_Client)) List_ClientReceived.Remove(tCP_Client);
-                    if (tcpClients != null)
+                    if (receivedClient != null)
                     {
-                        RemoveClient(tcpClients.Client);
+                        RemoveClient(receivedClient.Client);
 
-                        TaskList.Remove(tcpClients.task);
-                        tcpClients = null;
+                        TaskList.Remove(receivedClient.task);
+                        receivedClient = null;
                     }
                   
                     

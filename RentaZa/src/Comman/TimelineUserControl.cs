@@ -15,7 +15,7 @@ namespace RentaZa.Comman
         /// <summary>
         /// Only this one span is drawn; null hides it.
         /// </summary>
-        public TimelineSegment segments = new TimelineSegment();
+        public TimelineSegment segment = new TimelineSegment();
 
 
         /// <summary>
@@ -75,11 +75,11 @@ namespace RentaZa.Comman
             int barY = 20;
             int barHeight = 10;
 
-            // Draw recording segments
-            if (segments!=null)
+            // Draw the recording segment
+            if (segment!=null)
             {
-                double segStartOffset = segments.Start.Subtract(startTime).TotalMinutes;
-                double segEndOffset = segments.End.Subtract(startTime).TotalMinutes;
+                double segStartOffset = segment.Start.Subtract(startTime).TotalMinutes;
+                double segEndOffset = segment.End.Subtract(startTime).TotalMinutes;
 
                 float x = (float)((segStartOffset / viewMinutes) * Width);
                 float xEnd = (float)((segEndOffset / viewMinutes) * Width);
@@ -89,7 +89,7 @@ namespace RentaZa.Comman
                 // pixel.
                 if (xEnd > 0 && x < Width && width > 0.5f)
                 {
-                    var brush = segments.Color == TimelineColor.Red ? Brushes.Red : Brushes.Green;
+                    var brush = segment.Color == TimelineColor.Red ? Brushes.Red : Brushes.Green;
                     gp.FillRectangle(brush, x, barHeight, width, barY);
                 }
             }
@@ -201,11 +201,11 @@ namespace RentaZa.Comman
             int barY = 20;
             int barHeight = 10;
 
-            // Draw recording segments
-            if (segments != null)
+            // Draw the recording segment
+            if (segment != null)
             {
-                double segStartOffset = segments.Start.Subtract(startTime).TotalMinutes;
-                double segEndOffset = segments.End.Subtract(startTime).TotalMinutes;
+                double segStartOffset = segment.Start.Subtract(startTime).TotalMinutes;
+                double segEndOffset = segment.End.Subtract(startTime).TotalMinutes;
 
                 float x = (float)((segStartOffset / viewMinutes) * Width);
                 float xEnd = (float)((segEndOffset / viewMinutes) * Width);
@@ -214,7 +214,7 @@ namespace RentaZa.Comman
                 if (xEnd > 0 && x < Width && width > 0.5f)
                 {
                     // Any colour other than Red draws green.
-                    var brush = segments.Color == TimelineColor.Red ? Brushes.Red : Brushes.Green;
+                    var brush = segment.Color == TimelineColor.Red ? Brushes.Red : Brushes.Green;
                     gp.FillRectangle(brush, x, barHeight, width, barY);
                 }
             }
@@ -402,9 +402,9 @@ namespace RentaZa.Comman
         /// <summary>
         /// Replaces the span and repaints; null hides it.
         /// </summary>
-        public void SetSegments(TimelineSegment segments)
+        public void SetSegment(TimelineSegment segment)
         {
-            this.segments = segments;
+            this.segment = segment;
             Invalidate();
         }
 

@@ -440,7 +440,7 @@ namespace RentaZa.PlayBack
         {
             this.Invoke((MethodInvoker)(() =>
             {
-                this.ctrl_SimpleTimeLine1.SetSegments(new TimelineSegment() { Start = startTime, End = endTime, Color = TimelineColor.Green });
+                this.ctrl_SimpleTimeLine1.SetSegment(new TimelineSegment() { Start = startTime, End = endTime, Color = TimelineColor.Green });
             }));
         }
 
