@@ -42,10 +42,10 @@ namespace RentaZa.Tests
         }
 
         [Fact]
-        public void AlarmReachesOnAlarmOccuredWithTheRecorderChannelAndType()
+        public void AlarmReachesOnAlarmOccurredWithTheRecorderChannelAndType()
         {
             var alarms = new BlockingCollection<RecorderAlarmEventArgs>();
-            driver.OnAlarmOccured += (sender, alarm) => alarms.Add(alarm);
+            driver.OnAlarmOccurred += (sender, alarm) => alarms.Add(alarm);
             Assert.True(Listen(driver));
             Recorder.PushAlarm(3, (int)Enum_EventType.Motion_Detected, true);
             AssertAlarm(alarms, 3, 171);

@@ -40,10 +40,10 @@ namespace RentaZa.Tests
         /// active alarm raises nothing.
         /// </summary>
         [Fact]
-        public void AlarmsReachOnAlarmOccuredWithTheRecorderChannelAndType()
+        public void AlarmsReachOnAlarmOccurredWithTheRecorderChannelAndType()
         {
             var alarms = new BlockingCollection<RecorderAlarmEventArgs>();
-            driver.OnAlarmOccured += (sender, alarm) => alarms.Add(alarm);
+            driver.OnAlarmOccurred += (sender, alarm) => alarms.Add(alarm);
             Assert.True(Listen(driver));
             Recorder.PushAlarm(2, (int)EM_ALARM_TYPE.MOTION_ALARM_EX, true);
             AssertAlarm(alarms, 2, 897);

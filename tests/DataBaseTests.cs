@@ -32,8 +32,8 @@ namespace RentaZa.Tests
         {
             UserDetails user = Db.InsertUpdateUserDetails(new UserDetails { userType = UserType.Operator, username = "usr-op", password = "Op@12345", Live = 1 });
             Assert.True(user.UserId > 1);
-            Assert.True(Db.IsUserNameAlreayInDB("usr-op"));
-            Assert.False(Db.IsUserNameAlreayInDB("usr-none"));
+            Assert.True(Db.IsUserNameAlreadyInDB("usr-op"));
+            Assert.False(Db.IsUserNameAlreadyInDB("usr-none"));
             Assert.True(Db.ValidateUser("usr-op", "Op@12345"));
             Assert.False(Db.ValidateUser("usr-op", "wrong"));
         }
@@ -44,7 +44,7 @@ namespace RentaZa.Tests
             int recorder = Db.InsertUpdateNVR(new Nvr { DeviceType = 1, Name = "dev-nvr", IPAddress = "recorder:37777", Username = "u", Password = "p", UserId = 1 });
             int channel = Db.InsertUpdateNVR(new Nvr { DeviceType = 2, Name = "dev-ch1", IPAddress = "recorder:37777", Username = "u", Password = "p", ParentId = recorder, ChannelNo = "1", UserId = 1 });
             Assert.Equal(channel, Db.GetChannelDetailsByNvrId(recorder).Single().ID);
-            Assert.Equal(channel, Db.GetChannelDetailsByNvrIdOrCahnnelNO(recorder, 1).ID);
+            Assert.Equal(channel, Db.GetChannelDetailsByNvrIdAndChannelNo(recorder, 1).ID);
 
             UserDetails operatorUser = Db.InsertUpdateUserDetails(new UserDetails { userType = UserType.Operator, username = "dev-op", password = "Op@12345" });
             Db.SaveDeviceMapping(operatorUser.UserId, new HashSet<int> { recorder });

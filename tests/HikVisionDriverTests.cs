@@ -24,10 +24,10 @@ namespace RentaZa.Tests
         }
 
         [Fact]
-        public void AlarmReachesOnAlarmOccuredWithTheRecorderChannelAndType()
+        public void AlarmReachesOnAlarmOccurredWithTheRecorderChannelAndType()
         {
             var alarms = new BlockingCollection<RecorderAlarmEventArgs>();
-            driver.OnAlarmOccured += (sender, alarm) => alarms.Add(alarm);
+            driver.OnAlarmOccurred += (sender, alarm) => alarms.Add(alarm);
             Assert.True(Listen(driver));
             Recorder.PushAlarm(4, (int)Enum_EventType.Recording_Stopped, false);
             AssertAlarm(alarms, 4, 126);

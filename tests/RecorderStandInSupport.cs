@@ -135,8 +135,8 @@ namespace RentaZa.Tests
             try
             {
                 var alarms = new BlockingCollection<RecorderAlarmEventArgs>();
-                Driver.OnAlarmOccured += (sender, alarm) => alarms.Add(alarm);
-                other.OnAlarmOccured += (sender, alarm) => alarms.Add(alarm);
+                Driver.OnAlarmOccurred += (sender, alarm) => alarms.Add(alarm);
+                other.OnAlarmOccurred += (sender, alarm) => alarms.Add(alarm);
                 Assert.True(Listen(Driver));
                 Assert.True(other.ConnectForAlarm(new Nvr { ID = 8, IPAddress = "127.0.0.1:" + port, Username = "admin", Password = "admin123" }).Result && other.RegisterForAlerts().Result);
                 second.PushAlarm(3, pushed, true);

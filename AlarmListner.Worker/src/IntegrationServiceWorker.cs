@@ -220,7 +220,7 @@ namespace AlarmListner.Worker
                     // Handlers are attached before Connect so the first connection change and the
                     // first alarms are not lost.
                     nvrProvider.OnConnectionStateChanged += OnRecorderConnectionStatusChanged;
-                    nvrProvider.AlarmHandler.OnAlarmOccured += OnEventReceived;
+                    nvrProvider.AlarmHandler.OnAlarmOccurred += OnEventReceived;
                     nvrProvider.Connect(3000);
 
 
@@ -260,7 +260,7 @@ namespace AlarmListner.Worker
                         // channel, looked up in the database.
                         if (eventInfo.ChannelNo > -1)
                         {
-                            var camera = DataBase.GetChannelDetailsByNvrIdOrCahnnelNO(eventInfo.RecorderId, eventInfo.ChannelNo);
+                            var camera = DataBase.GetChannelDetailsByNvrIdAndChannelNo(eventInfo.RecorderId, eventInfo.ChannelNo);
 
 
                             // An alarm for a channel with no database record is dropped and no

@@ -108,7 +108,7 @@ namespace AlarmListner.Worker.Nvr
                             ExceptionHandler.handleException("NvrProvider [" + Recorder.IPAddress + "] - Initialize Alarm callback : successfull");
                             OnConnectedToServer();
                             var cameraInfo = DataBase.GetChannelDetailsByNvrId(Recorder.ID);
-                            AlarmHandler.FillChannelsInfoAndRaiseAlarmIfChannged(cameraInfo);
+                            AlarmHandler.FillChannelsInfoAndRaiseAlarmIfChanged(cameraInfo);
                         }
 
                     }

@@ -413,7 +413,7 @@ namespace RentaZa.DataBase
             return users;
         }
 
-        public static bool IsUserNameAlreayInDB(string username)
+        public static bool IsUserNameAlreadyInDB(string username)
         {
             bool exists = false;
             try
@@ -515,7 +515,7 @@ namespace RentaZa.DataBase
             return devices;
         }
 
-        public static Nvr GetChannelDetailsByNvrIdOrCahnnelNO(int id, int chNo)
+        public static Nvr GetChannelDetailsByNvrIdAndChannelNo(int id, int chNo)
         {
             try
             {
@@ -625,7 +625,7 @@ namespace RentaZa.DataBase
             }
         }
 
-        public static string ChangeDeteTimeFormate(DateTime dt)
+        public static string ChangeDateTimeFormat(DateTime dt)
         {
             try
             {
@@ -633,7 +633,7 @@ namespace RentaZa.DataBase
             }
             catch(Exception ex)
             {
-                Comman.ExceptionHandler.handleException("ChangeDeteTimeFormate Error : " + ex);
+                Comman.ExceptionHandler.handleException("ChangeDateTimeFormat Error : " + ex);
                 return DateTime.Now.ToString();
             }
         }

@@ -25,7 +25,7 @@ namespace RentaZa.ExternalRecorder
         /// <summary>
         /// The channel number is passed as a string alongside the numeric device id.
         /// </summary>
-        bool btnStopExportVideo(string Path, string channelNO, int deviceid);
+        bool blnStopExportVideo(string Path, string channelNO, int deviceid);
         
         string ExportProcessName { get; set; }
     }

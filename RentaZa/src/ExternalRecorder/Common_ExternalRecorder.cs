@@ -20,7 +20,7 @@ namespace RentaZa.ExternalRecorder
         /// <summary>
         /// Base returns null, so callers must handle null unless a derived recorder overrides this.
         /// </summary>
-        public virtual StreamInfo GetStreemInfo()
+        public virtual StreamInfo GetStreamInfo()
         {
             return null;
         }

@@ -33,12 +33,12 @@ namespace RentaZa.ExternalRecorder
         /// <summary>
         /// Takes a list of Nvr objects; the Task result reports success.
         /// </summary>
-        Task<bool> FillChannelsInfoAndRaiseAlarmIfChannged(List<Nvr> channels);
+        Task<bool> FillChannelsInfoAndRaiseAlarmIfChanged(List<Nvr> channels);
 
         /// <summary>
         /// Fires when any alarm occurs.
         /// </summary>
-        event EventHandler<RecorderAlarmEventArgs> OnAlarmOccured;
+        event EventHandler<RecorderAlarmEventArgs> OnAlarmOccurred;
 
         /// <summary>
         /// The bool argument is the connection state being reported.

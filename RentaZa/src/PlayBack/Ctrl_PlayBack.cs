@@ -239,7 +239,7 @@ namespace RentaZa.PlayBack
             {
                 RecorderAlarmEventArgs alarm = JsonConvert.DeserializeObject<RecorderAlarmEventArgs>(Encoding.UTF8.GetString(e.Data));
                 Nvr device = alarm.ChannelNo > -1
-                    ? RentaZa.DataBase.DataBase.GetChannelDetailsByNvrIdOrCahnnelNO(alarm.RecorderId, alarm.ChannelNo)
+                    ? RentaZa.DataBase.DataBase.GetChannelDetailsByNvrIdAndChannelNo(alarm.RecorderId, alarm.ChannelNo)
                     : (dic_CameraIds.TryGetValue(alarm.RecorderId, out Devices recorder) ? recorder as Nvr : null);
                 if (device == null)
                     return;

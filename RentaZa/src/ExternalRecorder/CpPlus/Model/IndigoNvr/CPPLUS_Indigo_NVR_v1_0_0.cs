@@ -112,9 +112,9 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         {
         }
 
-        public override StreamInfo GetStreemInfo()
+        public override StreamInfo GetStreamInfo()
         {
-            return base.GetStreemInfo();
+            return base.GetStreamInfo();
         }
 
         public object PlayerControl { get; set; }
@@ -827,13 +827,13 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
 
         void _exporter_ExportProgress(object sender, int e)
         {
-            NetDevExporter port = sender as NetDevExporter;
+            NetDevExporter exporter = sender as NetDevExporter;
             ExportVideoData v_csxReceivedData = new ExportVideoData();
             v_csxReceivedData.ContantType = enumContantType.RegularData;
             v_csxReceivedData.processID = Process.GetCurrentProcess().Id;
-            v_csxReceivedData.Data = port.FileName;
+            v_csxReceivedData.Data = exporter.FileName;
             v_csxReceivedData.Value = e.ToString();
-            v_csxReceivedData.CameraId = port.ChannelNo;
+            v_csxReceivedData.CameraId = exporter.ChannelNo;
         }
 
         public void VideoResize(int h, int w)
@@ -899,7 +899,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             }
         }
 
-        public event EventHandler<RecorderAlarmEventArgs> OnAlarmOccured;
+        public event EventHandler<RecorderAlarmEventArgs> OnAlarmOccurred;
 
         public event EventHandler<bool> OnConnectionStateChanged;
 
@@ -1138,10 +1138,10 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
 
         private void RaiseAlarm(int alarmType, int channelNo)
         {
-            OnAlarmOccured?.Invoke(this, new RecorderAlarmEventArgs() { RecorderId = ID, RecorderIp = IPAddress, ChannelNo = channelNo, EventType = alarmType });
+            OnAlarmOccurred?.Invoke(this, new RecorderAlarmEventArgs() { RecorderId = ID, RecorderIp = IPAddress, ChannelNo = channelNo, EventType = alarmType });
         }
 
-        public Task<bool> FillChannelsInfoAndRaiseAlarmIfChannged(List<Nvr> channels)
+        public Task<bool> FillChannelsInfoAndRaiseAlarmIfChanged(List<Nvr> channels)
         {
             return Task.FromResult(true);
         }

@@ -2,7 +2,7 @@ using System;
 
 namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
 {
-    public delegate void Dlg_NvrConnectionFails(bool IsConnication, string excaption);
+    public delegate void Dlg_NvrConnectionFails(bool isConnected, string message);
 
     /// <summary>
     /// Gets the time the player has moved to.

@@ -83,7 +83,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
         /// Holds the alarms currently active, at most one per alarm type and channel, so that start
         /// and stop events stay paired.
         /// </summary>
-        List<AlarmInfo> m_ManangeAlarmInfo = new List<AlarmInfo>();
+        List<AlarmInfo> m_ManageAlarmInfo = new List<AlarmInfo>();
         public static fMessCallBackEx m_MessageCallback = null;
         public static fDisConnectCallBack m_DisConnectCallBack = null;
         public static fHaveReConnectCallBack m_ReConnectCallBack = null;
@@ -114,7 +114,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
         }
         #endregion
 
-        public override StreamInfo GetStreemInfo() => base.GetStreemInfo();
+        public override StreamInfo GetStreamInfo() => base.GetStreamInfo();
 
         public object PlayerControl { get; set; }
         private void timer_Elapsed(object sender, ElapsedEventArgs e)
@@ -1094,7 +1094,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
 
 
 
-        public event System.EventHandler<RecorderAlarmEventArgs> OnAlarmOccured;
+        public event System.EventHandler<RecorderAlarmEventArgs> OnAlarmOccurred;
         public event System.EventHandler<bool> OnConnectionStateChanged;
         private void _exporter_ExportProgress(object sender, int e)
         {
@@ -1303,7 +1303,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
 
         /// <summary>
         /// Receives every alarm message the SDK delivers after StartListenEx. It keeps one entry in
-        /// m_ManangeAlarmInfo per alarm type and channel. A start is reported to OnAlarmOccured
+        /// m_ManageAlarmInfo per alarm type and channel. A start is reported to OnAlarmOccurred
         /// only when no entry exists for that pair. A stop is reported only when an entry does
         /// exist. Repeated start or stop messages for the same pair therefore raise no events. The
         /// method returns true for every command, whether or not it was handled.
@@ -1348,14 +1348,14 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                                 // Duplicate starts for a type and channel that is already active
                                 // are dropped. The device may keep resending the full channel
                                 // state while the alarm lasts.
-                                if (m_ManangeAlarmInfo.Find(p=> p.AlarmType==alarmType && p.Channel== i) == null)
+                                if (m_ManageAlarmInfo.Find(p=> p.AlarmType==alarmType && p.Channel== i) == null)
                                 {
-                                    m_ManangeAlarmInfo.Add(alarmInfo);
+                                    m_ManageAlarmInfo.Add(alarmInfo);
                                     m_ID += 1;
 
                                     ExceptionHandler.handleException(string.Format("Alarm Rec alarm type {0} channel no {1} alarm status {2}",alarmInfo.AlarmType,alarmInfo.Channel,alarmInfo.Status));
 
-                                    OnAlarmOccured?.Invoke(this, new RecorderAlarmEventArgs() 
+                                    OnAlarmOccurred?.Invoke(this, new RecorderAlarmEventArgs() 
                                     {
                                         RecorderIp= IPAddress,
                                         ChannelUniqueId=alarmInfo.Channel.ToString(),
@@ -1372,7 +1372,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                                 // as started. An inactive byte for a channel that was never active
                                 // produces nothing. Removing the entry lets a later start be
                                 // reported again.
-                                AlarmInfo alarmInfo = m_ManangeAlarmInfo.Find(p => p.AlarmType == alarmType && p.Channel == i);
+                                AlarmInfo alarmInfo = m_ManageAlarmInfo.Find(p => p.AlarmType == alarmType && p.Channel == i);
                                 if (alarmInfo != null)
                                 {
                                     AlarmInfo alarmInfoOver = new AlarmInfo();
@@ -1383,12 +1383,12 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                                     alarmInfoOver.Channel = i;
                                     alarmInfoOver.Status = ALARM_STOP;
 
-                                    m_ManangeAlarmInfo.Remove(alarmInfo);
+                                    m_ManageAlarmInfo.Remove(alarmInfo);
                                     m_ID += 1;
 
                                     ExceptionHandler.handleException(string.Format("Alarm Rec alarm type {0} channel no {1} alarm status {2}", alarmInfoOver.AlarmType, alarmInfoOver.Channel, alarmInfoOver.Status));
 
-                                    OnAlarmOccured?.Invoke(this, new RecorderAlarmEventArgs()
+                                    OnAlarmOccurred?.Invoke(this, new RecorderAlarmEventArgs()
                                     {
                                         RecorderIp = IPAddress,
                                         ChannelUniqueId = alarmInfoOver.Channel.ToString(),
@@ -1422,14 +1422,14 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                             // Same de-duplication rule as the per-channel alarms, but here the
                             // channel comes from the event structure rather than from a byte
                             // index.
-                            if (m_ManangeAlarmInfo.Find(p => p.AlarmType == alarmType && p.Channel == info.nChannelID) == null)
+                            if (m_ManageAlarmInfo.Find(p => p.AlarmType == alarmType && p.Channel == info.nChannelID) == null)
                             {
-                                m_ManangeAlarmInfo.Add(alarmInfo);
+                                m_ManageAlarmInfo.Add(alarmInfo);
                                 m_ID += 1;
 
                                 ExceptionHandler.handleException(string.Format("Alarm Rec alarm type {0} channel no {1} alarm status {2}", alarmInfo.AlarmType, alarmInfo.Channel, alarmInfo.Status));
 
-                                OnAlarmOccured?.Invoke(this, new RecorderAlarmEventArgs()
+                                OnAlarmOccurred?.Invoke(this, new RecorderAlarmEventArgs()
                                 {
                                     RecorderIp = IPAddress,
                                     ChannelUniqueId = alarmInfo.Channel.ToString(),
@@ -1442,7 +1442,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                         }
                         else if (2 == info.nEventAction)
                         {
-                            AlarmInfo alarmInfo = m_ManangeAlarmInfo.Find(p => p.AlarmType == alarmType && p.Channel == info.nChannelID);
+                            AlarmInfo alarmInfo = m_ManageAlarmInfo.Find(p => p.AlarmType == alarmType && p.Channel == info.nChannelID);
                             if (alarmInfo != null)
                             {
                                 AlarmInfo alarmInfoOver = new AlarmInfo();
@@ -1453,12 +1453,12 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                                 alarmInfoOver.Channel = info.nChannelID;
                                 alarmInfoOver.Status = ALARM_STOP;
 
-                                m_ManangeAlarmInfo.Remove(alarmInfo);
+                                m_ManageAlarmInfo.Remove(alarmInfo);
                                 m_ID += 1;
 
                                 ExceptionHandler.handleException(string.Format("Alarm Rec alarm type {0} channel no {1} alarm status {2}", alarmInfoOver.AlarmType, alarmInfoOver.Channel, alarmInfoOver.Status));
 
-                                OnAlarmOccured?.Invoke(this, new RecorderAlarmEventArgs()
+                                OnAlarmOccurred?.Invoke(this, new RecorderAlarmEventArgs()
                                 {
                                     RecorderIp = IPAddress ,
                                     ChannelUniqueId = alarmInfoOver.Channel.ToString(),
@@ -1487,14 +1487,14 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                             alarmInfo.Channel = info.nChannelID;
                             alarmInfo.Status = ALARM_START;
 
-                            if (m_ManangeAlarmInfo.Find(p => p.AlarmType == alarmType && p.Channel == info.nChannelID) == null)
+                            if (m_ManageAlarmInfo.Find(p => p.AlarmType == alarmType && p.Channel == info.nChannelID) == null)
                             {
-                                m_ManangeAlarmInfo.Add(alarmInfo);
+                                m_ManageAlarmInfo.Add(alarmInfo);
                                 m_ID += 1;
 
                                 ExceptionHandler.handleException(string.Format("Alarm Rec alarm type {0} channel no {1} alarm status {2}", alarmInfo.AlarmType, alarmInfo.Channel, alarmInfo.Status));
 
-                                OnAlarmOccured?.Invoke(this, new RecorderAlarmEventArgs()
+                                OnAlarmOccurred?.Invoke(this, new RecorderAlarmEventArgs()
                                 {
                                     RecorderIp = IPAddress,
                                     ChannelUniqueId = alarmInfo.Channel.ToString(),
@@ -1507,7 +1507,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                         }
                         else if (2 == info.nEventAction)
                         {
-                            AlarmInfo alarmInfo = m_ManangeAlarmInfo.Find(p => p.AlarmType == alarmType && p.Channel == info.nChannelID);
+                            AlarmInfo alarmInfo = m_ManageAlarmInfo.Find(p => p.AlarmType == alarmType && p.Channel == info.nChannelID);
                             if (alarmInfo != null)
                             {
                                 AlarmInfo alarmInfoOver = new AlarmInfo();
@@ -1518,12 +1518,12 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                                 alarmInfoOver.Channel = info.nChannelID;
                                 alarmInfoOver.Status = ALARM_STOP;
 
-                                m_ManangeAlarmInfo.Remove(alarmInfo);
+                                m_ManageAlarmInfo.Remove(alarmInfo);
                                 m_ID += 1;
 
                                 ExceptionHandler.handleException(string.Format("Alarm Rec alarm type {0} channel no {1} alarm status {2}", alarmInfoOver.AlarmType, alarmInfoOver.Channel, alarmInfoOver.Status));
 
-                                OnAlarmOccured?.Invoke(this, new RecorderAlarmEventArgs()
+                                OnAlarmOccurred?.Invoke(this, new RecorderAlarmEventArgs()
                                 {
                                     RecorderIp = IPAddress,
                                     ChannelUniqueId = alarmInfoOver.Channel.ToString(),
@@ -1589,7 +1589,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
             return Task.FromResult( NetSDKCS.OriginalSDK.CLIENT_StartListenEx(LoginId));
         }
 
-        public Task<bool> FillChannelsInfoAndRaiseAlarmIfChannged(List<Nvr> channels)
+        public Task<bool> FillChannelsInfoAndRaiseAlarmIfChanged(List<Nvr> channels)
         {
             return Task.FromResult(true);
         }

@@ -32,7 +32,7 @@ namespace RentaZa.ExternalRecorder.HikVision.Models.HikVisionNvr
         {
         }
 
-        public event EventHandler<RecorderAlarmEventArgs> OnAlarmOccured;
+        public event EventHandler<RecorderAlarmEventArgs> OnAlarmOccurred;
 
         public event EventHandler<bool> OnConnectionStateChanged;
 
@@ -96,7 +96,7 @@ namespace RentaZa.ExternalRecorder.HikVision.Models.HikVisionNvr
             return result;
         }
 
-        public Task<bool> FillChannelsInfoAndRaiseAlarmIfChannged(List<Nvr> channels)
+        public Task<bool> FillChannelsInfoAndRaiseAlarmIfChanged(List<Nvr> channels)
         {
             return Task.FromResult(true);
         }
@@ -122,7 +122,7 @@ namespace RentaZa.ExternalRecorder.HikVision.Models.HikVisionNvr
             try
             {
                 ExceptionHandler.handleException(string.Format("Alarm Rec alarm type {0} channel no {1}", pAlarmInfo.dwAlarmType, pAlarmInfo.dwChannel));
-                OnAlarmOccured?.Invoke(this, new RecorderAlarmEventArgs()
+                OnAlarmOccurred?.Invoke(this, new RecorderAlarmEventArgs()
                 {
                     RecorderId = ID,
                     RecorderIp = IPAddress,
