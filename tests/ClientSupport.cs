@@ -83,7 +83,7 @@ namespace RentaZa.Tests
                 catch (InvalidOperationException)
                 {
                 }
-                MPlayer.Remove_DictionaryChannle(pane._Process_ID);
+                MPlayer.Remove_DictionaryChannel(pane._Process_ID);
             }
             Ctrl_PlayBack.dic_MediaPlayer.Clear();
             Form.Close();

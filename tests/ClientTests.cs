@@ -145,7 +145,7 @@ namespace RentaZa.Tests
                     Ui.Find<TextBox>(form, "tB_ChangePassword").Text = "New@12345";
                     TreeView devices = Ui.Find<TreeView>(form, "treeView1");
                     devices.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "user-nvr").Nodes[0].Checked = true;
-                    Ui.Find<Button>(form, "btnModfiy").PerformClick();
+                    Ui.Find<Button>(form, "btnModify").PerformClick();
                     Ui.Find<TextBox>(form, "tB_ChangePassword").Text = "Not@12345";
                     bool closing = false;
                     form.FormClosing += (s, e) => closing = true;
@@ -280,7 +280,7 @@ namespace RentaZa.Tests
 
                     Ui.Mouse(Ui.Find<PictureBox>(pane, "bt_SwitchVideo"), "OnClick");
                     Assert.True(logged("playback 1 "));
-                    var timeline = Ui.Find<TimelineUserControl>(pane, "ctrl_SimpleTimeLine1");
+                    var timeline = Ui.Find<TimelineUserControl>(pane, "timelineUserControl1");
                     DateTime? first = timeline.currentPlaybackTime;
                     Assert.True(Ui.WaitFor(() => timeline.currentPlaybackTime != first, 20000));
                     // A drag on the timeline ends with the capture: the player seeks to its time.
@@ -329,7 +329,7 @@ namespace RentaZa.Tests
                     {
                         Func<string, bool> logged = request => Ui.WaitFor(() => recorder.Requests.Any(r => r.StartsWith(request)), 20000);
                         Func<MPlayer> pane = () => Ui.Find<Panel>(popup, "panel1").Controls.OfType<MPlayer>().Single();
-                        Func<DateTime?> time = () => Ui.Find<TimelineUserControl>(pane(), "ctrl_SimpleTimeLine1").currentPlaybackTime;
+                        Func<DateTime?> time = () => Ui.Find<TimelineUserControl>(pane(), "timelineUserControl1").currentPlaybackTime;
                         Action<string> press = button => Ui.Find<Button>(popup, button).PerformClick();
                         if (logged("playback 1 "))
                             playback = recorder.Requests.First(r => r.StartsWith("playback 1 "));

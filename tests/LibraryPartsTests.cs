@@ -65,11 +65,11 @@ namespace RentaZa.Tests
             Assert.True(Ui.WaitFor(() => timeline.lb_time11.Text == "11:00:00 AM"));
             Assert.Equal("10:00:00 AM", timeline.lb_time1.Text);
 
-            timeline.SeTNVRTimeLine(start.AddMinutes(30));
+            timeline.SetNVRTimeLine(start.AddMinutes(30));
             Assert.Equal(50, timeline.tBar_Seek.Value);
-            timeline.SeTNVRTimeLine(start.AddHours(2));
+            timeline.SetNVRTimeLine(start.AddHours(2));
             Assert.Equal(98, timeline.tBar_Seek.Value);
-            timeline.SeTNVRTimeLine(start.AddHours(-1));
+            timeline.SetNVRTimeLine(start.AddHours(-1));
             Assert.Equal(0, timeline.tBar_Seek.Value);
         }
 

@@ -112,7 +112,7 @@ namespace RentaZa.Tests
                 }
                 finally
                 {
-                    MPlayer.Remove_DictionaryChannle(me);
+                    MPlayer.Remove_DictionaryChannel(me);
                 }
 
                 // The dropped channel plays in a player of its own, which saves the snapshot.
@@ -124,7 +124,7 @@ namespace RentaZa.Tests
                 string folder = Path.Combine(Theams.GetDllPath(), "Snapshot", "player-ch2_player-ch2", DateTime.Now.Date.ToShortDateString());
                 if (Directory.Exists(folder))
                     Directory.Delete(folder, true);
-                Ui.Mouse(Ui.Find<PictureBox>(pane, "bt_Sanpshot"), "OnClick");
+                Ui.Mouse(Ui.Find<PictureBox>(pane, "bt_Snapshot"), "OnClick");
                 Assert.True(Ui.WaitFor(() => Directory.Exists(folder) && Directory.GetFiles(folder).Length == 1, 20000));
             }
         }

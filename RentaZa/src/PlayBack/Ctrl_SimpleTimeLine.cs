@@ -349,7 +349,7 @@ namespace RentaZa.PlayBack
       InitializeComponent();
     }
     /// <summary>
-    /// Stores the period for later seeks; call it before SeTNVRTimeLine, which does nothing until
+    /// Stores the period for later seeks; call it before SetNVRTimeLine, which does nothing until
     /// end is after start.
     /// </summary>
     public void Init(DateTime StartTime, DateTime EndTime)
@@ -366,7 +366,7 @@ namespace RentaZa.PlayBack
       }
     }
 
-    public void SeTNVRTimeLine(System.DateTime dateTime)
+    public void SetNVRTimeLine(System.DateTime dateTime)
     {
       try
       {
@@ -382,7 +382,6 @@ namespace RentaZa.PlayBack
     {
       try
       {
-        DateTime curentTime = currentTime;
         DateTime startTime = startingPeriod;
         DateTime endTime = endingPeriod;
 
@@ -391,7 +390,7 @@ namespace RentaZa.PlayBack
         if (endTime <= startTime) return;
 
         double totalSec = (endTime - startTime).TotalSeconds;
-        double currentSec = (curentTime - startTime).TotalSeconds;
+        double currentSec = (currentTime - startTime).TotalSeconds;
 
         // Times outside the period are pinned to its ends before scaling.
         if (currentSec < 0) currentSec = 0;
@@ -404,7 +403,7 @@ namespace RentaZa.PlayBack
 
         // Within the last minute of the period the cursor is drawn one minute behind, e.g. with a
         // 600 s period at 590 s it sits at 530 s worth of slider.
-        if ((endTime - curentTime).TotalSeconds < 60)
+        if ((endTime - currentTime).TotalSeconds < 60)
         {
           double remainingSec = currentSec - 60;
           if (remainingSec < 0) remainingSec = 0;

@@ -25,14 +25,14 @@ namespace RentaZa.PlayBack
         /// The NVR is kept as SavedDevice and its current name, address and login are copied into
         /// the boxes.
         /// </summary>
-        public Form_EditHardware(Nvr devices)
+        public Form_EditHardware(Nvr device)
         {
                     this.InitializeComponent();
-            this.SavedDevice = devices;
-            this.tb_DeviceName.Text = devices.Name;
-            this.tb_IpAddress.Text = devices.IPAddress;
-            this.tb_UserName.Text = devices.Username;
-            this.tb_Password.Text = devices.Password;
+            this.SavedDevice = device;
+            this.tb_DeviceName.Text = device.Name;
+            this.tb_IpAddress.Text = device.IPAddress;
+            this.tb_UserName.Text = device.Username;
+            this.tb_Password.Text = device.Password;
         }
 
         private void bt_UpdateNvrs_Click(object sender, EventArgs e)

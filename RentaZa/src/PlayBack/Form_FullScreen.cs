@@ -13,7 +13,7 @@ namespace RentaZa.PlayBack
         private MPlayer mPlayer;
         private Control originalParent;
         private int originalIndex;
-        private System.Windows.Forms.Panel pl_FullScrren;
+        private System.Windows.Forms.Panel pl_FullScreen;
         private System.ComponentModel.IContainer components = null;
 
         public Form_FullScreen(MPlayer player)
@@ -28,13 +28,13 @@ namespace RentaZa.PlayBack
             // in the same slot. The player must have a parent here.
             this.originalIndex = this.originalParent.Controls.GetChildIndex(player); // Store index in parent's Controls collection
             this.originalParent.Controls.Remove(player);
-            this.pl_FullScrren.Controls.Add(player);
+            this.pl_FullScreen.Controls.Add(player);
             player.Dock = DockStyle.Fill;
         }
 
         private void Form_FullScreen_FormClosing(object sender, FormClosingEventArgs e)
         {
-            this.pl_FullScrren.Controls.Remove(this.mPlayer);
+            this.pl_FullScreen.Controls.Remove(this.mPlayer);
             this.originalParent.Controls.Add(this.mPlayer);
             // The player is restored at its old index so its siblings keep their docked layout.
             this.originalParent.Controls.SetChildIndex(this.mPlayer, this.originalIndex);
@@ -67,16 +67,16 @@ namespace RentaZa.PlayBack
 
         private void InitializeComponent()
         {
-            this.pl_FullScrren = new System.Windows.Forms.Panel();
+            this.pl_FullScreen = new System.Windows.Forms.Panel();
             this.SuspendLayout();
             // 
-            // pl_FullScrren
+            // pl_FullScreen
             // 
-            this.pl_FullScrren.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.pl_FullScrren.Location = new System.Drawing.Point(0, 0);
-            this.pl_FullScrren.Name = "pl_FullScrren";
-            this.pl_FullScrren.Size = new System.Drawing.Size(800, 450);
-            this.pl_FullScrren.TabIndex = 0;
+            this.pl_FullScreen.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pl_FullScreen.Location = new System.Drawing.Point(0, 0);
+            this.pl_FullScreen.Name = "pl_FullScreen";
+            this.pl_FullScreen.Size = new System.Drawing.Size(800, 450);
+            this.pl_FullScreen.TabIndex = 0;
             // 
             // Form_FullScreen
             // 
@@ -84,7 +84,7 @@ namespace RentaZa.PlayBack
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(800, 450);
             this.Icon = Theams.GetButtonIcon("MainIcon.ico");
-            this.Controls.Add(this.pl_FullScrren);
+            this.Controls.Add(this.pl_FullScreen);
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "Form_FullScreen";

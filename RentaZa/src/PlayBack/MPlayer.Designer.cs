@@ -32,15 +32,15 @@ namespace RentaZa.PlayBack
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
             this.panel2 = new System.Windows.Forms.Panel();
             this.bt_SwitchVideo = new System.Windows.Forms.PictureBox();
-            this.bt_Sanpshot = new System.Windows.Forms.PictureBox();
+            this.bt_Snapshot = new System.Windows.Forms.PictureBox();
             this.bt_Close = new System.Windows.Forms.PictureBox();
             this.lb_CamName = new System.Windows.Forms.Label();
             this.viewPanel = new System.Windows.Forms.Panel();
             this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
-            this.ctrl_SimpleTimeLine1 = new RentaZa.Comman.TimelineUserControl(null);
+            this.timelineUserControl1 = new RentaZa.Comman.TimelineUserControl(null);
             this.panel2.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.bt_SwitchVideo)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.bt_Sanpshot)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.bt_Snapshot)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.bt_Close)).BeginInit();
             this.tableLayoutPanel1.SuspendLayout();
             this.SuspendLayout();
@@ -50,7 +50,7 @@ namespace RentaZa.PlayBack
             this.panel2.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(55)))), ((int)(((byte)(71)))), ((int)(((byte)(59)))));
             this.panel2.Controls.Add(this.lb_CamName);
             this.panel2.Controls.Add(this.bt_Close);
-            this.panel2.Controls.Add(this.bt_Sanpshot);
+            this.panel2.Controls.Add(this.bt_Snapshot);
             this.panel2.Controls.Add(this.bt_SwitchVideo);
             this.panel2.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panel2.Location = new System.Drawing.Point(4, 4);
@@ -74,20 +74,20 @@ namespace RentaZa.PlayBack
             this.toolTip1.SetToolTip(this.bt_SwitchVideo, "Switch Video Mode");
             this.bt_SwitchVideo.Click += new System.EventHandler(this.bt_SwitchVideo_Click);
             // 
-            // bt_Sanpshot
+            // bt_Snapshot
             // 
-            this.bt_Sanpshot.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.bt_Sanpshot.BackgroundImage = global::RentaZa.Properties.Resources.snapshot;
-            this.bt_Sanpshot.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
-            this.bt_Sanpshot.Location = new System.Drawing.Point(1364, 4);
-            this.bt_Sanpshot.Margin = new System.Windows.Forms.Padding(4);
-            this.bt_Sanpshot.Name = "bt_Sanpshot";
-            this.bt_Sanpshot.Size = new System.Drawing.Size(20, 18);
-            this.bt_Sanpshot.TabIndex = 3;
-            this.bt_Sanpshot.TabStop = false;
-            this.bt_Sanpshot.Text = "button2";
-            this.toolTip1.SetToolTip(this.bt_Sanpshot, "Sanpshot");
-            this.bt_Sanpshot.Click += new System.EventHandler(this.bt_Sanpshot_Click);
+            this.bt_Snapshot.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.bt_Snapshot.BackgroundImage = global::RentaZa.Properties.Resources.snapshot;
+            this.bt_Snapshot.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.bt_Snapshot.Location = new System.Drawing.Point(1364, 4);
+            this.bt_Snapshot.Margin = new System.Windows.Forms.Padding(4);
+            this.bt_Snapshot.Name = "bt_Snapshot";
+            this.bt_Snapshot.Size = new System.Drawing.Size(20, 18);
+            this.bt_Snapshot.TabIndex = 3;
+            this.bt_Snapshot.TabStop = false;
+            this.bt_Snapshot.Text = "button2";
+            this.toolTip1.SetToolTip(this.bt_Snapshot, "Sanpshot");
+            this.bt_Snapshot.Click += new System.EventHandler(this.bt_Snapshot_Click);
             // 
             // bt_Close
             // 
@@ -131,7 +131,7 @@ namespace RentaZa.PlayBack
             this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
             this.tableLayoutPanel1.Controls.Add(this.viewPanel, 0, 1);
             this.tableLayoutPanel1.Controls.Add(this.panel2, 0, 0);
-            this.tableLayoutPanel1.Controls.Add(this.ctrl_SimpleTimeLine1, 0, 2);
+            this.tableLayoutPanel1.Controls.Add(this.timelineUserControl1, 0, 2);
             this.tableLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tableLayoutPanel1.Location = new System.Drawing.Point(0, 0);
             this.tableLayoutPanel1.Margin = new System.Windows.Forms.Padding(4);
@@ -143,16 +143,16 @@ namespace RentaZa.PlayBack
             this.tableLayoutPanel1.Size = new System.Drawing.Size(1453, 892);
             this.tableLayoutPanel1.TabIndex = 1;
             // 
-            // ctrl_SimpleTimeLine1
+            // timelineUserControl1
             // 
-            this.ctrl_SimpleTimeLine1.BackColor = System.Drawing.Color.Black;
-            this.ctrl_SimpleTimeLine1.Cursor = System.Windows.Forms.Cursors.Hand;
-            this.ctrl_SimpleTimeLine1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.ctrl_SimpleTimeLine1.Location = new System.Drawing.Point(3, 694);
-            this.ctrl_SimpleTimeLine1.Name = "ctrl_SimpleTimeLine1";
-            this.ctrl_SimpleTimeLine1.Size = new System.Drawing.Size(1206, 47);
-            this.ctrl_SimpleTimeLine1.TabIndex = 3;
-            this.ctrl_SimpleTimeLine1.Text = "ctrl_SimpleTimeLine1";
+            this.timelineUserControl1.BackColor = System.Drawing.Color.Black;
+            this.timelineUserControl1.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.timelineUserControl1.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.timelineUserControl1.Location = new System.Drawing.Point(3, 694);
+            this.timelineUserControl1.Name = "timelineUserControl1";
+            this.timelineUserControl1.Size = new System.Drawing.Size(1206, 47);
+            this.timelineUserControl1.TabIndex = 3;
+            this.timelineUserControl1.Text = "timelineUserControl1";
             // 
             // MPlayer
             // 
@@ -167,7 +167,7 @@ namespace RentaZa.PlayBack
             this.panel2.ResumeLayout(false);
             this.panel2.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.bt_SwitchVideo)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.bt_Sanpshot)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.bt_Snapshot)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.bt_Close)).EndInit();
             this.tableLayoutPanel1.ResumeLayout(false);
             this.ResumeLayout(false);
@@ -180,11 +180,11 @@ namespace RentaZa.PlayBack
         private System.Windows.Forms.Panel panel2;
         private System.Windows.Forms.Label lb_CamName;
         private System.Windows.Forms.PictureBox bt_Close;
-        private System.Windows.Forms.PictureBox bt_Sanpshot;
+        private System.Windows.Forms.PictureBox bt_Snapshot;
         private System.Windows.Forms.PictureBox bt_SwitchVideo;
         public System.Windows.Forms.Panel viewPanel;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
-        private RentaZa.Comman.TimelineUserControl ctrl_SimpleTimeLine1;
+        private RentaZa.Comman.TimelineUserControl timelineUserControl1;
     }
 
 }

@@ -38,7 +38,7 @@ namespace RentaZa.PlayBack
         public System.Timers.Timer m_Timer = new System.Timers.Timer();
         public const double OSD_TIMER_INTERVAL = 100;
         public DateTime m_OsdTime = DateTime.Now;
-        private DateTime m_SatrtTime;
+        private DateTime m_StartTime;
         private DateTime m_EndTime;
         public double m_TBarInterval = 1;
         ArchivePlayerState playerState = ArchivePlayerState.Default;
@@ -95,9 +95,9 @@ namespace RentaZa.PlayBack
         public MPlayer()
         {
             InitializeComponent();
-            ctrl_SimpleTimeLine1.MouseDown += new MouseEventHandler(TBar_Seek_MouseDown);
-            ctrl_SimpleTimeLine1.MouseUp += new MouseEventHandler(TBar_Seek_MouseUp);
-            ctrl_SimpleTimeLine1.MouseCaptureChanged += new EventHandler(tBar_Seek_MouseCaptureChanged);
+            timelineUserControl1.MouseDown += new MouseEventHandler(TBar_Seek_MouseDown);
+            timelineUserControl1.MouseUp += new MouseEventHandler(TBar_Seek_MouseUp);
+            timelineUserControl1.MouseCaptureChanged += new EventHandler(tBar_Seek_MouseCaptureChanged);
         }
 
         private void MPlayer_Load(object sender, EventArgs e)
@@ -125,7 +125,7 @@ namespace RentaZa.PlayBack
         /// Set Time in Timeline
         /// </summary>
         /// <param name="dateTime">date and time</param>
-        public void SeTNVRTimeLine(DateTime dateTime)
+        public void SetNVRTimeLine(DateTime dateTime)
         {
             try
             {
@@ -133,7 +133,7 @@ namespace RentaZa.PlayBack
                 // this is safe to call from a background thread.
                 this.Invoke((MethodInvoker)(() =>
                 {
-                    ctrl_SimpleTimeLine1.UpdateTimelineCenter(dateTime);
+                    timelineUserControl1.UpdateTimelineCenter(dateTime);
                 }));
             }
             catch (Exception ex)
@@ -192,7 +192,7 @@ namespace RentaZa.PlayBack
             }
         }
 
-        public void Select_Player_Panel(bool isCtrlKeyPessed)
+        public void Select_Player_Panel(bool isCtrlKeyPressed)
         {
             IsSelected();
         }
@@ -282,7 +282,7 @@ namespace RentaZa.PlayBack
             this.endingPeriod = endTime;
             this.cameraId = objRecorder.ID;
             // This value is passed through unchanged as a stream argument.
-            int streamNurgId = 9988;
+            int parentPort = 9988;
 
             int nvrType = 0;
             if (IsPlayBack)
@@ -329,7 +329,7 @@ namespace RentaZa.PlayBack
                 PlayerLocation.GetPlayerLocationAllProperty(0, 0, this.viewPanel.Width, this.viewPanel.Height),
                  startTime,
                  endTime,
-                 streamNurgId,
+                 parentPort,
                  3
                  );
             streamInfo.nvtNVRType = ((FormAddDevices.DeviceType)objRecorder.DeviceType).ToString();
@@ -401,11 +401,11 @@ namespace RentaZa.PlayBack
         {
             // currentPlaybackTime is nullable, and .Value throws if the timeline has no current
             // time yet.
-            DateTime seekTime = ctrl_SimpleTimeLine1.currentPlaybackTime.Value.ToLocalTime();
+            DateTime seekTime = timelineUserControl1.currentPlaybackTime.Value.ToLocalTime();
             return seekTime;
         }
         /// <summary>
-        /// currentTime is a millisecond offset from m_SatrtTime. For example, a start of 10:00:00
+        /// currentTime is a millisecond offset from m_StartTime. For example, a start of 10:00:00
         /// and 90000 gives 10:01:30.
         /// </summary>
         private void Seekbar_Callback(long currentTime, long timeDifference)
@@ -421,8 +421,8 @@ namespace RentaZa.PlayBack
                         if (this.IsVideoSeek) return;
                         if (mediaDuration <= 0) return;
 
-                        DateTime newtime = m_SatrtTime.AddMilliseconds(currentTime);
-                        ctrl_SimpleTimeLine1.currentPlaybackTime = newtime.ToLocalTime();
+                        DateTime newtime = m_StartTime.AddMilliseconds(currentTime);
+                        timelineUserControl1.currentPlaybackTime = newtime.ToLocalTime();
 
                     }
                     catch (Exception ex1)
@@ -440,7 +440,7 @@ namespace RentaZa.PlayBack
         {
             this.Invoke((MethodInvoker)(() =>
             {
-                this.ctrl_SimpleTimeLine1.SetSegment(new TimelineSegment() { Start = startTime, End = endTime, Color = TimelineColor.Green });
+                this.timelineUserControl1.SetSegment(new TimelineSegment() { Start = startTime, End = endTime, Color = TimelineColor.Green });
             }));
         }
 
@@ -466,12 +466,12 @@ namespace RentaZa.PlayBack
                     try
                     {
                         ExceptionHandler.handleException("Process Already Started in With this Process id  : " + _Process_ID);
-                        using (Process prcess = Process.GetProcessById(_Process_ID))
-                            prcess.Kill();
+                        using (Process process = Process.GetProcessById(_Process_ID))
+                            process.Kill();
                     }
                     catch { }
 
-                    Remove_DictionaryChannle(_Process_ID);
+                    Remove_DictionaryChannel(_Process_ID);
                     _Process_ID = -1;
                 }
                 ProcessStartInfo processInfo = new ProcessStartInfo();
@@ -534,7 +534,7 @@ namespace RentaZa.PlayBack
         /// Removes the process id and player from dictionary
         /// </summary>
         /// <param name="Id">process id</param>
-        public static void Remove_DictionaryChannle(int Id)
+        public static void Remove_DictionaryChannel(int Id)
         {
             lock (lockObject)
             {
@@ -613,7 +613,7 @@ namespace RentaZa.PlayBack
 
                 // These are set right after the embedding is queued, so they may be assigned
                 // before the window is actually parented.
-                this.m_SatrtTime = StartTime;
+                this.m_StartTime = StartTime;
                 this.m_EndTime = EndTime;
                 this.m_OsdTime = StartTime;
             }
@@ -662,13 +662,13 @@ namespace RentaZa.PlayBack
                         this.tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
                         this.tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Absolute, 45F));
 
-                        m_SatrtTime = startTime;
+                        m_StartTime = startTime;
                         m_EndTime = endTime;
                         this.m_OsdTime = startTime;
                         // The switch command goes out before the timeline is filled and IsPlayBack
                         // is set, so the handler still sees the previous mode flag.
                         dlg_change__Archivepanel_size(this, Enum_AppliedMenu.SwitchToPlayBack);
-                        SetEventFillForTimeline(this.m_SatrtTime, this.m_EndTime);
+                        SetEventFillForTimeline(this.m_StartTime, this.m_EndTime);
                         this.IsPlayBack = true;
                     }
                     else
@@ -715,7 +715,7 @@ namespace RentaZa.PlayBack
                         this.tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
                         this.tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Absolute, 45F));
                         dlg_change__Archivepanel_size(this, Enum_AppliedMenu.SwitchToPlayBack);
-                        SetEventFillForTimeline(this.m_SatrtTime, this.m_EndTime);
+                        SetEventFillForTimeline(this.m_StartTime, this.m_EndTime);
                         this.IsPlayBack = true;
                     }
                 }
@@ -728,7 +728,7 @@ namespace RentaZa.PlayBack
         /// <summary>
         /// Capture Snapshot
         /// </summary>
-        private void bt_Sanpshot_Click(object sender, EventArgs e)
+        private void bt_Snapshot_Click(object sender, EventArgs e)
         {
             try
             {

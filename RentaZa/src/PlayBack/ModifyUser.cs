@@ -25,7 +25,7 @@ namespace RentaZa.PlayBack
         private CheckBox chkPTZ;
         private CheckBox chkPlayback;
         private CheckBox chkExport;
-        private Button btnModfiy;
+        private Button btnModify;
         private Label lblMessage;
         List<UserDetails> mlistUsers = null;
         List<int> listDeviceId = null;
@@ -79,14 +79,14 @@ namespace RentaZa.PlayBack
                 };
                 Nvr d = cam as Nvr;
 
-                FormAddDevices.DeviceType deviceTypeDigit = (FormAddDevices.DeviceType)d.DeviceType;
+                FormAddDevices.DeviceType deviceType = (FormAddDevices.DeviceType)d.DeviceType;
                 // Assign images based on DeviceType
-                if (!deviceTypeDigit.ToString().Contains("CHANNEL"))
+                if (!deviceType.ToString().Contains("CHANNEL"))
                 {
                     camNode.ImageKey = "server.png";
                     camNode.SelectedImageKey = "server.png";
                 }
-                else if (deviceTypeDigit.ToString().Contains("CHANNEL"))
+                else if (deviceType.ToString().Contains("CHANNEL"))
                 {
                     camNode.ImageKey = "camera.png";
                     camNode.SelectedImageKey = "camera.png";
@@ -178,7 +178,7 @@ namespace RentaZa.PlayBack
             return listDeviceId;
         }
 
-        private void btnModfiy_Click(object sender, EventArgs e)
+        private void btnModify_Click(object sender, EventArgs e)
         {
             try
             {
@@ -302,7 +302,7 @@ namespace RentaZa.PlayBack
             chkPTZ = new CheckBox();
             chkPlayback = new CheckBox();
             chkExport = new CheckBox();
-            btnModfiy = new Button();
+            btnModify = new Button();
             lblMessage = new Label();
             label1 = new Label();
             tB_ChangePassword = new TextBox();
@@ -462,18 +462,18 @@ namespace RentaZa.PlayBack
             chkExport.TabIndex = 4;
             chkExport.Text = "Export";
             // 
-            // btnModfiy
+            // btnModify
             // 
-            btnModfiy.BackColor = System.Drawing.Color.DodgerBlue;
-            btnModfiy.FlatStyle = FlatStyle.Flat;
-            btnModfiy.ForeColor = System.Drawing.Color.White;
-            btnModfiy.Location = new System.Drawing.Point(341, 636);
-            btnModfiy.Name = "btnModfiy";
-            btnModfiy.Size = new System.Drawing.Size(120, 35);
-            btnModfiy.TabIndex = 20;
-            btnModfiy.Text = "Modify User";
-            btnModfiy.UseVisualStyleBackColor = false;
-            btnModfiy.Click += btnModfiy_Click;
+            btnModify.BackColor = System.Drawing.Color.DodgerBlue;
+            btnModify.FlatStyle = FlatStyle.Flat;
+            btnModify.ForeColor = System.Drawing.Color.White;
+            btnModify.Location = new System.Drawing.Point(341, 636);
+            btnModify.Name = "btnModify";
+            btnModify.Size = new System.Drawing.Size(120, 35);
+            btnModify.TabIndex = 20;
+            btnModify.Text = "Modify User";
+            btnModify.UseVisualStyleBackColor = false;
+            btnModify.Click += btnModify_Click;
             // 
             // lblMessage
             // 
@@ -517,7 +517,7 @@ namespace RentaZa.PlayBack
             Controls.Add(lblUserType);
             Controls.Add(cmbUserType);
             Controls.Add(grpPermissions);
-            Controls.Add(btnModfiy);
+            Controls.Add(btnModify);
             Controls.Add(lblMessage);
             Name = "ModifyUser";
             Text = "ModifyUser";

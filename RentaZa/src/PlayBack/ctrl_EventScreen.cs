@@ -219,18 +219,18 @@ namespace RentaZa.PlayBack
             return obj_Ctrl_EventScreen;
         }
 
-        public Enum_EventScreenSelectedTab GridSelectedIndex(out DataGridView dRgidView)
+        public Enum_EventScreenSelectedTab GridSelectedIndex(out DataGridView dataGridView)
         {
             // The live tab is recognised by its caption, so changing the "Events" text sends every
             // caller to the history grid.
             if (tCtrl_Main.SelectedTab.Text == "Events")
             {
-                dRgidView = dgView_CurrentEvents;
+                dataGridView = dgView_CurrentEvents;
                 return Enum_EventScreenSelectedTab.LiveEvent;
             }
             else
             {
-                dRgidView = ctrl_History1.dgView_HistoryEvents;
+                dataGridView = ctrl_History1.dgView_HistoryEvents;
                 return Enum_EventScreenSelectedTab.HistoryEvent;
             }
         }

@@ -513,7 +513,7 @@ namespace RentaZa.Wcf
                             MPlayer mPlayer = MPlayer.GetPlayerbyProcessId(dataTransfer.processID);
                             if (mPlayer != null)
                             {
-                                mPlayer.SeTNVRTimeLine(dataTransfer.PlayBackTime);
+                                mPlayer.SetNVRTimeLine(dataTransfer.PlayBackTime);
 
 
                             }

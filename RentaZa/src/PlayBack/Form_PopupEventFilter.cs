@@ -7,7 +7,7 @@ namespace RentaZa.PlayBack
     /// Fixed-size pop-up with no minimize or maximize buttons. It holds no controls, and its fields
     /// are never read in the code here.
     /// </summary>
-    public class Form_PopupEevntFillter : Form
+    public class Form_PopupEventFilter : Form
     {
         private System.Drawing.Point offset;
         private System.Drawing.Size _normalWindowSize;
@@ -18,7 +18,7 @@ namespace RentaZa.PlayBack
         private bool isSimpleForm = false;
         private System.ComponentModel.IContainer components = null;
 
-        public Form_PopupEevntFillter()
+        public Form_PopupEventFilter()
         {
             this.InitializeComponent();
         }
@@ -36,7 +36,7 @@ namespace RentaZa.PlayBack
         {
             this.SuspendLayout();
             // 
-            // Form_PopupEevntFillter
+            // Form_PopupEventFilter
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -44,7 +44,7 @@ namespace RentaZa.PlayBack
             this.Icon = Theams.GetButtonIcon("MainIcon.ico");
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "Form_PopupEevntFillter";
+            this.Name = "Form_PopupEventFilter";
             this.Text = "Fillter";
             this.ResumeLayout(false);
         }
