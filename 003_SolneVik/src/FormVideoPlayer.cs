@@ -121,7 +121,7 @@ namespace SolneVik
             try
             {
                 ThirdPartyDataTransfer geometry = m_server.AliveMessage(new ThirdPartyDataTransfer { processID = m_processId });
-                if (geometry != null && geometry.ContantType == enumContantType.RegularData)
+                if (geometry != null && geometry.ContentType == enumContentType.RegularData)
                     ApplyGeometry(geometry.Data);
             }
             catch (Exception ex)
@@ -150,39 +150,39 @@ namespace SolneVik
         {
             try
             {
-                switch (dataTransfer.ContantType)
+                switch (dataTransfer.ContentType)
                 {
-                    case enumContantType.RegularData:
+                    case enumContentType.RegularData:
                         ApplyGeometry(dataTransfer.Data);
                         break;
-                    case enumContantType.TimeLineCallBack:
+                    case enumContentType.TimeLineCallBack:
                         m_viewer.VideoSeek(dataTransfer.PlayBackTime);
                         break;
-                    case enumContantType.SwitchToPlayBack:
+                    case enumContentType.SwitchToPlayBack:
                         m_viewer.VideoSwitchToPlayBack(dataTransfer.PlayBackTime);
                         break;
-                    case enumContantType.SwitchToLive:
+                    case enumContentType.SwitchToLive:
                         m_viewer.VideoSwitchToLive();
                         break;
-                    case enumContantType.Pause:
+                    case enumContentType.Pause:
                         m_viewer.PlaybackShuttleCommand(EShuttleAction.Pause);
                         break;
-                    case enumContantType.Resume:
+                    case enumContentType.Resume:
                         m_viewer.PlaybackShuttleCommand(EShuttleAction.Resume);
                         break;
-                    case enumContantType.Slow:
+                    case enumContentType.Slow:
                         m_viewer.PlaybackShuttleCommand(EShuttleAction.SpeedDown);
                         break;
-                    case enumContantType.Fast:
+                    case enumContentType.Fast:
                         m_viewer.PlaybackShuttleCommand(EShuttleAction.SpeedUp);
                         break;
-                    case enumContantType.Snapshot:
+                    case enumContentType.Snapshot:
                         m_viewer.GetSnapshot(dataTransfer.Data);
                         break;
-                    case enumContantType.DO_PTZ:
+                    case enumContentType.DO_PTZ:
                         m_viewer.Do_PTZ((Enum_PTZ_Button)Enum.Parse(typeof(Enum_PTZ_Button), dataTransfer.Data), m_streamInfo.ChannelNO);
                         break;
-                    case enumContantType.Stop:
+                    case enumContentType.Stop:
                         m_viewer?.blnCloseStream();
                         m_viewer?.Logout();
                         BeginInvoke((MethodInvoker)Close);

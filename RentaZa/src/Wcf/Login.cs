@@ -121,7 +121,7 @@ namespace RentaZa.Wcf
         /// Fetches all channels supported by recorder
         /// </summary>
         [OperationContract]
-        ResponsesCollection<DiscoveredRecorderChannel> FechAllChannelsOfRecorder();
+        ResponsesCollection<DiscoveredRecorderChannel> FetchAllChannelsOfRecorder();
 
         [OperationContract]
         AllRecordsResponse GetAllRecords(DateTime fromDateTime, DateTime toDateTime);

@@ -5,13 +5,13 @@ namespace RentaZa.Wcf
 {
     /// <summary>
     /// What the pane and its player process tell each other: Data carries the panel geometry
-    /// "X Y W H", the snapshot folder, the PTZ button name or a drag payload, as ContantType says.
+    /// "X Y W H", the snapshot folder, the PTZ button name or a drag payload, as ContentType says.
     /// </summary>
     [DataContract]
     public class ThirdPartyDataTransfer
     {
         [DataMember]
-        public enumContantType ContantType { get; set; }
+        public enumContentType ContentType { get; set; }
 
         [DataMember]
         public string Data { get; set; }
@@ -23,7 +23,7 @@ namespace RentaZa.Wcf
         public DateTime PlayBackTime { get; set; }
     }
 
-    public enum enumContantType
+    public enum enumContentType
     {
         RegularData,
         TimeLineCallBack,
@@ -68,7 +68,7 @@ namespace RentaZa.Wcf
     public class ExportVideoData
     {
         [DataMember]
-        public enumContantType ContantType { get; set; }
+        public enumContentType ContentType { get; set; }
 
         [DataMember]
         public int processID { get; set; }

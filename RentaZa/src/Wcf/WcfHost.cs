@@ -150,7 +150,7 @@ namespace RentaZa.Wcf
         {
         }
 
-        private void ChangeMediaPlayerPannelSize(MPlayer mPlayer, Enum_AppliedMenu enum_AppliedMenu)
+        private void ChangeMediaPlayerPanelSize(MPlayer mPlayer, Enum_AppliedMenu enum_AppliedMenu)
         {
             try
             {
@@ -164,65 +164,65 @@ namespace RentaZa.Wcf
                             {
                                 case Enum_AppliedMenu.PANEL_RESIZE:
                                     ThirdPartyDataTransfer thirdPartyDataTransfer = new ThirdPartyDataTransfer();
-                                    thirdPartyDataTransfer.ContantType = enumContantType.RegularData;
-                                    string pannelAttributes = mPlayer.viewPanel.Location.X.ToString() + " " + mPlayer.viewPanel.Location.Y.ToString() +" "+mPlayer.viewPanel.Width.ToString() +" "+mPlayer.viewPanel.Height.ToString();
-                                    thirdPartyDataTransfer.Data = pannelAttributes;
+                                    thirdPartyDataTransfer.ContentType = enumContentType.RegularData;
+                                    string panelAttributes = mPlayer.viewPanel.Location.X.ToString() + " " + mPlayer.viewPanel.Location.Y.ToString() +" "+mPlayer.viewPanel.Width.ToString() +" "+mPlayer.viewPanel.Height.ToString();
+                                    thirdPartyDataTransfer.Data = panelAttributes;
                                     Client.Value.Client.VideoPanelCallBack(thirdPartyDataTransfer);
                                     break;
                                 case Enum_AppliedMenu.PlayBackTimeSeek:
                                     ThirdPartyDataTransfer thirdPartyDataTransfer1 = new ThirdPartyDataTransfer();
-                                    thirdPartyDataTransfer1.ContantType = enumContantType.TimeLineCallBack;
+                                    thirdPartyDataTransfer1.ContentType = enumContentType.TimeLineCallBack;
                                     thirdPartyDataTransfer1.Data = "";
                                     thirdPartyDataTransfer1.PlayBackTime = mPlayer.m_OsdTime;
                                     Client.Value.Client.VideoPanelCallBack(thirdPartyDataTransfer1);
                                     break;
                                 case Enum_AppliedMenu.SwitchToPlayBack:
                                     ThirdPartyDataTransfer thirdPartyDataTransfer2 = new ThirdPartyDataTransfer();
-                                    thirdPartyDataTransfer2.ContantType = enumContantType.SwitchToPlayBack;
+                                    thirdPartyDataTransfer2.ContentType = enumContentType.SwitchToPlayBack;
                                     thirdPartyDataTransfer2.Data = "";
                                     thirdPartyDataTransfer2.PlayBackTime = mPlayer.m_OsdTime;
                                     Client.Value.Client.VideoPanelCallBack(thirdPartyDataTransfer2);
                                     break;
                                 case Enum_AppliedMenu.SwitchToLive:
                                     ThirdPartyDataTransfer thirdPartyDataTransfer3 = new ThirdPartyDataTransfer();
-                                    thirdPartyDataTransfer3.ContantType = enumContantType.SwitchToLive;
+                                    thirdPartyDataTransfer3.ContentType = enumContentType.SwitchToLive;
                                     thirdPartyDataTransfer3.Data = "";
                                     thirdPartyDataTransfer3.PlayBackTime = mPlayer.m_OsdTime;
                                     Client.Value.Client.VideoPanelCallBack(thirdPartyDataTransfer3);
                                     break;
                                 case Enum_AppliedMenu.Pause:
                                     ThirdPartyDataTransfer thirdPartyDataTransfer4 = new ThirdPartyDataTransfer();
-                                    thirdPartyDataTransfer4.ContantType = enumContantType.Pause;
+                                    thirdPartyDataTransfer4.ContentType = enumContentType.Pause;
                                     thirdPartyDataTransfer4.Data = "";
                                     Client.Value.Client.VideoPanelCallBack(thirdPartyDataTransfer4);
                                     break;
                                 case Enum_AppliedMenu.Resume:
                                     ThirdPartyDataTransfer thirdPartyDataTransfer5 = new ThirdPartyDataTransfer();
-                                    thirdPartyDataTransfer5.ContantType = enumContantType.Resume;
+                                    thirdPartyDataTransfer5.ContentType = enumContentType.Resume;
                                     thirdPartyDataTransfer5.Data = "";
                                     Client.Value.Client.VideoPanelCallBack(thirdPartyDataTransfer5);
                                     break;
                                 case Enum_AppliedMenu.Slow_Forward:
                                     ThirdPartyDataTransfer thirdPartyDataTransfer6 = new ThirdPartyDataTransfer();
-                                    thirdPartyDataTransfer6.ContantType = enumContantType.Slow;
+                                    thirdPartyDataTransfer6.ContentType = enumContentType.Slow;
                                     thirdPartyDataTransfer6.Data = "";
                                     Client.Value.Client.VideoPanelCallBack(thirdPartyDataTransfer6);
                                     break;
                                 case Enum_AppliedMenu.Fast_Forward:
                                     ThirdPartyDataTransfer thirdPartyDataTransfer7 = new ThirdPartyDataTransfer();
-                                    thirdPartyDataTransfer7.ContantType = enumContantType.Fast;
+                                    thirdPartyDataTransfer7.ContentType = enumContentType.Fast;
                                     thirdPartyDataTransfer7.Data = "";
                                     Client.Value.Client.VideoPanelCallBack(thirdPartyDataTransfer7);
                                     break;
                                 case Enum_AppliedMenu.SNAPSHOT:
                                     ThirdPartyDataTransfer thirdPartyDataTransfer8 = new ThirdPartyDataTransfer();
-                                    thirdPartyDataTransfer8.ContantType = enumContantType.Snapshot;
+                                    thirdPartyDataTransfer8.ContentType = enumContentType.Snapshot;
                                     thirdPartyDataTransfer8.Data = mPlayer.m_snapshotPath;
                                     Client.Value.Client.VideoPanelCallBack(thirdPartyDataTransfer8);
                                     break;
                                 case Enum_AppliedMenu.DO_PTZ:
                                     ThirdPartyDataTransfer thirdPartyDataTransfer9 = new ThirdPartyDataTransfer();
-                                    thirdPartyDataTransfer9.ContantType = enumContantType.DO_PTZ;
+                                    thirdPartyDataTransfer9.ContentType = enumContentType.DO_PTZ;
                                     thirdPartyDataTransfer9.Data = mPlayer.enum_PTZ_Button.ToString();
                                     Client.Value.Client.VideoPanelCallBack(thirdPartyDataTransfer9);
                                     break;
@@ -230,7 +230,7 @@ namespace RentaZa.Wcf
                                     try
                                     {
                                         ThirdPartyDataTransfer thirdPartyDataTransfer10 = new ThirdPartyDataTransfer();
-                                        thirdPartyDataTransfer10.ContantType = enumContantType.Stop;
+                                        thirdPartyDataTransfer10.ContentType = enumContentType.Stop;
                                         thirdPartyDataTransfer10.Data = "";
                                         Client.Value.Client.VideoPanelCallBack(thirdPartyDataTransfer10);
                                         var session = "";
@@ -280,7 +280,7 @@ namespace RentaZa.Wcf
 
 
                         Started?.BeginInvoke(this, true, null, null);
-                        dlg_change_Archivepanel_size = new Dlg_Change__ArchivePanel_Size(ChangeMediaPlayerPannelSize);
+                        dlg_change_Archivepanel_size = new Dlg_Change__ArchivePanel_Size(ChangeMediaPlayerPanelSize);
                         MPlayer.Dlg_change_Archivepanel_size = dlg_change_Archivepanel_size;
                         ServerConnection.VideoPort = port;
                     }
@@ -453,9 +453,9 @@ namespace RentaZa.Wcf
                 MPlayer mPlayer = MPlayer.GetPlayerbyProcessId(ms);
                 if (mPlayer!=null)
                 {
-                    thirdPartyDataTransfer.ContantType = enumContantType.RegularData;
-                    string pannelAttributes = mPlayer.viewPanel.Location.X.ToString() + " " + mPlayer.viewPanel.Location.Y.ToString() + " " + mPlayer.viewPanel.Width.ToString() + " " + mPlayer.viewPanel.Height.ToString();
-                    thirdPartyDataTransfer.Data = pannelAttributes;
+                    thirdPartyDataTransfer.ContentType = enumContentType.RegularData;
+                    string panelAttributes = mPlayer.viewPanel.Location.X.ToString() + " " + mPlayer.viewPanel.Location.Y.ToString() + " " + mPlayer.viewPanel.Width.ToString() + " " + mPlayer.viewPanel.Height.ToString();
+                    thirdPartyDataTransfer.Data = panelAttributes;
                     WcfClient wcfClient = m_clients[sessionId];
                     return thirdPartyDataTransfer;
 
@@ -636,9 +636,9 @@ namespace RentaZa.Wcf
                                 var ArchiveData = dataTransfer.Data;
                                 mPlayer.FullScreen();
                                 ThirdPartyDataTransfer thirdPartyDataTransfer = new ThirdPartyDataTransfer();
-                                thirdPartyDataTransfer.ContantType = enumContantType.RegularData;
-                                string pannelAttributes = mPlayer.viewPanel.Location.X.ToString() + " " + mPlayer.viewPanel.Location.Y.ToString() + " " + mPlayer.viewPanel.Width.ToString() + " " + mPlayer.viewPanel.Height.ToString();
-                                thirdPartyDataTransfer.Data = pannelAttributes;
+                                thirdPartyDataTransfer.ContentType = enumContentType.RegularData;
+                                string panelAttributes = mPlayer.viewPanel.Location.X.ToString() + " " + mPlayer.viewPanel.Location.Y.ToString() + " " + mPlayer.viewPanel.Width.ToString() + " " + mPlayer.viewPanel.Height.ToString();
+                                thirdPartyDataTransfer.Data = panelAttributes;
                                 wcfClient.Client.VideoPanelCallBack(thirdPartyDataTransfer);
 
 

@@ -829,7 +829,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         {
             NetDevExporter exporter = sender as NetDevExporter;
             ExportVideoData v_csxReceivedData = new ExportVideoData();
-            v_csxReceivedData.ContantType = enumContantType.RegularData;
+            v_csxReceivedData.ContentType = enumContentType.RegularData;
             v_csxReceivedData.processID = Process.GetCurrentProcess().Id;
             v_csxReceivedData.Data = exporter.FileName;
             v_csxReceivedData.Value = e.ToString();
