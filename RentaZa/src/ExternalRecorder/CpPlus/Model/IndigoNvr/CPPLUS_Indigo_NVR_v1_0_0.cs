@@ -251,7 +251,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                 ExceptionHandler.handleException("blnShowStream user id =  " + LoginId);
                 DeviceInfo indigoDeviceInfo = new DeviceInfo();
 
-                indigoDeviceInfo.m_lpDevHandle = (IntPtr)LoginId;
+                indigoDeviceInfo.m_lpDevHandle = LoginId;
                 indigoDeviceInfo.m_ip = _currentIP;
                 indigoDeviceInfo.m_port = _currentPort;
                 indigoDeviceInfo.m_userName = _currentUsername;
@@ -340,13 +340,8 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
 
             // Turns local times into UTC before counting seconds, so the SDK gets true epoch
             // seconds.
-            DateTime dtStar_ch = dtStart.ToUniversalTime();
-            DateTime dtEnd_ch = dtEnd.ToUniversalTime();
-
-            long lTimeStart = getLongTime(dtStar_ch);
-            long lTimeEnd = getLongTime(dtEnd_ch);
-
-            string strStartTime = getStrTime(lTimeStart);
+            long lTimeStart = getLongTime(dtStart.ToUniversalTime());
+            long lTimeEnd = getLongTime(dtEnd.ToUniversalTime());
 
             int lChannel = intChannel;
             StopPlay();
@@ -481,7 +476,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                     if (m_mode == EMode.PLAYBACK)
                         NetDevSDK.NETDEV_StopPlayBack(_handle);
                     else
-                        NetDevSDK.NETDEV_StopRealPlay((IntPtr)_handle);
+                        NetDevSDK.NETDEV_StopRealPlay(_handle);
                     _handle = IntPtr.Zero;
                 }
 
@@ -545,29 +540,28 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             try
             {
                 long temp = 0;
-                int ret = 0;
 
                 switch (action)
                 {
                     case EShuttleAction.Resume:
                         temp = 0;
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_START), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_START), ref temp);
                         break;
 
                     case EShuttleAction.Pause:
                         temp = 0;
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_PAUSE), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_PAUSE), ref temp);
                         break;
 
                     case EShuttleAction.FrameForward:
                         // 23 and 24 are the frame-step values passed with NETDEV_PLAY_CTRL_FRAME.
                         temp = 23;
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_FRAME), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_FRAME), ref temp);
                         break;
 
                     case EShuttleAction.FrameBackward:
                         temp = 24;
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_FRAME), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_FRAME), ref temp);
                         break;
 
                     case EShuttleAction.SpeedUp:
@@ -587,7 +581,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                             temp = temp - 1;
                         }
 
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
                         break;
 
                     case EShuttleAction.SpeedDown:
@@ -603,57 +597,57 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                             temp = temp + 1;
                         }
 
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
                         break;
 
                     case EShuttleAction.Forward:
                         temp = (int)NETDEV_PLAY_RATE.NETDEV_PLAY_RATE_1;
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
                         break;
 
                     case EShuttleAction.Backward:
                         temp = (int)NETDEV_PLAY_RATE.NETDEV_PLAY_RATE_4;
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
                         break;
 
                     case EShuttleAction.Forwardx2:
                         temp = (int)NETDEV_PLAY_RATE.NETDEV_PLAY_RATE_2;
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
                         break;
 
                     case EShuttleAction.Backwardx2:
                         temp = (int)NETDEV_PLAY_RATE.NETDEV_PLAY_RATE_3;
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
                         break;
 
                     case EShuttleAction.Forwardx4:
                         temp = (int)NETDEV_PLAY_RATE.NETDEV_PLAY_RATE_4_1;
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
                         break;
 
                     case EShuttleAction.Backwardx4:
                         temp = (int)NETDEV_PLAY_RATE.NETDEV_PLAY_RATE_2_2;
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
                         break;
 
                     case EShuttleAction.Forwardx8:
                         temp = (int)NETDEV_PLAY_RATE.NETDEV_PLAY_RATE_8_1;
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
                         break;
 
                     case EShuttleAction.Backwardx8:
                         temp = (int)NETDEV_PLAY_RATE.NETDEV_PLAY_RATE_1_2;
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
                         break;
 
                     case EShuttleAction.Forwardx16:
                         temp = (int)NETDEV_PLAY_RATE.NETDEV_PLAY_RATE_16_1;
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
                         break;
 
                     case EShuttleAction.Backwardx16:
                         temp = (int)NETDEV_PLAY_RATE.NETDEV_PLAY_RATE_16_2;
-                        ret = NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
+                        NetDevSDK.NETDEV_PlayBackControl(_handle, Convert.ToInt32(NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE), ref temp);
                         break;
 
                 }
@@ -704,7 +698,6 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             });
 
             ExceptionHandler.handleException("StartLive   previewInfo.hPlayWnd =  " + previewInfo.hPlayWnd);
-            int m_intChannel = intChannel;
             // If BeginInvoke's delegate throws, or if StartLive runs on the UI thread itself,
             // hPlayWnd never becomes non-zero and this loop never ends.
             while (true)
@@ -722,7 +715,6 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                     if (m_dlg_NvrConnectionFails != null)
                         m_dlg_NvrConnectionFails(false, "Failed to Start Live for Channel NO " + intChannel);
                     ExceptionHandler.handleException("StartLive   NETDEV_RealPlay=  " + NetDevSDK.NETDEV_GetLastError());
-                    int iErr = NetDevSDK.NETDEV_GetLastError();
                     return false;
                 }
                 m_mode = EMode.LIVE;
@@ -1124,7 +1116,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                         }
                     }
                 }
-                else if (0 == (int)pstReportInfo.dwReportType)  //Alarm Info Report
+                else if ((int)NETDEV_REPORT_TYPE_E.NETDEV_REPORT_TYPE_ALARM == pstReportInfo.dwReportType)  //Alarm Info Report
                 {
                     int channelNo = pstReportInfo.stAlarmInfo.dwChannelID;
                     RaiseAlarm((int)pstReportInfo.stAlarmInfo.dwAlarmType, channelNo);

@@ -55,7 +55,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             pFileCond.tEndTime = NetDevSDK.getLongTime(endTime);
             pFileCond.dwFileType = 0;
             pFileCond.dwChannelID = channel;
-            IntPtr nResult = NetDevSDK.NETDEV_FindFile(userID, ref pFileCond);
+            NetDevSDK.NETDEV_FindFile(userID, ref pFileCond);
             playCond.tBeginTime = pFileCond.tBeginTime;
             playCond.tEndTime = pFileCond.tEndTime;
             playCond.hPlayWnd = IntPtr.Zero;
@@ -91,7 +91,6 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                     }
             }
             IntPtr downloadHandle = NetDevSDK.NETDEV_GetFileByTime(userID, ref playCond, bFileName, nFileType);
-            DateTime Tim = NetDevSDK.getDateTime(playCond.tBeginTime);
 
             if (downloadHandle == IntPtr.Zero)
             {

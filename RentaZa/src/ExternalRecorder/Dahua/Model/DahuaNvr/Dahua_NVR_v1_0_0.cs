@@ -236,7 +236,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
 
                 // .Result does not wait, because Connect returns a completed task. Success is
                 // judged by LoginId below rather than by this value.
-                var IsConnected = Connect(_currentIP, _currentPort, _currentUsername, _currentPassword, ref lpDeviceInfo).Result;
+                _ = Connect(_currentIP, _currentPort, _currentUsername, _currentPassword, ref lpDeviceInfo).Result;
 
                 // A zero LoginId means the login failed. No stream is started, and the host is
                 // told through the connection-fails delegate.
@@ -355,7 +355,6 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
 
                 var lStartTime = getLongTime(tBeginTime);
                 var lEndTime = getLongTime(tEndTime);
-                var lStartTimeStr = getStrTime(lStartTime);
                 var nChannelId = intChannel;
 
                 StopPlay();
@@ -429,7 +428,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
 
                     m_dlg_NvrConnectionFails?.Invoke(false, "Failed to Start Palyback NVR IP " + _currentIP);
                     
-                    ExceptionHandler.handleException(String.Format("Failed to Start Playback(NET_DVR_PlayBackControl_V40) for NVR ip: {0} channel no: {1} because ",IPAddress,intChannel) + strErr.ToString());
+                    ExceptionHandler.handleException(String.Format("Failed to Start Playback(NET_DVR_PlayBackControl_V40) for NVR ip: {0} channel no: {1} because ",IPAddress,intChannel) + strErr);
                     return false;
                 }
 
@@ -461,7 +460,6 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
         {
             try
             {
-                bool bResult = true;
                 if (LoginId == IntPtr.Zero)
                     return false;
 
@@ -494,7 +492,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
 
                     m_dlg_NvrConnectionFails?.Invoke(false, "Failed to Start Palyback NVR IP " + _currentIP);
 
-                    ExceptionHandler.handleException(String.Format("Failed to Start Playback(NET_DVR_PlayBackControl_V40) for NVR ip: {0} channel no: {1} because ", IPAddress, intChannel) + strErr.ToString());
+                    ExceptionHandler.handleException(String.Format("Failed to Start Playback(NET_DVR_PlayBackControl_V40) for NVR ip: {0} channel no: {1} because ", IPAddress, intChannel) + strErr);
                     return false;
                 }
                
@@ -503,8 +501,6 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                 var playResult = PlayBack( dtStart, dtEnd, intChannel);
                 if (!playResult)
                 {
-                    String strErr = NETClient.GetLastError();
-
                     return false;
                 }
 
@@ -651,16 +647,13 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
 
         public void PlaybackShuttleCommand(EShuttleAction action)
         {
-            long seek = 0;
             int rel = 0;
             switch (action)
             {
                 case EShuttleAction.Resume:
-                    seek = 0;
                     rel = Convert.ToInt32(PlayBackControl(_handle,NetSDKCS.PlayBackType.Play));
                     break;
                 case EShuttleAction.Pause:
-                    seek = 0;
                     rel = Convert.ToInt32(PlayBackControl(_handle, NetSDKCS.PlayBackType.Pause));
                     break;
                 case EShuttleAction.SpeedUp:
@@ -954,7 +947,6 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
 
 
             ExceptionHandler.handleException("StartLive   previewInfo.hPlayWnd =  " + Ctrl_IndigoPlayer.Handle.ToString());
-            var nChannelId = intChannel;
             // Reading Handle creates the control's window handle if it does not exist yet. This
             // loop spins without sleeping until the handle is non-zero.
             while (true)
@@ -976,7 +968,6 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                     {
                         m_dlg_NvrConnectionFails?.Invoke(false, "Failed to Start Live for Channel NO "+intChannel);
                         ExceptionHandler.handleException("StartLive   NETDEV_RealPlay=  " + NETClient.GetLastError());
-                        String sErr = NETClient.GetLastError();
                         return false;
                     }
                 m_mode = EMode.LIVE;
@@ -1190,7 +1181,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
             {
                 // Failures are logged with the SDK's last error and are not passed on to the
                 // caller.
-                bool ret = NETClient.PTZControl(LoginId, (int)channelNO, type, p1, p2,0,  stop, IntPtr.Zero);
+                bool ret = NETClient.PTZControl(LoginId, channelNO, type, p1, p2,0,  stop, IntPtr.Zero);
 
                 if (!ret)
                 {
@@ -1247,7 +1238,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
             OnConnectionStateChanged?.BeginInvoke(this, LoginId != IntPtr.Zero, null, null);
             if (LoginId == System.IntPtr.Zero)
             {
-                ExceptionHandler.handleException(string.Format("Failed to connect with Recorder Ip: {0}, Port: {1} because {2}", szDevIP, wDevPort,NETClient.GetLastError().ToString()));
+                ExceptionHandler.handleException(string.Format("Failed to connect with Recorder Ip: {0}, Port: {1} because {2}", szDevIP, wDevPort,NETClient.GetLastError()));
                 return Task.FromResult(false);
             }
 
@@ -1337,7 +1328,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                             {
                                 AlarmInfo alarmInfo = new AlarmInfo();
 
-                                alarmInfo.AlarmType = (EM_ALARM_TYPE)lCommand;
+                                alarmInfo.AlarmType = alarmType;
                                 // ID here is the channel index, not m_ID, unlike every other
                                 // branch. m_ID still advances when the entry is added.
                                 alarmInfo.ID = i;
@@ -1377,7 +1368,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                                 {
                                     AlarmInfo alarmInfoOver = new AlarmInfo();
 
-                                    alarmInfoOver.AlarmType = (EM_ALARM_TYPE)lCommand;
+                                    alarmInfoOver.AlarmType = alarmType;
                                     alarmInfoOver.ID = m_ID;
                                     alarmInfoOver.Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                                     alarmInfoOver.Channel = i;
