@@ -368,7 +368,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
 
                     // The search results are only walked through and thrown away. A handle that is
                     // not zero is taken to mean recordings can be reached.
-                    while (NetDevSDK.NETDEV_FindNextFile(lpFindHandle, ref stFindData) == 1)
+                    while (NetDevSDK.NETDEV_FindNextFile(lpFindHandle, ref stFindData) == (int)emNETRET.NETDEV_TRUE)
                     {
 
                     }
@@ -407,7 +407,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                 stPlayBack.tBeginTime = lTimeStart;
                 stPlayBack.tEndTime = lTimeEnd;
                 stPlayBack.dwChannelID = lChannel;
-                stPlayBack.dwLinkMode = 1;
+                stPlayBack.dwLinkMode = (int)NETDEV_PROTOCAL_E.NETDEV_TRANSPROTOCAL_RTPTCP;
                 stPlayBack.hPlayWnd = p_handle;
                 _handle = NetDevSDK.NETDEV_PlayBackByTime(LoginId, ref stPlayBack);
                 if (_handle == IntPtr.Zero)
@@ -679,7 +679,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             StopPlay();
 
             previewInfo.dwChannelID = intChannel;
-            previewInfo.dwLinkMode = 1;
+            previewInfo.dwLinkMode = (int)NETDEV_PROTOCAL_E.NETDEV_TRANSPROTOCAL_RTPTCP;
             previewInfo.dwStreamType = stream;
             // The window handle is read on the UI thread. The loop below waits for it without
             // sleeping, so it uses a full core until the handle is set.
@@ -941,7 +941,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
 
         private Task<bool> Disconnect()
         {
-            return Task.FromResult(NetDevSDK.NETDEV_Logout(LoginId) == 1);
+            return Task.FromResult(NetDevSDK.NETDEV_Logout(LoginId) == (int)emNETRET.NETDEV_TRUE);
         }
 
         public bool ConnectionStatus { get { return (LoginId != IntPtr.Zero); } }

@@ -254,7 +254,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                
                     // If the position query fails, the timer is re-armed without touching the stall
                     // count, so failed queries never end the download on their own.
-                    if (nResult != 1)
+                    if (nResult != (int)emNETRET.NETDEV_TRUE)
                     {
                        this.ExportTimer.Start();
                         return;

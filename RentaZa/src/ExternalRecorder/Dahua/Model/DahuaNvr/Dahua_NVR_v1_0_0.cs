@@ -416,7 +416,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                     tBeginTime = lStartTime,
                     tEndTime = lEndTime,
                     dwChannelID = nChannelId,
-                    dwLinkMode = 1,
+                    dwLinkMode = (int)NETDEV_PROTOCAL_E.NETDEV_TRANSPROTOCAL_RTPTCP,
                     hPlayWnd = playWindow,
                 };
 
