@@ -175,13 +175,13 @@ namespace RentaZa
             // leaves it changed.
             if (SavedDevice != null)
             {
-                (SavedDevice as Nvr).Name = tb_DeviceName.Text.Trim();
-                var selecte = (DeviceType)cB_DeviceType.SelectedItem;
-                (SavedDevice as Nvr).DeviceType = (int)selecte;
-                (SavedDevice as Nvr).IPAddress = tb_IpAddress.Text.Trim();
-                (SavedDevice as Nvr).Username = tb_UserName.Text.Trim();
-                (SavedDevice as Nvr).Password = tb_Password.Text.Trim();
-                (SavedDevice as Nvr).UserId = mUserDetails.UserId;
+                Nvr nvr = SavedDevice as Nvr;
+                nvr.Name = tb_DeviceName.Text.Trim();
+                nvr.DeviceType = (int)(DeviceType)cB_DeviceType.SelectedItem;
+                nvr.IPAddress = tb_IpAddress.Text.Trim();
+                nvr.Username = tb_UserName.Text.Trim();
+                nvr.Password = tb_Password.Text.Trim();
+                nvr.UserId = mUserDetails.UserId;
     
                 return SavedDevice;
             }

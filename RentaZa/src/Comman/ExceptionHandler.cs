@@ -73,7 +73,7 @@ namespace RentaZa.Comman
         private static string GenerateDefaultLogFileName()
         {
             // CreateDirectory does nothing when the folder already exists.
-            DirectoryInfo dir = Directory.CreateDirectory(Application.StartupPath + "\\ExceptionLogs");
+            Directory.CreateDirectory(Application.StartupPath + "\\ExceptionLogs");
             string logFolder = Application.StartupPath + "\\ExceptionLogs";
             // One file per day, named month_day_year without zero padding.
             return logFolder + "\\" + System.DateTime.Now.Month.ToString() + "_" + System.DateTime.Now.Day.ToString() + "_" + System.DateTime.Now.Year.ToString() + ".log";

@@ -43,7 +43,7 @@ namespace RentaZa.PlayBack
         /// <summary>
         /// The port the panes give their players (MPlayer's ParentPort).
         /// </summary>
-        private const int PLAYER_PORT = 9988;
+        internal const int PLAYER_PORT = 9988;
         private const int ALARM_PORT = 5555;
 
         private static readonly Dictionary<string, Enum_PTZ_Button> PtzButtons = new Dictionary<string, Enum_PTZ_Button>

@@ -281,9 +281,6 @@ namespace RentaZa.PlayBack
             this.startingPeriod = startTime;
             this.endingPeriod = endTime;
             this.cameraId = objRecorder.ID;
-            // This value is passed through unchanged as a stream argument.
-            int parentPort = 9988;
-
             int nvrType = 0;
             if (IsPlayBack)
             {
@@ -321,7 +318,7 @@ namespace RentaZa.PlayBack
             StreamInfo streamInfo = RentaZa.ExternalRecorder.StreamInfo.GetStreamInfoAllProperty(nvrType,
                 ((FormAddDevices.DeviceType)objRecorder.DeviceType).ToString(),
                  objRecorder.IPAddress.Split(':')[0],
-                 objRecorder.IPAddress.Split(':')[1].ToString(),
+                 objRecorder.IPAddress.Split(':')[1],
                  objRecorder.Username,
                  objRecorder.Password,
                  objRecorder.ChannelNo.ToString(),
@@ -329,7 +326,7 @@ namespace RentaZa.PlayBack
                 PlayerLocation.GetPlayerLocationAllProperty(0, 0, this.viewPanel.Width, this.viewPanel.Height),
                  startTime,
                  endTime,
-                 parentPort,
+                 Ctrl_PlayBack.PLAYER_PORT,
                  3
                  );
             streamInfo.nvtNVRType = ((FormAddDevices.DeviceType)objRecorder.DeviceType).ToString();
@@ -376,7 +373,6 @@ namespace RentaZa.PlayBack
             // shows is the new seek target.
             DateTime seekTime = GetCurrentTime();
             ExceptionHandler.handleException("Seek video time " + seekTime.ToString());
-            DateTime osdTime;
             if (_Process_ID > 0)
             {
                 // IsVideoSeek is held true while the seek command is sent, so Seekbar_Callback
@@ -384,9 +380,7 @@ namespace RentaZa.PlayBack
                 this.IsVideoSeek = true;
                 // The seek time is cut to whole seconds; for example, 10:15:42.730 becomes
                 // 10:15:42.
-                osdTime = new DateTime(seekTime.Year, seekTime.Month, seekTime.Day, seekTime.Hour, seekTime.Minute, seekTime.Second);
-
-                this.m_OsdTime = osdTime;
+                this.m_OsdTime = new DateTime(seekTime.Year, seekTime.Month, seekTime.Day, seekTime.Hour, seekTime.Minute, seekTime.Second);
 
                 if (dlg_change__Archivepanel_size != null)
                     dlg_change__Archivepanel_size(this, Enum_AppliedMenu.PlayBackTimeSeek);
@@ -401,8 +395,7 @@ namespace RentaZa.PlayBack
         {
             // currentPlaybackTime is nullable, and .Value throws if the timeline has no current
             // time yet.
-            DateTime seekTime = timelineUserControl1.currentPlaybackTime.Value.ToLocalTime();
-            return seekTime;
+            return timelineUserControl1.currentPlaybackTime.Value.ToLocalTime();
         }
         /// <summary>
         /// currentTime is a millisecond offset from m_StartTime. For example, a start of 10:00:00
@@ -476,8 +469,7 @@ namespace RentaZa.PlayBack
                 }
                 ProcessStartInfo processInfo = new ProcessStartInfo();
                 if (Environment.OSVersion.Version.Major >= 6) processInfo.Verb = "runas";//to open process as administrator
-                string PluginPath = "";
-                PluginPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                string PluginPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
                 processInfo.FileName = Path.Combine(PluginPath, exeName + ".exe");
                 processInfo.Arguments = "\"" + args + "\"";
@@ -563,8 +555,7 @@ namespace RentaZa.PlayBack
             {
                 if (Ctrl_PlayBack.dic_MediaPlayer.ContainsKey(Id))
                 {
-                    MPlayer objPlayer;
-                    Ctrl_PlayBack.dic_MediaPlayer.TryRemove(Id, out objPlayer);
+                    Ctrl_PlayBack.dic_MediaPlayer.TryRemove(Id, out _);
                 }
             }
         }

@@ -196,7 +196,7 @@ namespace RentaZa.PlayBack
                     Password = tB_ChangePassword.Text;
                 }
 
-                int UserType = (cmbUserType.SelectedIndex == 0) ? 1 : 2;
+                int UserType = (int)((cmbUserType.SelectedIndex == 0) ? Comman.UserType.Admin : Comman.UserType.Operator);
                 bool DeviceModification = chkModifyDevice.Checked;
                 bool Live = chkLive.Checked;
                 bool PTZ = chkPTZ.Checked;
