@@ -66,12 +66,9 @@ namespace RentaZa.Wcf
 
             uint maskValue = mask.Value;
             // Math.Pow returns a double, but powers of two up to 2^10 convert to uint exactly.
-            uint cnt = (uint)Math.Pow(2, 0);
-            uint rem = maskValue & cnt;
-
-            var privilege = new UserPrivilege
+            return new UserPrivilege
             {
-                LivePlay = rem > 0,
+                LivePlay = (maskValue & (uint)Math.Pow(2, 0)) > 0,
                 RemotePlayback = (maskValue & (uint)Math.Pow(2,1))> 0,
                 Dismantle = (maskValue & (uint)Math.Pow(2,2))> 0,
                 RecordConfigure = (maskValue & (uint)Math.Pow(2,3))> 0,
@@ -83,8 +80,6 @@ namespace RentaZa.Wcf
                 RecorderOperation = (maskValue & (uint)Math.Pow(2, 9)) > 0,
                 ShutDown = (maskValue & (uint)Math.Pow(2, 10)) > 0,
             };
-
-            return privilege;
         } 
     }
 

@@ -2,7 +2,6 @@ using RentaZa.Comman;
 using RentaZa.Interface;
 using System;
 using System.Threading;
-using System.Threading.Tasks.Dataflow;
 
 namespace RentaZa.Wcf
 {
@@ -24,12 +23,6 @@ namespace RentaZa.Wcf
             this.SessionId = sessionId;
             this.Client = client; 
             this.ProcessID = processID;
-            var options = new ExecutionDataflowBlockOptions
-            {
-                MaxDegreeOfParallelism = int.MaxValue,
-                CancellationToken = m_cancellationTokenSource.Token,
-                
-            };
         }
 
        

@@ -449,14 +449,12 @@ namespace RentaZa.Wcf
 
             if (m_clients.ContainsKey(sessionId))
             {
-                var ms = Convert.ToInt32(thirdPartyData.processID);
-                MPlayer mPlayer = MPlayer.GetPlayerbyProcessId(ms);
+                MPlayer mPlayer = MPlayer.GetPlayerbyProcessId(thirdPartyData.processID);
                 if (mPlayer!=null)
                 {
                     thirdPartyDataTransfer.ContentType = enumContentType.RegularData;
                     string panelAttributes = mPlayer.viewPanel.Location.X.ToString() + " " + mPlayer.viewPanel.Location.Y.ToString() + " " + mPlayer.viewPanel.Width.ToString() + " " + mPlayer.viewPanel.Height.ToString();
                     thirdPartyDataTransfer.Data = panelAttributes;
-                    WcfClient wcfClient = m_clients[sessionId];
                     return thirdPartyDataTransfer;
 
                 }else
@@ -593,8 +591,7 @@ namespace RentaZa.Wcf
                             MPlayer mPlayer = MPlayer.GetPlayerbyProcessId(dataTransfer.processID);
                             if (mPlayer != null)
                             {
-                                var ArchiveData = dataTransfer.Data;
-                                mPlayer.viewPanel_DragDrop(ArchiveData, null);
+                                mPlayer.viewPanel_DragDrop(dataTransfer.Data, null);
                             }
 
                         }
@@ -628,12 +625,10 @@ namespace RentaZa.Wcf
 
 
 
-                        var ms=Convert.ToInt32(dataTransfer.processID);
                         ExceptionHandler.handleException(" After Received Drop Call Find Archive Player");
                         MPlayer mPlayer = MPlayer.GetPlayerbyProcessId(dataTransfer.processID);
                             if (mPlayer != null)
                             {
-                                var ArchiveData = dataTransfer.Data;
                                 mPlayer.FullScreen();
                                 ThirdPartyDataTransfer thirdPartyDataTransfer = new ThirdPartyDataTransfer();
                                 thirdPartyDataTransfer.ContentType = enumContentType.RegularData;
