@@ -1,7 +1,7 @@
 namespace AlarmListner.Worker
 {
     /// <summary>
-    /// Empty type with only a default constructor; nothing in the shown code depends on it.
+    /// Empty type with only a default constructor; nothing in the code depends on it.
     /// </summary>
     public class WorkerPlaceholder
     {
