@@ -10,7 +10,7 @@ using Db = RentaZa.DataBase.DataBase;
 namespace RentaZa.Tests
 {
     /// <summary>
-    /// DataBase's calls that no screen makes, grouped by job, on the run's database.
+    /// DataBase's calls that no screen makes, grouped by what they serve, on the run's database.
     /// </summary>
     public class DataBaseTests
     {

@@ -1,5 +1,5 @@
 // Stand-in for the DevDllManage namespace of the CP Plus / Uniview NetDEV SDK demo code, which the
-// first commit imports but does not hold. Only the login record CPPLUS_Indigo_NVR_v1_0_0 fills.
+// driver imports but does not hold. Only the login record CPPLUS_Indigo_NVR_v1_0_0 fills.
 using System;
 using RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr;
 

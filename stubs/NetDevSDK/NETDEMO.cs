@@ -1,5 +1,5 @@
 // Stand-in for the NETDEMO namespace of the CP Plus / Uniview NetDEV SDK demo code, which the
-// first commit imports but does not hold. Only the download record NetDevExporter fills and polls.
+// driver imports but does not hold. Only the download record NetDevExporter fills and polls.
 using System;
 
 namespace NETDEMO

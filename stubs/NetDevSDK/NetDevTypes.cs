@@ -1,5 +1,5 @@
-// Stand-in for the NETDEV_* types of the CP Plus / Uniview NetDEV SDK wrapper that the first
-// commit lacks (the others are in RentaZa/src/ExternalRecorder/CpPlus/Model/IndigoNvr/): the
+// Stand-in for the NETDEV_* types of the CP Plus / Uniview NetDEV SDK wrapper that the code
+// uses but lacks (the others are in RentaZa/src/ExternalRecorder/CpPlus/Model/IndigoNvr/): the
 // native SDK and a recorder can't be had here. Only the members the code names, written from
 // their callers; the values are this stand-in's own.
 using System.Runtime.InteropServices;

@@ -1,4 +1,4 @@
-// Stand-in for the types of the Dahua NetSDK C# wrapper (NetSDKCS) that the first commit lacks:
+// Stand-in for the types of the Dahua NetSDK C# wrapper (NetSDKCS) that the code uses but lacks:
 // the native SDK and a recorder can't be had here. Only the members the code names, written from
 // their callers; the values are this stand-in's own.
 using System;
