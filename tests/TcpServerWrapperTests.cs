@@ -133,8 +133,7 @@ namespace RentaZa.Tests
                 {
                     client.ReceiveTimeout = 5000;
                     var buffer = new byte[64];
-                    int read;
-                    while ((read = client.GetStream().Read(buffer, 0, buffer.Length)) > 0)
+                    while (client.GetStream().Read(buffer, 0, buffer.Length) > 0)
                     {
                     }
                 }

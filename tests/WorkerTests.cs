@@ -113,7 +113,7 @@ namespace RentaZa.Tests
         [Fact]
         public void ProviderPassesTheDriversConnectionReportsOnAsTheRecorders()
         {
-            int id = AddRecorder("worker-provider", "admin123");
+            AddRecorder("worker-provider", "admin123");
             var nvr = (Nvr)Db.GetDeviceByName("worker-provider");
             var provider = new NvrProvider(nvr, 600000);
             var reports = new BlockingCollection<Tuple<object, bool>>();
