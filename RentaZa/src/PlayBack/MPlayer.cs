@@ -281,10 +281,10 @@ namespace RentaZa.PlayBack
             this.startingPeriod = startTime;
             this.endingPeriod = endTime;
             this.cameraId = objRecorder.ID;
-            int nvrType = 0;
+            int isLive = 0;
             if (IsPlayBack)
             {
-                nvrType = 1;
+                isLive = 1;
                 this.IsPlayBack = true;
 
 
@@ -298,7 +298,7 @@ namespace RentaZa.PlayBack
             }
             else
             {
-                nvrType = 0;
+                isLive = 0;
                 this.IsPlayBack = false;
 
 
@@ -315,7 +315,7 @@ namespace RentaZa.PlayBack
 
             // IPAddress must be in "host:port" form. Without a colon, the [1] index throws before
             // any process is started.
-            StreamInfo streamInfo = RentaZa.ExternalRecorder.StreamInfo.GetStreamInfoAllProperty(nvrType,
+            StreamInfo streamInfo = RentaZa.ExternalRecorder.StreamInfo.GetStreamInfoAllProperty(isLive,
                 ((FormAddDevices.DeviceType)objRecorder.DeviceType).ToString(),
                  objRecorder.IPAddress.Split(':')[0],
                  objRecorder.IPAddress.Split(':')[1],
