@@ -36,7 +36,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         public static int NETDEV_Init()
         {
             initialized = true;
-            return 1;
+            return (int)emNETRET.NETDEV_TRUE;
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             Link.CloseAll(Sdk);
             initialized = false;
             exceptionCallBack = null;
-            return 1;
+            return (int)emNETRET.NETDEV_TRUE;
         }
 
         public static int NETDEV_GetLastError()
@@ -57,7 +57,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
 
         public static int NETDEV_PTZControl(IntPtr lpUserID, int dwChannelID, int dwPTZCommand, int dwSpeed)
         {
-            return Ask(lpUserID, "ptz " + dwChannelID + " " + (NETDEV_PTZ_E)dwPTZCommand + " " + dwSpeed) ? 1 : 0;
+            return Ask(lpUserID, "ptz " + dwChannelID + " " + (NETDEV_PTZ_E)dwPTZCommand + " " + dwSpeed) ? (int)emNETRET.NETDEV_TRUE : 0;
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         {
             connectSeconds = dwWaitTime;
             connectTries = dwTrytimes;
-            return 1;
+            return (int)emNETRET.NETDEV_TRUE;
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         public static int NETDEV_SetRevTimeOut(ref NETDEV_REV_TIMEOUT_S pstRevTimeout)
         {
             replySeconds = pstRevTimeout.dwRevTimeOut;
-            return 1;
+            return (int)emNETRET.NETDEV_TRUE;
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             if (link == null)
                 return Failed(ERROR_UNKNOWN_HANDLE);
             link.Logout();
-            return 1;
+            return (int)emNETRET.NETDEV_TRUE;
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
                 report.stAlarmInfo.dwChannelID = channel;
                 cbAlarmMessCallBack?.Invoke(link.Handle, ref report, IntPtr.Zero, 0, lpUserData);
             };
-            return 1;
+            return (int)emNETRET.NETDEV_TRUE;
         }
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
         {
             exceptionCallBack = cbExceptionCallBack;
             exceptionUserData = lpUserData;
-            return 1;
+            return (int)emNETRET.NETDEV_TRUE;
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             Video video = Find<Video>(lpRealHandle);
             if (video == null)
                 return Failed(ERROR_UNKNOWN_HANDLE);
-            return video.Capture(FileName(szFileName)) ? 1 : 0;
+            return video.Capture(FileName(szFileName)) ? (int)emNETRET.NETDEV_TRUE : 0;
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             if (found.Count == 0)
                 return 0;
             found.Dequeue();
-            return 1;
+            return (int)emNETRET.NETDEV_TRUE;
         }
 
         public static int NETDEV_FindClose(IntPtr lpFindHandle)
@@ -203,7 +203,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             if (Find<Queue<string>>(lpFindHandle) == null)
                 return Failed(ERROR_UNKNOWN_HANDLE);
             Link.Forget(lpFindHandle);
-            return 1;
+            return (int)emNETRET.NETDEV_TRUE;
         }
 
         /// <summary>
@@ -230,26 +230,26 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             {
                 case NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_START:
                     video.Pause(false);
-                    return 1;
+                    return (int)emNETRET.NETDEV_TRUE;
                 case NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_PAUSE:
                     video.Pause(true);
-                    return 1;
+                    return (int)emNETRET.NETDEV_TRUE;
                 case NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_FRAME:
                     video.Step(pdwBuffer == 24 ? -1 : 1);
-                    return 1;
+                    return (int)emNETRET.NETDEV_TRUE;
                 case NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_GET_TIME:
                     pdwBuffer = getLongTime(video.Time);
-                    return 1;
+                    return (int)emNETRET.NETDEV_TRUE;
                 case NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_RATE:
                     if (RateOf(pdwBuffer) == 0)
                         return Failed(ERROR_BAD_ARGUMENT);
                     video.Rate = RateOf(pdwBuffer);
-                    return 1;
+                    return (int)emNETRET.NETDEV_TRUE;
                 case NETDEV_PLAY_CTRL.NETDEV_PLAY_CTRL_GETRATE:
                     for (pdwBuffer = 0; pdwBuffer < 13 && RateOf(pdwBuffer) != video.Rate; pdwBuffer++)
                     {
                     }
-                    return 1;
+                    return (int)emNETRET.NETDEV_TRUE;
                 default:
                     return Failed(ERROR_BAD_ARGUMENT);
             }
@@ -279,7 +279,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             if (video == null)
                 return Failed(ERROR_UNKNOWN_HANDLE);
             video.Stop();
-            return 1;
+            return (int)emNETRET.NETDEV_TRUE;
         }
 
         /// <summary>
@@ -294,7 +294,7 @@ namespace RentaZa.ExternalRecorder.CpPlus.Model.IndigoNvr
             string name = offset == TimeSpan.Zero ? "0000" : (offset < TimeSpan.Zero ? "W" : "E") + offset.Duration().ToString("hhmm");
             NETDEV_TIME_ZONE_E zone;
             pstSystemTimeInfo.dwTimeZone = Enum.TryParse("NETDEV_TIME_ZONE_" + name, out zone) ? zone : NETDEV_TIME_ZONE_E.NETDEV_TIME_ZONE_INVALID;
-            return 1;
+            return (int)emNETRET.NETDEV_TRUE;
         }
 
         /// <summary>
