@@ -8,7 +8,7 @@ namespace SolneVik
 {
     public static class Entry_Point
     {
-        private static FormVideoPlayer obj_Form_Home;
+        private static FormVideoPlayer obj_FormVideoPlayer;
 
         public static SynchronizationContext UISyncContext { get; set; }
 
@@ -24,16 +24,16 @@ namespace SolneVik
             try
             {
                 // Without an argument the player shows with an empty stream.
-                obj_Form_Home = new FormVideoPlayer(args.Length > 0 ? args[0] : "{}");
+                obj_FormVideoPlayer = new FormVideoPlayer(args.Length > 0 ? args[0] : "{}");
                 if (args.Length > 0)
                 {
                     ExceptionHandler.handleException("Before connect server");
                     ExceptionHandler.handleException(args[0]);
                     // Sizing happens here so the form already has its bounds when Application.Run
                     // shows it.
-                    obj_Form_Home.SetBound();
+                    obj_FormVideoPlayer.SetBound();
                 }
-                Application.Run(obj_Form_Home);
+                Application.Run(obj_FormVideoPlayer);
             }
             catch (Exception ex)
             {
