@@ -19,7 +19,7 @@ namespace RentaZa.Tests
         {
             get { return driver; }
         }
-        private readonly UserControl screen = Dahua_NVR_v1_0_0.Ctrl_IndigoPlayer = Screen();
+        private readonly UserControl screen = Dahua_NVR_v1_0_0.Ctrl_DahuaPlayer = Screen();
 
         public DahuaDriverTests()
         {

@@ -57,7 +57,7 @@ namespace SolneVik
             }
             else if (m_viewer is Dahua_NVR_v1_0_0)
             {
-                picture = Dahua_NVR_v1_0_0.Ctrl_IndigoPlayer;
+                picture = Dahua_NVR_v1_0_0.Ctrl_DahuaPlayer;
                 Dahua_NVR_v1_0_0.DlgPlayerTimeChanged = OnPlayerTimeChanged;
                 Dahua_NVR_v1_0_0.Dlg_NvrConnectionFails = OnNvrConnection;
             }

@@ -96,7 +96,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
         /// </summary>
         private static readonly ConcurrentDictionary<IntPtr, Dahua_NVR_v1_0_0> m_Logins = new ConcurrentDictionary<IntPtr, Dahua_NVR_v1_0_0>();
         [NonSerialized]
-        public static System.Windows.Forms.UserControl Ctrl_IndigoPlayer = new System.Windows.Forms.UserControl();
+        public static System.Windows.Forms.UserControl Ctrl_DahuaPlayer = new System.Windows.Forms.UserControl();
         private int m_ID = 1;
 
         enum EMode
@@ -390,11 +390,11 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
                 IntPtr playWindow = IntPtr.Zero;
                 // The window handle is read on the control's UI thread through BeginInvoke. The
                 // loop below polls every 100 ms until that read has stored a non-zero handle.
-                Ctrl_IndigoPlayer.BeginInvoke(new MethodInvoker(() =>
+                Ctrl_DahuaPlayer.BeginInvoke(new MethodInvoker(() =>
                 {
                     try
                     {
-                        playWindow = Ctrl_IndigoPlayer.Handle;
+                        playWindow = Ctrl_DahuaPlayer.Handle;
                     }
                     catch (Exception ex)
                     {
@@ -590,7 +590,7 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
             NET_OUT_PLAY_BACK_BY_TIME_INFO outPlayBack = new NET_OUT_PLAY_BACK_BY_TIME_INFO();
             inPlayBack.stStartTime = NET_TIME.FromDateTime(startTime);
             inPlayBack.stStopTime = NET_TIME.FromDateTime(endTime);
-            inPlayBack.hWnd = Ctrl_IndigoPlayer.Handle;
+            inPlayBack.hWnd = Ctrl_DahuaPlayer.Handle;
             inPlayBack.cbDownLoadPos = null;
             inPlayBack.dwPosUser = IntPtr.Zero;
             inPlayBack.fDownLoadDataCallBack = null;
@@ -946,12 +946,12 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
             }
 
 
-            ExceptionHandler.handleException("StartLive   previewInfo.hPlayWnd =  " + Ctrl_IndigoPlayer.Handle.ToString());
+            ExceptionHandler.handleException("StartLive   previewInfo.hPlayWnd =  " + Ctrl_DahuaPlayer.Handle.ToString());
             // Reading Handle creates the control's window handle if it does not exist yet. This
             // loop spins without sleeping until the handle is non-zero.
             while (true)
             {
-                if (Ctrl_IndigoPlayer.Handle != IntPtr.Zero)
+                if (Ctrl_DahuaPlayer.Handle != IntPtr.Zero)
                 {
                     break;
                 }
@@ -961,9 +961,9 @@ namespace RentaZa.ExternalRecorder.Dahua.Model.DahuaNvr
          
             try
             {
-                // The live picture renders into the shared static Ctrl_IndigoPlayer, so every
+                // The live picture renders into the shared static Ctrl_DahuaPlayer, so every
                 // instance draws into the same control.
-                _handle= NetSDKCS.NETClient.RealPlay(LoginId,intChannel,Ctrl_IndigoPlayer.Handle, streamType);
+                _handle= NetSDKCS.NETClient.RealPlay(LoginId,intChannel,Ctrl_DahuaPlayer.Handle, streamType);
                 if (_handle == IntPtr.Zero)
                     {
                         m_dlg_NvrConnectionFails?.Invoke(false, "Failed to Start Live for Channel NO "+intChannel);
